@@ -1,0 +1,146 @@
+using System.Linq;
+
+namespace Archive.Sone
+{
+    /// <summary>
+    /// Paths of the three per-month output folders, each with a flag saying whether creating it
+    /// succeeded.
+    /// </summary>
+    public class ArchiveFolder
+    {
+        public string FolderForHours { get; private set; }
+        public string FolderForMinutes { get; private set; }
+        public string FolderForSone { get; private set; }
+
+        public bool IsFolderForHoursExist { get; private set; }
+        public bool IsFolderForMinutesExist { get; private set; }
+        public bool IsFolderForSoneExist { get; private set; }
+
+        public ArchiveFolder(string folderForHours, string folderForMinutes, string folderForSone, bool isFolderFourHoursExist, bool isFolderForMinutesExist, bool isFolderForSoneExist)
+        {
+            FolderForHours = folderForHours;
+            FolderForMinutes = folderForMinutes;
+            FolderForSone = folderForSone;
+            IsFolderForHoursExist = isFolderFourHoursExist;
+            IsFolderForMinutesExist = isFolderForMinutesExist;
+            IsFolderForSoneExist = isFolderForSoneExist;
+        }
+    }
+
+    /// <summary>
+    /// One day's table: rows are distinct timestamps, columns are channels, first radiation then
+    /// voltage for each channel.
+    /// </summary>
+    public class ArchiveFile : IArchiveFile
+    {
+        private readonly System.DateTime _date;
+        private System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<ChannelData>> _data;
+        private System.Collections.Generic.List<System.DateTime> _dateTime;
+
+        /// <summary>
+        /// Example: a date of 5 March 2021 gives "2021-03-05.csv".
+        /// </summary>
+        public string Filename
+        {
+            get
+            {
+                return _date.Year.ToString("D4") + "-" +
+                    _date.Month.ToString("D2") + "-" +
+                    _date.Day.ToString("D2") + ".csv";
+            }
+        }
+
+        public bool IsEmpty { get { return _data.Keys.Count == 0; } }
+        public System.DateTime Date { get { return _date; } }
+
+        public ArchiveFile(System.DateTime date)
+        {
+            _date = date;
+            _data = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<ChannelData>>();
+            _dateTime = new System.Collections.Generic.List<System.DateTime>();
+        }
+
+        /// <summary>
+        /// A new channel's list starts with the item already in it, and the next line adds it
+        /// again, so the first reading of each channel is stored twice.
+        /// </summary>
+        public void Add(string channelName, ChannelData data)
+        {
+            if (!_data.ContainsKey(channelName))
+            {
+                _data.Add(channelName, new System.Collections.Generic.List<ChannelData> { data });
+            }
+
+            _data[channelName].Add(data);
+            _dateTime.Add(data.Date);
+
+            // The timestamp list is rebuilt, de-duplicated and sorted on every call, so adding n
+            // readings costs roughly n squared log n in total.
+            _dateTime = _dateTime
+                .Distinct()
+                .OrderBy(d => d)
+                .ToList();
+        }
+
+        /// <summary>
+        /// Channels are sorted by name here, while GetLines walks the dictionary's own order, so a
+        /// header column and the values under it are not tied to each other.
+        /// </summary>
+        public string GetHeader()
+        {
+            var header = "дата время;";
+            var channels1 = " ";
+            var channels2 = " ";
+            var sortedData = _data.Keys.OrderBy(x => x);
+
+            foreach (var channel in sortedData)
+            {
+                channels1 += channel + " кВт/м2;";
+                channels2 += channel + "  мВ;";
+            }
+
+            return header + channels1 + channels2;
+        }
+
+        public System.Collections.Generic.List<string> GetLines()
+        {
+            var str1 = string.Empty;
+            var str2 = string.Empty;
+            System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+
+            foreach (var dt in _dateTime)
+            {
+                // A channel with no reading at this timestamp adds no cell, so later values in
+                // that row move one column left.
+                foreach (var channel in _data.Keys)
+                {
+                    // Radiation is a non-nullable double, so FirstOrDefault returns 0 when nothing
+                    // matches, never null, and the null test below never skips.
+                    System.Nullable<double> radiation = _data[channel].Where(t => t.Date == dt).Select(r => r.Radiation).FirstOrDefault();
+                    System.Nullable<double> voltage = _data[channel].Where(t => t.Date == dt).Select(r => r.Voltage).FirstOrDefault();
+
+                    if (radiation != null && voltage != null)
+                    {
+                        str1 += " " + string.Format("{0:0.##}", radiation) + ";";
+                        str2 += " " + string.Format("{0:0.##}", voltage) + ";";
+                    }
+                }
+
+                // The row date comes from the file's date and only the time comes from the
+                // reading.
+                lines.Add(_date.Day.ToString("D2") + "." +
+                    _date.Month.ToString("D2") + "." +
+                    _date.Year.ToString("D4") + " " +
+                    dt.Hour.ToString("D2") + ":" +
+                    dt.Minute.ToString("D2") + ";" +
+                    str1 +
+                    str2);
+
+                str1 = string.Empty;
+                str2 = string.Empty;
+            }
+
+            return lines;
+        }
+    }
+}

@@ -1,0 +1,171 @@
+namespace CYVENIA.Communication
+{
+    /// <summary>
+    /// Provides methods to use when connect to instruments by tcp connection.
+    /// </summary>
+    public sealed class TCPClient : Hub, ILink
+    {
+        private System.Net.Sockets.Socket clientSocket;
+        private System.Net.IPAddress ipAddress;
+        private int port;
+        private System.IAsyncResult result;
+
+        /// <summary>
+        /// Bounds the largest frame: length + 4 must not exceed 8192 bytes.
+        /// </summary>
+        private byte[] buffer = new byte[8192];
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="TCPClient"/> class.
+        /// </summary>
+        /// <param name="ipAddress">The ip address of server.</param>
+        /// <param name="port">The port number of server.</param>
+        public TCPClient(System.Net.IPAddress ipAddress, int port)
+        {
+            if (ipAddress == null) throw new System.ArgumentNullException("IP Address");
+            if (port < 1 || port > 65535) throw new System.ArgumentOutOfRangeException("Port");
+
+            this.port = port;
+            this.ipAddress = ipAddress;
+            clientSocket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork,
+                                                         System.Net.Sockets.SocketType.Stream,
+                                                         System.Net.Sockets.ProtocolType.Tcp);
+        }
+
+        /// <summary>
+        /// Closes the tcp connection.
+        /// </summary>
+        protected override void DisposeManagedResources()
+        {
+            // Shutdown is called only while connected, because Shutdown on an unconnected socket
+            // throws.
+            if (clientSocket.Connected)
+            {
+                clientSocket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+            }
+            clientSocket.Close();
+        }
+
+        public override void Open()
+        {
+            clientSocket.BeginConnect(ipAddress, port, ConnectCallback, null);
+        }
+
+        public override void Close()
+        {
+            // Disconnect(true) allows the socket to be reused, so Open can connect again. Stopping
+            // the timer prevents timeout events after closing.
+            clientSocket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+            clientSocket.Disconnect(true);
+            StopTimer();
+        }
+
+        /// <summary>
+        /// Completes the connection to the server and starts receiving.
+        /// </summary>
+        /// <param name="rs">Async result.</param>
+        public void ConnectCallback(System.IAsyncResult rs)
+        {
+            try
+            {
+                clientSocket.EndConnect(rs);
+                // The timeout countdown starts only once the connection succeeds.
+                ResetTimer();
+                // The first read asks for 5 bytes: two start bytes, two length bytes and the
+                // channel byte.
+                result = clientSocket.BeginReceive(buffer, 0, 5, System.Net.Sockets.SocketFlags.None, ReceiveCallback, null);
+            }
+            catch (System.Net.Sockets.SocketException ex)
+            {
+                // Socket errors reach subscribers as an event carrying the exception.
+                // ObjectDisposedException after disposal is ignored.
+                OnPacketReceived((System.Exception) ex);
+            }
+            catch (System.ObjectDisposedException) {}
+        }
+
+        private void ReceiveCallback(System.IAsyncResult rs)
+        {
+            try
+            {
+                int bufferSize = clientSocket.EndReceive(result);
+                // Zero bytes means the peer closed the connection, so no further receive is
+                // posted.
+                if (bufferSize > 0)
+                {
+                    Packet packet = ReadPacket();
+                    OnPacketReceived(packet);
+
+                    if (clientSocket.Connected)
+                    {
+                        result = clientSocket.BeginReceive(buffer, 0, 5, System.Net.Sockets.SocketFlags.None, ReceiveCallback, null);
+                    }
+                }
+            }
+            catch (System.Net.Sockets.SocketException ex)
+            {
+                OnPacketReceived((System.Exception) ex);
+            }
+            catch (System.ObjectDisposedException) {}
+        }
+
+        private Packet ReadPacket()
+        {
+            // A frame must begin with the bytes 170, 85.
+            if (buffer[0] == 170 && buffer[1] == 85)
+            {
+                System.Net.Sockets.SocketError error;
+                // Little-endian length, e.g. bytes 0x0C, 0x00 give 12. The whole frame is length +
+                // 4 bytes.
+                int length = buffer[2] + (buffer[3] << 8);
+                if (length < 8 || length + 2 + 2 > buffer.Length)
+                {
+                    throw new System.InvalidOperationException("Invalid packet length");
+                }
+                // Reads the rest after the first 5 bytes. For length 12 it reads 11 more, filling
+                // bytes 0 to 15.
+                clientSocket.Receive(buffer, 5, length + 2 + 2 - 5, System.Net.Sockets.SocketFlags.None, out error);
+                // Parsing continues from index 2, where the length field sits.
+                return ReadPacket(2);
+            }
+            throw new System.InvalidOperationException("The start of packet character was not received");
+        }
+
+        private Packet ReadPacket(int index)
+        {
+            int length = buffer[index] + (buffer[index + 1] << 8);
+            // Length counts from the length field itself, and the checksum occupies the two bytes
+            // that follow it.
+            if (length < 8 || index + length + 1 >= buffer.Length)
+            {
+                throw new System.InvalidOperationException("Invalid packet length");
+            }
+            // The checksum is stored high byte first, unlike the length. With index 2 and length
+            // 12 it sits in bytes 14 and 15.
+            int high = buffer[index + length] << 8;
+            int low = buffer[index + length + 1];
+            int sum = high | low;
+            // The checksum is compared with Custom.CRC16 over length bytes starting at index.
+            if (sum == Custom.CRC16(buffer, index, length))
+            {
+                // The channel byte follows the length field. Data starts after it and is length -
+                // 8 bytes, e.g. 4 bytes at 5 to 8 for length 12.
+                int channel = buffer[index + 2];
+                byte[] data = new byte[length - 8];
+                System.Array.Copy(buffer, index + 3, data, 0, data.Length);
+                return new Packet(data, channel);
+            }
+            throw new System.InvalidOperationException("CRC Error");
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0}:{1}", ipAddress, port);
+        }
+
+        public override string Name
+        {
+            get { return ipAddress.ToString(); }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace CYVENIA.Meteo.Service
+{
+    /// <summary>
+    /// Абстрактный класс данных, кроме мгновенных данных.
+    /// Является базовым для измерений температуры(температура, максимальная, минимальная),
+    /// а также для дождя(кол-во осадков и интенсивность).
+    /// </summary>
+    public abstract class Measuring : DataElement
+    {
+        protected Measuring()
+        { }
+    }
+}
