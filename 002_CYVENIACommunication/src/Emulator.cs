@@ -39,6 +39,13 @@ namespace CYVENIA.Communication
             timer.Change(-1, period);
         }
 
+        // No device stands behind the emulator: whatever is written goes nowhere.
+        public override void WriteBytes(byte[] data) { }
+        public override void Write(byte[] data) { }
+        internal override void WriteBytes(byte[] data, int channel) { }
+        internal override void Write(byte[] data, int channel) { }
+        public override void IWrite(byte[] data) { }
+
         public override string ToString()
         {
             // Bytes are shown as hex pairs separated by spaces, e.g. {0x0A, 0xFF} gives

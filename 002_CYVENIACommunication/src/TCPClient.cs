@@ -158,6 +158,46 @@ namespace CYVENIA.Communication
             throw new System.InvalidOperationException("CRC Error");
         }
 
+        public override bool IsOpen
+        {
+            get { return clientSocket.Connected; }
+        }
+
+        public override void WriteBytes(byte[] data)
+        {
+            if (data == null) throw new System.ArgumentNullException();
+            clientSocket.Send(data);
+        }
+
+        internal override void WriteBytes(byte[] data, int channel)
+        {
+            WriteBytes(data);
+        }
+
+        public override void Write(byte[] data)
+        {
+            Write(data, 0);
+        }
+
+        public override void IWrite(byte[] data)
+        {
+            Write(data, 0);
+        }
+
+        /// <summary>
+        /// The frame that ReadPacket parses: 0xAA 0x55, the length (little-endian, from the length
+        /// field to the checksum), the channel, the data, five reserved bytes and the CRC16 (high
+        /// byte first) of the length field through the reserved bytes.
+        /// </summary>
+        internal override void Write(byte[] data, int channel)
+        {
+            if (data == null) throw new System.ArgumentNullException();
+            int length = data.Length + 8;
+            var frame = Custom.Concat(new byte[] { 170, 85, (byte)length, (byte)(length >> 8), (byte)channel }, data, new byte[5]);
+            int crc = Custom.CRC16(frame, 2, length);
+            clientSocket.Send(Custom.Concat(frame, new byte[] { (byte)(crc >> 8), (byte)crc }));
+        }
+
         public override string ToString()
         {
             return string.Format("{0}:{1}", ipAddress, port);
