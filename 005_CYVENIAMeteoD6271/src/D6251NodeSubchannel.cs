@@ -238,7 +238,7 @@ namespace CYVENIA.Meteo.D6271
         private void RenameDevice_Click(object sender, EventArgs e)
         {
             IHandler instance = view;
-            D6271RenameDialog dialog = new D6271RenameDialog(this.Text, instance.Name);
+            RenameDialogForm dialog = new RenameDialogForm(this.Text, instance.Name);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 Descriptor descriptor = new Descriptor(view.GetType());

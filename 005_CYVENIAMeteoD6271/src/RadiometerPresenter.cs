@@ -100,11 +100,11 @@ namespace CYVENIA.Meteo.D6271
 				_points.Add(new Points {Time = _dateTime.DateTime, Radiation = instrument.Measuring.Radiation});
 				switch (_unitMeasure)
 				{
-						case ActinometryUnitMeasure.Wt:
+						case ActinometryUnitMeasure.Watt:
 						// For example, 0.85 kW/m² is shown as 850 W/m².
 						value = instrument.Measuring.Radiation * 1000;
 						break;
-						case ActinometryUnitMeasure.MDj:
+						case ActinometryUnitMeasure.MegaJoule:
 						// The factor 3.6 turns kW/m² into MJ/m² per hour: 0.85 kW/m² gives 3.06.
 						value = instrument.Measuring.Radiation * 3.6;
 						break;
@@ -192,13 +192,13 @@ namespace CYVENIA.Meteo.D6271
 			switch (measure)
 			{
 				case "Вт/м²":
-					return ActinometryUnitMeasure.Wt;
+					return ActinometryUnitMeasure.Watt;
 				case "кВт/м²":
-					return ActinometryUnitMeasure.KWt;
+					return ActinometryUnitMeasure.KiloWatt;
 				case "МДж/м²":
-					return ActinometryUnitMeasure.MDj;
+					return ActinometryUnitMeasure.MegaJoule;
 				default:
-					return ActinometryUnitMeasure.KWt;
+					return ActinometryUnitMeasure.KiloWatt;
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace CYVENIA.Meteo.D6271
 
 			switch (_unitMeasure)
 			{
-				case ActinometryUnitMeasure.Wt:
+				case ActinometryUnitMeasure.Watt:
 					for (int i = 0; i < count; i++)
 					{
 						newPoints[i] = new Points
@@ -224,7 +224,7 @@ namespace CYVENIA.Meteo.D6271
 						};
 					}
 					break;
-				case ActinometryUnitMeasure.MDj:
+				case ActinometryUnitMeasure.MegaJoule:
 					for (int i = 0; i < count; i++)
 					{
 						newPoints[i] = new Points

@@ -241,7 +241,7 @@ namespace CYVENIA.Meteo.D627103
         void RenameDevice_Click(object sender, EventArgs e)
         {
             IHandler o = (IHandler)view;
-            D627103RenameDialog dialog = new D627103RenameDialog(Text, o.Name);
+            RenameDialogForm dialog = new RenameDialogForm(Text, o.Name);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 Descriptor a = new Descriptor(view.GetType());

@@ -62,6 +62,14 @@ namespace CYVENIA.Meteo.Service
             j = new Queue<T>(instrument.j);
         }
 
+        /// <summary>
+        /// The readings in the history window.
+        /// </summary>
+        protected Queue<T> Measurings
+        {
+            get { return j; }
+        }
+
         public T Measuring
         {
             get { return measuring; }

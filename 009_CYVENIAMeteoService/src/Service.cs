@@ -292,8 +292,9 @@ namespace CYVENIA.Meteo.Service
 				name = descriptor.Label;
 			}
 			string text = descriptor.ToString(name);
-			// Colons are removed because Windows file names cannot contain them.
-			string path = string.Format("{0} - {1}", iLink, text).Replace(":", "");
+			// Colons are removed because Windows file names cannot contain them, and the slashes of
+			// Linux port names are replaced so that the record folder is one folder.
+			string path = string.Format("{0} - {1}", iLink, text).Replace(":", "").Replace("/", "_");
 			path = System.IO.Path.Combine("DATA", path);
 			// The recorder is created on the first call and renamed on later calls, so the archive
 			// follows the name.

@@ -1,0 +1,11 @@
+using System.Collections;
+
+/// <summary>
+/// A row of 24 hourly values of a month table and their sum (the month reports of 005, 006 and 011).
+/// </summary>
+public interface I24H : IEnumerable
+{
+	double Sum { get; }
+	double? this[int hour] { get; }
+	int Count { get; }
+}
