@@ -70,7 +70,7 @@ namespace Archive.Sone
                 {
                     string minutesFilename = Path.Combine(
                     archiveFolder.FolderForMinutes,
-                    month.Year + "-" + month.Month + "-" + day.ToString("D2") + _csvFormat);
+                    month.Year + "-" + month.Month.ToString("D2") + "-" + day.ToString("D2") + _csvFormat);
 
                     // The header lists channels in monthData order, and the values in a row come
                     // from enumeratorsDictionary, which is also built in that order.
@@ -88,12 +88,12 @@ namespace Archive.Sone
                     enumeratorsDictionary.Clear();
 
                     //сбросить индексы дней до начального состояния
-                    ResetToStartIndexes(dict);
+                    ResetToStartIndexes(dict, day);
 
                     //writing lines to file by hours
                     string hoursFilename = Path.Combine(
                         archiveFolder.FolderForHours,
-                        month.Year + "-" + month.Month + "-" + day.ToString("D2") + _csvFormat);
+                        month.Year + "-" + month.Month.ToString("D2") + "-" + day.ToString("D2") + _csvFormat);
 
                     AddHeaderToFile(hoursFilename, monthData);
 
@@ -177,8 +177,7 @@ namespace Archive.Sone
 
             foreach (DataInMonth DataInMonth in monthData)
             {
-                // Channels with no data get no entry, and a later dict[channel] lookup on them
-                // throws.
+                // Channels with no data get no entry.
                 if (DataInMonth.Data.Count == 0) continue; 
                 
                 Data currentData = null;
@@ -296,9 +295,8 @@ namespace Archive.Sone
         }
 
         /// <summary>
-        /// Every channel must have an entry for this day, or the lookup throws
-        /// KeyNotFoundException. Each enumerator is moved Start+1 times so that Current is the
-        /// element at index Start.
+        /// A channel with no entry for this day is left out. Each enumerator is moved Start+1
+        /// times so that Current is the element at index Start.
         /// </summary>
         private static Dictionary<DayIndex, IEnumerator<Data>> GroupIteratorsByDay(List<DataInMonth> monthData, Dictionary<string, Dictionary<int, DayIndex>> dict, int day)
         {
@@ -306,7 +304,9 @@ namespace Archive.Sone
 
             foreach (DataInMonth DataInMonth in monthData)
             {
-                DayIndex dayIndex = dict[DataInMonth.ChannelName][day];
+                Dictionary<int, DayIndex> days;
+                DayIndex dayIndex;
+                if (!dict.TryGetValue(DataInMonth.ChannelName, out days) || !days.TryGetValue(day, out dayIndex)) continue;
 
                 IEnumerator<Data> enumerator = DataInMonth.Data.GetEnumerator();
                 for (int pos = 0; pos <= dayIndex.Start; pos++)
@@ -380,7 +380,7 @@ namespace Archive.Sone
                     if (current.DateTime.Hour == hour && current.DateTime.Minute == minute)
                     {
                         tempData.Add(current);
-                        pair.Key.Current = pos;
+                        pair.Key.Current = pos + 1;
                     }
                     else if (current.DateTime.Hour > hour || current.DateTime.Hour == hour && current.DateTime.Minute > minute)
                     {
@@ -420,11 +420,11 @@ namespace Archive.Sone
             return values;
         }
 
-        private static void ResetToStartIndexes(Dictionary<string, Dictionary<int, DayIndex>> dict)
+        private static void ResetToStartIndexes(Dictionary<string, Dictionary<int, DayIndex>> dict, int day)
         {
             foreach (var item in dict.Keys)
             {
-                foreach (var item1 in dict[item].Keys)
+                foreach (var item1 in dict[item].Keys.Where(d => d == day))
                 {
                     dict[item][item1].Current = dict[item][item1].Start;
                 }
@@ -489,7 +489,7 @@ namespace Archive.Sone
                     if (current.DateTime.Hour == hour)
                     {
                         tempData.Add(current);
-                        pair.Key.Current = pos;
+                        pair.Key.Current = pos + 1;
                     }
                     else if (current.DateTime.Hour > hour)
                     {

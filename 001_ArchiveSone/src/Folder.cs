@@ -23,8 +23,8 @@ namespace Archive.Sone
             try
             {
                 // Path here is the property, already set to the same string as the parameter.
-                var index = Path.LastIndexOf('\\');
-                path = path.Substring(index, path.Length - index).Trim('\\');
+                var index = Path.LastIndexOfAny(new[] { '\\', '/' });
+                path = path.Substring(index, path.Length - index).Trim('\\', '/');
 
                 index = path.IndexOf('-');
                 var instrument = path.Substring(index + 2, path.Length - index - 2).Trim();
