@@ -47,7 +47,7 @@ namespace CYVENIA.Meteo.D627103
 
         double IRequest.Coefficient
         {
-            get { return coefficient; }
+            get { return Presenter.Coefficient; }
         }
 
         Dictionary<String, Byte[]> IRequest.Request

@@ -59,7 +59,7 @@ namespace CYVENIA.Meteo.D627103
 
         double IRequest.Coefficient
         {
-            get { return coefficient; }
+            get { return Presenter.Coefficient; }
         }
 
         /// <summary>

@@ -102,6 +102,11 @@ namespace CYVENIA.Meteo.D627103
 
         public double Coefficient { get => instrument.Coefficient; }
 
+        public void SetDateTime(CYVENIA.Meteo.Service.DateAndTime.IDateTime dateTime)
+        {
+            _dateTime = dateTime;
+        }
+
         protected override void PacketReceived(object sender, ReceiveEventArgs e)
         {
             try
