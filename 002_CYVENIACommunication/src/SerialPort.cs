@@ -82,19 +82,37 @@ namespace CYVENIA.Communication
         public override void Open() {
             serialPort.Open();
             ResetTimer();
+            // Mono never raises DataReceived, so there a loop does its work until Close.
+            if(Type.GetType("Mono.Runtime") != null) {
+                receiver = new Thread(ReceiveLoop) { IsBackground = true };
+                receiver.Start();
+            }
         }
 
         public override void Close() {
+            receiver = null;
             serialPort.Close();
             StopTimer();
         }
 
+        private Thread receiver;
+        private void ReceiveLoop() {
+            try {
+                while(receiver == Thread.CurrentThread && serialPort.IsOpen)
+                    if(serialPort.BytesToRead > 0) DataReceived(serialPort, null); else
+                        Thread.Sleep(10);
+            } catch(Exception exception) {
+                // Closing the port while it is read ends the loop without a report.
+                if(receiver == Thread.CurrentThread) OnPacketReceived(exception);
+            }
+        }
+
         /// <summary>
-        /// Runs on the serial port's event thread; each packet or exception is reported to
-        /// listeners, and reading goes on while bytes remain.
+        /// Runs on the serial port's event thread (under Mono, on ReceiveLoop's); each packet or
+        /// exception is reported to listeners, and reading goes on while bytes remain.
         /// </summary>
         private void DataReceived(object sender, SerialDataReceivedEventArgs e) {
-            if(e.EventType != SerialData.Eof)
+            if(e == null || e.EventType != SerialData.Eof)
                 while(serialPort.IsOpen && serialPort.BytesToRead > 0)
                     try {
                         var packet = ReadPacketT();
