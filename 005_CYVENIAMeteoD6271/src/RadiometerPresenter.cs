@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using CYVENIA.Meteo.Service;
-using CYVENIA.Meteo.Service.Database;
 using CYVENIA.Meteo.Service.DateAndTime;
-using CYVENIA.Meteo.Service.Lgt;
 
 using CYVENIA.Communication;
 
@@ -57,7 +55,7 @@ namespace CYVENIA.Meteo.D6271
 			// An empty measure falls back to kW/m², the same as an unknown one in GetUnitMeasure.
 			if (string.IsNullOrEmpty(measure)) _measure = "кВт/м²";
 			_unitMeasure = GetUnitMeasure(_measure);
-			iView.SetData(instrument.Coefficient, instrument.Offset, measure);
+			iView.SetData(instrument.Coefficient, instrument.Offset, _measure);
 		}
 
 		/// <summary>
