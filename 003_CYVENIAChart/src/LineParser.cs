@@ -107,13 +107,12 @@ namespace CYVENIA.Chart
             {
                 return double.MinValue;
             }
-            // Example: "{a: 1.5,b: 2}" gives the pairs "a: 1.5" and "b: 2". A pair matches only if
-            // splitting on spaces gives exactly two parts, so a space after the comma hides it.
-            // The last match wins.
+            // Example: "{a: 1.5, b: 2}" gives the pairs "a: 1.5" and "b: 2". A trimmed pair matches
+            // only if splitting on spaces gives exactly two parts. The last match wins.
             string[] pairs = line.Substring(valueStart, valueEnd - valueStart + 1).Split(',');
             foreach (var pair in pairs)
             {
-                string[] parameterValue = pair.Split(' ');
+                string[] parameterValue = pair.Trim().Split(' ');
                 if(parameterValue.Length == 2)
                 {
                     if(_parameter + ":" == parameterValue[0].Trim())

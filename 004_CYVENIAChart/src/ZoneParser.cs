@@ -184,8 +184,8 @@ namespace CYVENIA.Chart
 
         private string GetDate(string filename)
         {
-            // Splits on backslashes only, so this expects a Windows path.
-            var name = filename.Split('\\');
+            // Splits on both separators, so Windows and Linux paths work.
+            var name = filename.Split('\\', '/');
             var fileName = name[name.Length - 1];
 
             int dotInd = fileName.IndexOf('.');

@@ -8,7 +8,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 namespace CYVENIA.Chart
 {
-    class myChart : System.Windows.Forms.DataVisualization.Charting.Chart
+    partial class myChart : System.Windows.Forms.DataVisualization.Charting.Chart
     {
 
         Double XStartPosition;
@@ -22,6 +22,7 @@ namespace CYVENIA.Chart
             this.MouseLeave += new EventHandler(myChart_MouseLeave);
             this.MouseMove += new MouseEventHandler(myChart_MouseMove);
             this.MouseDown += new MouseEventHandler(myChart_MouseDown);
+            this.GetToolTipText += Chart1OnGetToolTipText;
 
         }
 
