@@ -68,7 +68,7 @@ namespace CYVENIA.Meteo.DAC01
                                          case 60:return 3;                                         
                                          case 61:return 2;
                                          case 62: return 4;
-                                         default:return 5;
+                                         default:return 4;
                                      }
                                      });
             InitializeComponent();

@@ -12,5 +12,17 @@ namespace CYVENIA.Meteo.DAC01.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string Sensors {
+            get {
+                return ((string)(this["Sensors"]));
+            }
+            set {
+                this["Sensors"] = value;
+            }
+        }
     }
 }

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using CYVENIA.Communication;
+using CYVENIA.Meteo.DAC01;
+using CYVENIA.Meteo.DAC01.Properties;
+using Xunit;
+
+namespace Tests
+{
+    public class DAC01Tests
+    {
+        // TCPClient's frame: 0xAA 0x55, length, channel, data, 5 reserved bytes, CRC-16/MODBUS.
+        private static byte[] Frame(byte[] data)
+        {
+            int length = data.Length + 8;
+            var frame = new byte[] { 170, 85, (byte)length, 0, 0 }.Concat(data).Concat(new byte[5]).ToArray();
+            int crc = 0xFFFF;
+            for (int i = 2; i < frame.Length; i++)
+            {
+                crc ^= frame[i];
+                for (int bit = 0; bit < 8; bit++)
+                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1;
+            }
+            return frame.Concat(new byte[] { (byte)(crc >> 8), (byte)crc }).ToArray();
+        }
+
+        private static void PumpUntil(Func<bool> done)
+        {
+            var until = DateTime.Now.AddSeconds(5);
+            while (!done() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void PolledSensorsReplyIsShownForItsChannel()
+        {
+            Settings.Default.Sensors = "2=1\n2_N=Pyranometer\n2_T=61";
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var closing = new ManualResetEventSlim();
+            string poll = null;
+            var device = Task.Run(() =>
+            {
+                using (var socket = listener.AcceptSocket())
+                {
+                    var frame = new byte[64];
+                    socket.Receive(frame);
+                    poll = Encoding.ASCII.GetString(frame, 5, 3);
+                    // SF-06 (0x3D), id 2, status ok, 123.4, then temperature, angles, coefficient 12.34.
+                    socket.Send(Frame(Encoding.ASCII.GetBytes("=20+01234+215001002001234abcd")));
+                    closing.Wait(10000);
+                }
+            });
+            using (var view = new DAC01View())
+            {
+                view.Show();
+                view.Connect(new TCPClient(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port));
+                var shown = view.Controls.Find("Value2", true)[0];
+                PumpUntil(() => shown.Text == "123.4");
+                Assert.Equal("?21", poll);
+                Assert.Equal("123.4", shown.Text);
+            }
+            closing.Set();
+            device.Wait();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void ChannelSettingIsKeptInPropertiesSettings()
+        {
+            var setting = new Dictionary<string, string> { { "3", "1" }, { "3_N", "Балансомер" }, { "3_T", "59" } };
+            DAC01View.SaveSetting(setting);
+            Settings.Default.Reload();
+            Assert.Equal(setting, DAC01View.LoadSetting());
+        }
+
+        [Fact]
+        public void DialogRefusesAnEnabledChannelWithoutAType()
+        {
+            using (var dialog = new OctoPiranometerSettingDialog(new Dictionary<string, string> { { "1", "1" }, { "1_N", "Q" }, { "1_T", "60" } }))
+            {
+                dialog.Show();
+                string alert = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != dialog);
+                    if (box != null) { alert = box.Text; box.Close(); }
+                };
+                timer.Start();
+                ((Button)dialog.Controls["button1"]).PerformClick();
+                timer.Stop();
+                Assert.Equal("Внимание", alert);
+                Assert.Equal(DialogResult.None, dialog.DialogResult);
+            }
+        }
+    }
+}
