@@ -27,11 +27,10 @@ namespace CYVENIA.Meteo.Container
 
         private void SetDateTime()
         {
-            int intPart = (int)DataElement.Longitude;
-            // Keeps the first two decimal digits of the fraction, truncated. For example, 27.579
-            // gives intPart 27 and fracPart 57. A negative longitude gives two negative parts:
-            // -27.57 gives -27 and -57.
-            int fracPart = (int)((DataElement.Longitude - intPart) * 100);
+            int intPart = (int)Math.Abs(DataElement.Longitude);
+            // Keeps the arc-minutes of the fraction, truncated. For example, 27.579 gives intPart 27
+            // and fracPart 34. The side of Greenwich is carried by _geographicalLongitude alone.
+            int fracPart = (int)((Math.Abs(DataElement.Longitude) - intPart) * 60);
             // A fresh container is built on every change and handed to each link node. Nodes that
             // are not LinkTreeElement are skipped.
             _dateTime = new DateTimeContainer(new UtcTime(), new LocalTime(), new SolarTime(intPart, fracPart, _geographicalLongitude), _typeOfTime);
@@ -138,6 +137,16 @@ namespace CYVENIA.Meteo.Container
             return true;
         }
 
+        /// <summary>
+        /// Closes every port and its devices, so that no link reports to the tree once the window
+        /// is gone.
+        /// </summary>
+        public void CloseConnections()
+        {
+            foreach (TreeNode node in TreeConnectionView.Nodes)
+                ((LinkTreeElement)node).Close();
+        }
+
         public void LoadFromXml()
         {
             _xmlDocument = new XmlDocument();
@@ -160,7 +169,11 @@ namespace CYVENIA.Meteo.Container
                 }
             }
             catch (FileNotFoundException)
-            { MessageBox.Show("Отсутсвует файл инициализации", "init.dat"); }
+            {
+                MessageBox.Show("Отсутсвует файл инициализации", "init.dat");
+                // Without the file the settings start from their defaults.
+                _xmlDocument.LoadXml("<Settings><Global utctime=\"Utc\"/></Settings>");
+            }
         }
 
         public void LoadGlobalSettings()
@@ -205,11 +218,11 @@ namespace CYVENIA.Meteo.Container
         /// </summary>
         TypeOfTime GetTypeOfTypeFromXml(string xmlAttribute)
         {
-            if (xmlAttribute == TypeOfTime.Managed.ToString().ToLower())
-                return TypeOfTime.Managed;
+            if (xmlAttribute == TypeOfTime.Local.ToString().ToLower())
+                return TypeOfTime.Local;
             else if (xmlAttribute == TypeOfTime.Solar.ToString().ToLower() || xmlAttribute == "true")
                 return TypeOfTime.Solar;
-            else return TypeOfTime.UTC;
+            else return TypeOfTime.Utc;
         }
     }
 }

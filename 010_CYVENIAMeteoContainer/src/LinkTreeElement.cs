@@ -55,9 +55,13 @@ namespace CYVENIA.Meteo.Container
 
         public LinkTreeElement(ILink link) : base(link)
         {
-            // The launch menu is built with one item here, yet AddInterfaceBlock touches items 1
-            // and 2 of it, so those items must exist before that method runs.
             LaunchMenu.Items.Add("Назначить датчик").Click += AddDeviceMenuItemClick;
+            // Items 1 and 2, the interface block and the virtual block, belong to port nodes only.
+            if (link is Hub)
+            {
+                LaunchMenu.Items.Add(new ToolStripMenuItem("Аппаратный блок сопряжения", null, UseInterfaceBlockMenuItemClick));
+                LaunchMenu.Items.Add("Виртуальный блок").Click += (s, e) => AddDevice(typeof(VirtualBlock), null, null);
+            }
             DeviceMenu.Items.Add("Переименовать").Click += RenameDeviceMenuItemClick;
 
             ContextMenuStrip = LaunchMenu; 
@@ -72,9 +76,17 @@ namespace CYVENIA.Meteo.Container
 
         #region  public methods
 
+        /// <summary>
+        /// Hands the new clock to this node's device and to the channel nodes below it.
+        /// </summary>
         public void UpdateDateTime(IDateTime dateTime)
         {
             _dateTime = dateTime;
+            if (iHandler != null)
+                iHandler.SetDateTime(dateTime);
+            foreach (TreeNode node in Nodes)
+                if (node is LinkTreeElement)
+                    ((LinkTreeElement)node).UpdateDateTime(dateTime);
         }
 
         #endregion
@@ -630,7 +642,7 @@ namespace CYVENIA.Meteo.Container
         /// <summary>
         /// Hemisphere of the longitude: eastern or western.
         /// </summary>
-        public static Hemisphere Longitude { get; set; }
+        public static GeographicalLongitude Longitude { get; set; }
 
         /// <summary>
         /// Degrees of Angle. Set value of degrees of angle. 
@@ -687,8 +699,8 @@ namespace CYVENIA.Meteo.Container
         {
             switch (Longitude)
             {
-                case Hemisphere.Eastern: return 1;
-                case Hemisphere.Western: return -1;
+                case GeographicalLongitude.East: return 1;
+                case GeographicalLongitude.West: return -1;
                 default: return 0;
             }
         }        

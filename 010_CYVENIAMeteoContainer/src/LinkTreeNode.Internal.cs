@@ -110,7 +110,7 @@ namespace CYVENIA.Meteo.Container
                 {
                     int _iii = ((LinkTreeNode)this.Parent).laSTchanell;
 
-                    IHandler _iiиHandler = null;
+                    IRequest _iiиHandler = null;
                     
                     // The cursor equals Nodes.Count once a round has finished; then no step is
                     // taken and the hub only goes back to its slow idle timing.
@@ -125,7 +125,7 @@ namespace CYVENIA.Meteo.Container
                             // timer restarts so the next round begins from child 0.
                             if (_iii < ((System.Windows.Forms.TreeNode)this.Parent).Nodes.Count)
                             {
-                                _iiиHandler = ((LinkTreeElement)((System.Windows.Forms.TreeNode)this.Parent).Nodes[_iii]).iHandler;
+                                _iiиHandler = ((LinkTreeElement)((System.Windows.Forms.TreeNode)this.Parent).Nodes[_iii]).iHandler as IRequest;
                             }
                             else
                             {
@@ -206,7 +206,7 @@ namespace CYVENIA.Meteo.Container
                 int __iii = 0;
                 __iii = this.laSTchanell;
 
-                IHandler __iиHandler = null;
+                IRequest __iиHandler = null;
                 
                 if (__iii < this.Nodes.Count)
                 {
@@ -216,7 +216,7 @@ namespace CYVENIA.Meteo.Container
 
                         if (__iii < this.Nodes.Count)
                         {
-                            __iиHandler = ((LinkTreeNode)this.Nodes[__iii]).iHandler;
+                            __iиHandler = ((LinkTreeNode)this.Nodes[__iii]).iHandler as IRequest;
                         }
                         else
                         {
@@ -379,7 +379,7 @@ namespace CYVENIA.Meteo.Container
             {
                 laSTchanell = 0;
 
-                IHandler _iiиHandler = ((LinkTreeElement)Nodes[laSTchanell]).iHandler;
+                IRequest _iiиHandler = ((LinkTreeElement)Nodes[laSTchanell]).iHandler as IRequest;
 
                 // Skips children without a handler; if none has one, the round ends with the 60000
                 // ms timeout and the timer keeps running at its normal interval.
@@ -389,7 +389,7 @@ namespace CYVENIA.Meteo.Container
                     
                     if (laSTchanell < Nodes.Count)
                     {
-                        _iiиHandler = ((LinkTreeElement)Nodes[laSTchanell]).iHandler;
+                        _iiиHandler = ((LinkTreeElement)Nodes[laSTchanell]).iHandler as IRequest;
                     }
                     else
                     {

@@ -1,0 +1,52 @@
+namespace CYVENIA.Meteo.Container
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Windows.Forms;
+    using Communication;
+    using Meteo.Service;
+
+    /// <summary>
+    /// Device choice: the types found by Custom.GetTypes, shown by their Descriptor text. The
+    /// virtual block is offered on a port only; in a polled hub mode only the types that answer
+    /// polls (IRequest) are offered.
+    /// </summary>
+    internal class ChoiceDeviceForm : Form
+    {
+        readonly List<Type> types = new List<Type>();
+        readonly ListBox typesListBox = new ListBox();
+
+        public ChoiceDeviceForm(ILink link) : this(link, 0)
+        {
+        }
+
+        public ChoiceDeviceForm(ILink link, uint hubRegim)
+        {
+            Text = link.Name;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
+            ClientSize = new Size(300, 200);
+            foreach (Type type in Custom.GetTypes())
+                if ((link is Hub || type != typeof(VirtualBlock)) && (hubRegim == 0 || typeof(IRequest).IsAssignableFrom(type)))
+                {
+                    types.Add(type);
+                    typesListBox.Items.Add(new Descriptor(type).ToString());
+                }
+            if (types.Count > 0)
+                typesListBox.SelectedIndex = 0;
+            typesListBox.SetBounds(10, 10, 280, 145);
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, 167, 75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, 167, 75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            Controls.AddRange(new Control[] { typesListBox, ok, cancel });
+            AcceptButton = ok;
+            CancelButton = cancel;
+        }
+
+        public Type TakenType
+        {
+            get { return typesListBox.SelectedIndex < 0 ? null : types[typesListBox.SelectedIndex]; }
+        }
+    }
+}
