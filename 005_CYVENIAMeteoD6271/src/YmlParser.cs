@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Security.Permissions;
-using D6271Lib;
 using System.Linq;
 using System.Globalization;
 
@@ -137,8 +136,9 @@ namespace CYVENIA.Meteo.D6271
             {
               double? rad = GetValue(lines[i], channel);
 
-              // A line without the channel gives a null reading, which makes the hour's sum null
-              // but still counts toward the ten-reading threshold.
+              // A line without the channel is skipped: it neither resets the hour's sum nor counts.
+              if (!rad.HasValue)
+                continue;
               data[hour] = data[hour] == null ? rad : data[hour] + rad;
               numbers[hour]++;
 
@@ -349,7 +349,7 @@ namespace CYVENIA.Meteo.D6271
     /// </summary>
     private double? GetValue(string line, string _chanell)
     {
-      int startPos = line.IndexOf(_chanell);
+      int startPos = line.IndexOf(_chanell + ":");
       if (startPos < 0)
         return null;
       startPos += _chanell.Length + 1;

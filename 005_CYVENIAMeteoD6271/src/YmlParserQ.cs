@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Security.Permissions;
-using D6271Lib;
 using System.Globalization;
 
 namespace CYVENIA.Meteo.D6271
@@ -154,7 +153,7 @@ namespace CYVENIA.Meteo.D6271
     /// </summary>
     private static double? GetValue(ref string line)
     {
-      int startPos = line.IndexOf(name);
+      int startPos = line.IndexOf(name + ":");
       if (startPos < 0)
         return null;
       startPos += name.Length + 1;
