@@ -34,7 +34,7 @@ namespace CYVENIA.Meteo.Container
         {
             _typeOfTime = typeOfTime;
             Text = "Архив Sone";
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             MinimizeBox = ShowInTaskbar = false;
             ClientSize = new Size(1100, 450);
 
