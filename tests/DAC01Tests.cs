@@ -89,19 +89,22 @@ namespace Tests
         {
             using (var dialog = new OctoPiranometerSettingDialog(new Dictionary<string, string> { { "1", "1" }, { "1_N", "Q" }, { "1_T", "60" } }))
             {
-                dialog.Show();
-                string alert = null;
-                var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                timer.Tick += (s, e) =>
+                bool alerted = false, openAfterAlert = false;
+                // The click blocks in the message box; the second timer closes the box, then looks at the dialog.
+                var click = new System.Windows.Forms.Timer { Interval = 200 };
+                var look = new System.Windows.Forms.Timer { Interval = 200 };
+                click.Tick += (s, e) => { click.Stop(); ((Button)dialog.Controls["button1"]).PerformClick(); };
+                look.Tick += (s, e) =>
                 {
-                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != dialog);
-                    if (box != null) { alert = box.Text; box.Close(); }
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Внимание");
+                    if (box != null) { alerted = true; box.Close(); }
+                    else if (alerted) { look.Stop(); openAfterAlert = dialog.Visible; dialog.Close(); }
                 };
-                timer.Start();
-                ((Button)dialog.Controls["button1"]).PerformClick();
-                timer.Stop();
-                Assert.Equal("Внимание", alert);
-                Assert.Equal(DialogResult.None, dialog.DialogResult);
+                click.Start();
+                look.Start();
+                dialog.ShowDialog();
+                Assert.True(alerted);
+                Assert.True(openAfterAlert);
             }
         }
     }

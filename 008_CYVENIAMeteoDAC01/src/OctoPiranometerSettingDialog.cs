@@ -189,8 +189,8 @@ namespace CYVENIA.Meteo.DAC01
             else
             {
                 MessageBox.Show(alert, "Внимание", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                // button1 has DialogResult.OK, so resetting to None keeps the dialog open for
-                // corrections.
+                // button1 carries no DialogResult (under Mono a button's OK closes the dialog
+                // before Click runs), so None keeps the dialog open for corrections.
                 DialogResult = DialogResult.None;
             }
 
