@@ -40,6 +40,8 @@ namespace CYVENIA.Meteo.Container
             menu.Items.Add(timeMenuItem);
             menu.Items.Add("Станция").Click += StationMenuItemClick;
             menu.Items.Add(panelMenuItem);
+            // The archive's rows read the records in the clock the panel shows.
+            menu.Items.Add("Архив Sone").Click += (s, e) => new SoneArchiveForm(DeviceControlPanel.TypeOfTime.ToString().ToLower()).ShowDialog(this);
             Controls.Add(DeviceControlPanel);
             Controls.Add(menu);
             MainMenuStrip = menu;

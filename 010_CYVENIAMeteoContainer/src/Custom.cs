@@ -11,7 +11,7 @@ namespace CYVENIA.Meteo.Container
 
     static class Custom
     {
-        static string EntryDirectory = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+        static string EntryDirectory = System.IO.Path.GetDirectoryName(typeof(Custom).Assembly.Location);
 
         /// <summary>
         /// Получить все типы из текущей папки и вложенных подпапок

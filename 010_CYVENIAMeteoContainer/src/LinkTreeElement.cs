@@ -476,6 +476,8 @@ namespace CYVENIA.Meteo.Container
                     this.Nodes.Add(new LinkTreeElement(ch, _dateTime));
                 this.Title = "Виртуальный блок";
                 this.State = "";
+                // The block holds no device to rename, so item 0 is disabled.
+                this.DeviceMenu.Items[0].Enabled = false;
                 t.Open();
                 t.SetTimeoutInterval(99999999);
                 SetTimer();
