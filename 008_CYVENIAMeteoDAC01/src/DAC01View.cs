@@ -70,7 +70,6 @@ namespace CYVENIA.Meteo.DAC01
             foreach (string key in setting.Keys.Where(k => !k.Contains("_") && setting[k] == "1"))
             {
                 var value = new AntiAliasingLabel { Name = "Value" + key, AutoSize = true };
-                value.SetValue((double?)null);
                 table.Controls.Add(new Label { Text = setting[key + "_N"], AutoSize = true });
                 table.Controls.Add(value);
                 sensors[key] = new SFA8(Custom.ByteTryParse(setting[key + "_T"], (byte)62), byte.Parse(key));
