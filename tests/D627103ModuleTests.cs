@@ -102,6 +102,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ValueReachingASavedStormCriterionRaisesTheStormAlarm()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<Parameters period=\"60000\" index=\"1\"><Criteria><Day time=\"00:00\"><Threshold>50</Threshold></Day>" +
+                "<Night time=\"00:00\"><Threshold>50</Threshold></Night></Criteria></Parameters>");
+            var link = new RecordingLink();
+            var view = new D625103View("test", link, doc.DocumentElement, 1, NumberOfDeviceOnSerialPort.FirstDevice, new LocalTime());
+            StormEventArgs storm = null;
+            ((IHandler)view).Storm += (s, e) => storm = e;
+            view.Show();
+            try
+            {
+                link.Reply(LongReply);
+                WaitFor(() => storm != null);
+                Assert.Equal(50, storm.Criterion);
+                Assert.Contains("<Threshold>50</Threshold>", view.FillXmlElement(Parameters("")).OuterXml);
+            }
+            finally
+            {
+                view.Close();
+            }
+        }
+
+        [Fact]
         public void ViewParametersSurviveTheXmlRoundTrip()
         {
             var link = new RecordingLink();

@@ -28,6 +28,7 @@ namespace CYVENIA.Meteo.D6271
             TryParseElement(xmlElement, out double elevation, out double emissivity, out string radiometer);
             SF06 _SF = new SF06(elevation, emissivity, subchannel);
             Presenter = new RadiometerPresenter(name, this, _SF, iLink, radiometer, dateTime);
+            LoadFromElement(xmlElement);
         }
 
         /// <summary>

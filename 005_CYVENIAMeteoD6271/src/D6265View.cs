@@ -31,6 +31,7 @@ namespace CYVENIA.Meteo.D6271
             var sf06 = new SF06(z, k2, subchannel);
             var presenter = new RadiometerPresenter(name, this, sf06, iLink, k3, dateTime);
             this.Presenter = presenter;
+            LoadFromElement(xmlElement);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace CYVENIA.Meteo.D6271
 		/// <summary>
 		/// Static, so every RadiometerPresenter shares the same criteria object.
 		/// </summary>
-		private static H24StormsCriteria criteria;
+		private static H24StormsCriteria criteria = new H24StormsCriteria(new TimeOfDayCriteria("06:00", ""), new TimeOfDayCriteria("18:00", ""));
 		protected override H24StormsCriteria Criteria
 		{
 			get { return criteria; }
@@ -170,7 +170,7 @@ namespace CYVENIA.Meteo.D6271
 			xmlElement.SetAttribute("offset", instrument.Offset.ToString());
 			xmlElement.SetAttribute("measure", _measure);
 
-			return xmlElement;
+			return base.FillXmlElement(xmlElement);
 		}
 
 		public void SetDateTime(IDateTime dateTime)

@@ -102,6 +102,7 @@ namespace CYVENIA.Meteo.D6271
         }
 
         public event EventHandler<StormEventArgs> Storm;
+        private double? stormCriterion;
 
         public XmlElement FillXmlElement(XmlElement xmlElement)
         {
@@ -145,7 +146,23 @@ namespace CYVENIA.Meteo.D6271
                 statusLabel.Text = status;
                 timeLabel.Text = text;
                 AddPoint(value, time);
+                CheckStorm(value);
             });
+        }
+
+        /// <summary>
+        /// Raises Storm when the value reaches another of the presenter's storm criteria; the
+        /// container sounds the alarm on a rise.
+        /// </summary>
+        private void CheckStorm(double? value)
+        {
+            if (!value.HasValue) return;
+            double? criterion = presenter.ApplyStormCriteria(value.Value, true);
+            if (criterion != stormCriterion)
+            {
+                stormCriterion = criterion;
+                Storm?.Invoke(this, new StormEventArgs(criterion));
+            }
         }
 
         public void SetData(double? value, DateTime time)

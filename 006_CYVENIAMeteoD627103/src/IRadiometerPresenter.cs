@@ -24,7 +24,7 @@ namespace CYVENIA.Meteo.D627103
         /// <summary>
         /// Static, so every presenter instance shares one criteria value.
         /// </summary>
-        static H24StormsCriteria criteria;
+        static H24StormsCriteria criteria = new H24StormsCriteria(new TimeOfDayCriteria("06:00", ""), new TimeOfDayCriteria("18:00", ""));
         Timer timer;
         NumberOfDeviceOnSerialPort numberOfDeviceOnSerialPort;
         /// <summary>
@@ -184,7 +184,7 @@ namespace CYVENIA.Meteo.D627103
             xmlElement.SetAttribute("timeout", timeOut.ToString());
             xmlElement.SetAttribute("period", period.ToString());
             xmlElement.SetAttribute("index", iView.IdDev.ToString());
-            return xmlElement;
+            return base.FillXmlElement(xmlElement);
         }
 
         #region timer  TEST

@@ -88,6 +88,7 @@ namespace CYVENIA.Meteo.D627103
         }
 
         public event EventHandler<StormEventArgs> Storm;
+        private double? stormCriterion;
 
         public XmlElement FillXmlElement(XmlElement xmlElement)
         {
@@ -131,7 +132,23 @@ namespace CYVENIA.Meteo.D627103
                 SetCoefficient(coefficient);
                 timeLabel.Text = dateTime.ToString("HH:mm:ss");
                 statusLabel.Text = status;
+                CheckStorm(radiation);
             });
+        }
+
+        /// <summary>
+        /// Raises Storm when the value reaches another of the presenter's storm criteria; the
+        /// container sounds the alarm on a rise.
+        /// </summary>
+        private void CheckStorm(double? value)
+        {
+            if (!value.HasValue) return;
+            double? criterion = presenter.ApplyStormCriteria(value.Value, true);
+            if (criterion != stormCriterion)
+            {
+                stormCriterion = criterion;
+                Storm?.Invoke(this, new StormEventArgs(criterion));
+            }
         }
 
         public void SetTime(string time)
