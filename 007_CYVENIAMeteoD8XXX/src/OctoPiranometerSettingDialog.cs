@@ -195,7 +195,8 @@ namespace CYVENIA.Meteo.D8XXX
             res &= double.TryParse(D_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientD);
             res &= double.TryParse(Q_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetQ);
             res &= double.TryParse(Q_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientQ);
-            // None overrides the button's OK result and keeps the form open.
+            // button1 carries no DialogResult (under Mono a button's OK closes the dialog before
+            // Click runs), so None keeps the form open.
             DialogResult = res ? DialogResult.OK : DialogResult.None;
         }
 
@@ -539,7 +540,6 @@ namespace CYVENIA.Meteo.D8XXX
             // 
             // button1
             // 
-            this.button1.DialogResult = DialogResult.OK;
             this.button1.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(204)));
             this.button1.Location = new Point(76, 133);
             this.button1.Name = "button1";
