@@ -61,7 +61,8 @@ namespace Tests
                     closing.Wait(10000);
                 }
             });
-            using (var view = new DAC01View())
+            var view = new DAC01View();
+            try
             {
                 view.Show();
                 view.Connect(new TCPClient(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port));
@@ -69,6 +70,11 @@ namespace Tests
                 PumpUntil(() => shown.Text == "123.4");
                 Assert.Equal("?21", poll);
                 Assert.Equal("123.4", shown.Text);
+            }
+            finally
+            {
+                // Closing stops the polling, as when the program's window closes.
+                view.Close();
             }
             closing.Set();
             device.Wait();

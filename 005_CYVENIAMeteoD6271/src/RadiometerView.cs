@@ -102,7 +102,6 @@ namespace CYVENIA.Meteo.D6271
         }
 
         public event EventHandler<StormEventArgs> Storm;
-        private double? stormCriterion;
 
         public XmlElement FillXmlElement(XmlElement xmlElement)
         {
@@ -156,13 +155,8 @@ namespace CYVENIA.Meteo.D6271
         /// </summary>
         private void CheckStorm(double? value)
         {
-            if (!value.HasValue) return;
-            double? criterion = presenter.ApplyStormCriteria(value.Value, true);
-            if (criterion != stormCriterion)
-            {
-                stormCriterion = criterion;
-                Storm?.Invoke(this, new StormEventArgs(criterion));
-            }
+            StormEventArgs storm = presenter.CheckStorm(value);
+            if (storm != null) Storm?.Invoke(this, storm);
         }
 
         public void SetData(double? value, DateTime time)

@@ -88,7 +88,6 @@ namespace CYVENIA.Meteo.D627103
         }
 
         public event EventHandler<StormEventArgs> Storm;
-        private double? stormCriterion;
 
         public XmlElement FillXmlElement(XmlElement xmlElement)
         {
@@ -142,13 +141,8 @@ namespace CYVENIA.Meteo.D627103
         /// </summary>
         private void CheckStorm(double? value)
         {
-            if (!value.HasValue) return;
-            double? criterion = presenter.ApplyStormCriteria(value.Value, true);
-            if (criterion != stormCriterion)
-            {
-                stormCriterion = criterion;
-                Storm?.Invoke(this, new StormEventArgs(criterion));
-            }
+            StormEventArgs storm = presenter.CheckStorm(value);
+            if (storm != null) Storm?.Invoke(this, storm);
         }
 
         public void SetTime(string time)

@@ -188,6 +188,7 @@ namespace CYVENIA.Meteo.Service
 		protected DataRecorder recorder;
 		protected string name;
 		protected string text;
+		double? stormCriterion;
 
 		protected abstract void PacketReceived(object sender, ReceiveEventArgs e);
 		protected abstract H24StormsCriteria Criteria { get; set; }
@@ -212,6 +213,18 @@ namespace CYVENIA.Meteo.Service
 		public double? ApplyStormCriteria(double value, bool up)
 		{
 			return Criteria == null ? null : Criteria.Apply(value, up);
+		}
+		/// <summary>
+		/// The storm event of a new reading when it reaches another criterion than the previous
+		/// reading did; null when it does not, or when there is no reading.
+		/// </summary>
+		public StormEventArgs CheckStorm(double? value)
+		{
+			if (!value.HasValue) return null;
+			double? criterion = ApplyStormCriteria(value.Value, true);
+			if (criterion == stormCriterion) return null;
+			stormCriterion = criterion;
+			return new StormEventArgs(criterion);
 		}
 		public virtual XmlElement FillXmlElement(XmlElement xmlElement)
 		{
