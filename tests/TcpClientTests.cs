@@ -10,6 +10,25 @@ namespace Tests
     public class TcpClientTests
     {
         [Fact]
+        public void EmulatorRaisesItsDataUntilClosed()
+        {
+            using (var emulator = new Emulator(new byte[] { 0x0A, 0xFF }, 50))
+            {
+                int count = 0;
+                Packet packet = null;
+                emulator.PacketReceived += (s, e) => { packet = e.Packet; Interlocked.Increment(ref count); };
+                emulator.Open();
+                Assert.True(SpinWait.SpinUntil(() => count >= 2, 2000));
+                emulator.Close();
+                Thread.Sleep(100);
+                int closed = count;
+                Thread.Sleep(200);
+                Assert.Equal(closed, count);
+                Assert.Equal(new byte[] { 0x0A, 0xFF }, packet.Data);
+            }
+        }
+
+        [Fact]
         public void FrameWrittenByTheClientComesBackAsAPacket()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
