@@ -88,7 +88,7 @@ namespace CYVENIA.Communication
         {
             try
             {
-                int bufferSize = clientSocket.EndReceive(result);
+                int bufferSize = clientSocket.EndReceive(rs);
                 // Zero bytes means the peer closed the connection, so no further receive is
                 // posted.
                 if (bufferSize > 0)
