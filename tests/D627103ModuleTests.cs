@@ -83,10 +83,12 @@ namespace Tests
         public void UnansweredPollClearsTheValuesAndShowsTheTimeout()
         {
             var link = new RecordingLink();
-            var view = new D626503View("test", link, Parameters("period=\"5000\" timeout=\"300\" index=\"1\""), 1, NumberOfDeviceOnSerialPort.FirstDevice, new LocalTime());
+            var view = new D626503View("test", link, Parameters("period=\"2000\" timeout=\"300\" index=\"1\""), 1, NumberOfDeviceOnSerialPort.FirstDevice, new LocalTime());
             view.Show();
             try
             {
+                // A reply gives the link a long timeout; the next poll sets the short one again.
+                NextPoll(link);
                 link.Reply(":10+00853+215010-05001234abcd");
                 WaitFor(() => Shown(view, "radiationLabel") == "85.3");
                 NextPoll(link);
