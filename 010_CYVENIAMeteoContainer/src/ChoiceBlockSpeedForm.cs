@@ -1,6 +1,5 @@
 namespace CYVENIA.Meteo.Container
 {
-    using System.Drawing;
     using System.Windows.Forms;
 
     /// <summary>
@@ -17,19 +16,10 @@ namespace CYVENIA.Meteo.Container
 
         public ChoiceBlockSpeedForm()
         {
-            Text = "Скорость";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(300, 70);
             speedComboBox.Items.AddRange(Speeds);
             speedComboBox.SelectedIndex = 0;
             speedComboBox.SetBounds(10, 10, 280, 21);
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, 40, 75, 23) };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, 40, 75, 23) };
-            Controls.AddRange(new Control[] { speedComboBox, ok, cancel });
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogFrame.Build(this, "Скорость", 70, speedComboBox);
         }
 
         public int UsedSpeed

@@ -2,7 +2,6 @@ namespace CYVENIA.Meteo.Container
 {
     using System;
     using System.Collections.Generic;
-    using System.Drawing;
     using System.Windows.Forms;
     using Communication;
     using Meteo.Service;
@@ -23,11 +22,6 @@ namespace CYVENIA.Meteo.Container
 
         public ChoiceDeviceForm(ILink link, uint hubRegim)
         {
-            Text = link.Name;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(300, 200);
             foreach (Type type in Custom.GetTypes())
                 if ((link is Hub || type != typeof(VirtualBlock)) && (hubRegim == 0 || typeof(IRequest).IsAssignableFrom(type)))
                 {
@@ -37,11 +31,7 @@ namespace CYVENIA.Meteo.Container
             if (types.Count > 0)
                 typesListBox.SelectedIndex = 0;
             typesListBox.SetBounds(10, 10, 280, 145);
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, 167, 75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, 167, 75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-            Controls.AddRange(new Control[] { typesListBox, ok, cancel });
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogFrame.Build(this, link.Name, 200, typesListBox);
         }
 
         public Type TakenType

@@ -16,11 +16,6 @@ namespace CYVENIA.Meteo.Container
 
         public StationSettingsForm(decimal longitude, decimal latitude, string index, string country)
         {
-            Text = "Настройки станции";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(300, 160);
             longitudeUpDown.Value = longitude;
             latitudeUpDown.Value = latitude;
             indexTextBox.Text = index;
@@ -33,11 +28,7 @@ namespace CYVENIA.Meteo.Container
                 fields[i].SetBounds(110, 10 + 30 * i, 180, 20);
                 Controls.Add(fields[i]);
             }
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, 130, 75, 23) };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, 130, 75, 23) };
-            Controls.AddRange(new Control[] { ok, cancel });
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogFrame.Build(this, "Настройки станции", 160);
         }
 
         public decimal Longitude { get { return longitudeUpDown.Value; } }

@@ -1,6 +1,5 @@
 namespace CYVENIA.Meteo.Container
 {
-    using System.Drawing;
     using System.Windows.Forms;
 
     /// <summary>
@@ -12,18 +11,9 @@ namespace CYVENIA.Meteo.Container
 
         public TimePeriodSettingsWindow(string period)
         {
-            Text = "Период опроса, мс";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MinimizeBox = MaximizeBox = ShowInTaskbar = false;
-            ClientSize = new Size(300, 70);
             periodUpDown.Value = decimal.Parse(period);
             periodUpDown.SetBounds(10, 10, 280, 20);
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, 40, 75, 23) };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, 40, 75, 23) };
-            Controls.AddRange(new Control[] { periodUpDown, ok, cancel });
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogFrame.Build(this, "Период опроса, мс", 70, periodUpDown);
         }
 
         public int Period
