@@ -10,6 +10,7 @@ using System.Xml;
 using CYVENIA;
 using CYVENIA.Communication;
 using CYVENIA.Meteo.Container;
+using CYVENIA.Meteo.D6271;
 using CYVENIA.Meteo.Service;
 using CYVENIA.Meteo.Service.DateAndTime;
 using Xunit;
@@ -35,7 +36,7 @@ namespace Tests
             public override void IWrite(byte[] data) { Written.Add(Encoding.ASCII.GetString(data)); }
             protected override void DisposeManagedResources() { }
             public override string Name { get { return "Recording"; } }
-            public void Reply(string payload) { OnPacketReceived(new Packet(Encoding.ASCII.GetBytes(payload), 0)); }
+            public void Reply(string payload, int channel = 0) { OnPacketReceived(new Packet(Encoding.ASCII.GetBytes(payload), channel)); }
         }
 
         // A device that does not answer polls.
@@ -148,6 +149,59 @@ namespace Tests
             Assert.Contains(typeof(DescribedDevice).FullName, names);
             Assert.DoesNotContain(typeof(ContainerTests).FullName, names);
             Assert.Equal(typeof(VirtualBlock).FullName, names.Last());
+        }
+
+        // A port with the interface block restored as at start, in the container's window; the
+        // block's module is found in the working directory.
+        static LinkTreeElement RestoredPort(Form main, Hub hub, string channels)
+        {
+            if (!File.Exists("CYVENIA.Meteo.D6271.exe"))
+                File.Copy(typeof(D6271Node).Assembly.Location, "CYVENIA.Meteo.D6271.exe");
+            var control = new UserControl { Dock = DockStyle.Fill };
+            var tree = new TreeView { Dock = DockStyle.Fill };
+            control.Controls.Add(tree);
+            main.Controls.Add(control);
+            main.Show();
+            var port = new LinkTreeElement(hub, new UtcTime());
+            tree.Nodes.Add(port);
+            var doc = new XmlDocument();
+            doc.LoadXml("<Connection>" + channels + "</Connection>");
+            port.LoadFromElement(doc.DocumentElement);
+            return port;
+        }
+
+        [Fact]
+        public void BlockWithoutViewsOnAnInterfaceChannelIsSavedAndRestored()
+        {
+            using (var main = new Form { IsMdiContainer = true })
+            {
+                var port = RestoredPort(main, new RecordingHub(), "<Channel index='2'><Handler type='D6271Node'><Parameters period='3000'/></Handler></Channel>");
+                XmlElement saved = port.FillXmlElement(new XmlDocument().CreateElement("Connection"));
+
+                var again = RestoredPort(main, new RecordingHub(), saved.InnerXml);
+                Assert.IsType<D6271Node>(again.Nodes[1].Nodes[0]);
+                Assert.Equal(saved.OuterXml, again.FillXmlElement(new XmlDocument().CreateElement("Connection")).OuterXml);
+            }
+        }
+
+        [Fact]
+        public void StormOfARadiometerOnTheBlockReachesTheContainer()
+        {
+            using (var main = new Form { IsMdiContainer = true })
+            {
+                var hub = new RecordingHub();
+                var port = RestoredPort(main, hub, "<Channel index='1'><Handler type='D6271Node'><Parameters period='3000'>" +
+                    "<Subchannel index='2' type='D6251View' name='A'><Parameters coefficient='10' offset='2' measure='Вт/м²'><Criteria>" +
+                    "<Day time='00:00'><Threshold>50</Threshold></Day><Night time='00:00'><Threshold>50</Threshold></Night></Criteria></Parameters></Subchannel>" +
+                    "</Parameters></Handler></Channel>");
+                var channel = (LinkTreeElement)port.Nodes[0];
+                FieldInfo threshold = typeof(LinkTreeElement).GetField("threshold", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                // Subchannel 2 gets 12 mV: (12 - 2) / 10 = 1000 W/m², over the criterion 50.
+                hub.Reply("300+00000+00000+12000+00000+00000+00000+00000+000000215", 1);
+                Assert.True(D6271ModuleTests.PumpUntil(() => (double?)threshold.GetValue(channel) == 50));
+                channel.Close();
+            }
         }
 
         [Fact]

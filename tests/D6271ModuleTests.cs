@@ -36,7 +36,7 @@ namespace Tests
             return node;
         }
 
-        static bool PumpUntil(Func<bool> done)
+        internal static bool PumpUntil(Func<bool> done)
         {
             var end = DateTime.Now.AddSeconds(5);
             while (!done() && DateTime.Now < end)

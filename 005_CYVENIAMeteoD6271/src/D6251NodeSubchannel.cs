@@ -147,6 +147,7 @@ namespace CYVENIA.Meteo.D6271
                     // so the restored position also goes through snapping if Ctrl is held.
                     view.Move += view_Move;
                     view.Resize += view_Resize;
+                    view.Storm += view_Storm;
 
                     int x, y;
                     // Position and size are applied only when both numbers of a pair parse;
@@ -196,6 +197,14 @@ namespace CYVENIA.Meteo.D6271
             }
         }
 
+        /// <summary>
+        /// The view's storm goes on through the block's node, which the container listens to.
+        /// </summary>
+        private void view_Storm(object sender, StormEventArgs e)
+        {
+            ((D6271Node)Parent).OnStorm(e.Criterion);
+        }
+
         private void AddDeviceMenuItem_Click(object sender, EventArgs e)
         {
             // This index is valid only because the launch menu holds no items other than those
@@ -210,6 +219,7 @@ namespace CYVENIA.Meteo.D6271
             view.Show();
             view.Move += view_Move;
             view.Resize += view_Resize;
+            view.Storm += view_Storm;
 
             Descriptor descriptor = (Descriptor)Attribute.GetCustomAttribute(types[index], typeof(Descriptor));
             Text = string.Format("{0} - {1}", Subchannel.Name, string.Format("{0} ({1})", descriptor.Title, descriptor.Label));

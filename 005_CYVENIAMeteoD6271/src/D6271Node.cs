@@ -174,7 +174,7 @@ namespace CYVENIA.Meteo.D6271
             remove { lock (event_lock) storm_event -= value; }
         }
 
-        protected virtual void OnStorm(double criterion)
+        protected internal virtual void OnStorm(double? criterion)
         {
             // Copying to a local first avoids a race with unsubscribe between the null check and
             // the call.

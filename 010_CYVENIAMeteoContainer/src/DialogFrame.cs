@@ -16,8 +16,8 @@ namespace CYVENIA.Meteo.Container
             form.StartPosition = FormStartPosition.CenterParent;
             form.MinimizeBox = form.MaximizeBox = form.ShowInTaskbar = false;
             form.ClientSize = new Size(300, height);
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, height - 30, 75, 23) };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, height - 30, 75, 23) };
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(130, height - 30, 75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(215, height - 30, 75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
             form.Controls.AddRange(inputs);
             form.Controls.AddRange(new Control[] { ok, cancel });
             form.AcceptButton = ok;

@@ -224,6 +224,7 @@ namespace CYVENIA.Meteo.Container
                     TreeNode iTreeNode = (TreeNode)iHandler;
                     this.Nodes.Add(iTreeNode);
                     iHandler.LoadFromElement(xmlElement);
+                    iHandler.Storm += iHandler_Storm;
                     // A tree-node device cannot be renamed, so item 0 is disabled.
                     this.DeviceMenu.Items[0].Enabled = false;
                 }
@@ -515,8 +516,10 @@ namespace CYVENIA.Meteo.Container
                     foreach (LinkTreeElement tr in this.Nodes)
                     {
                         XmlElement element = tr.FillXmlElement(xmlElement.OwnerDocument.CreateElement("Channel"));
+                        // A device that writes no parameters (a block without views) still gets
+                        // them, to carry the period.
                         if (element != null)
-                            ((XmlElement)element.SelectSingleNode("Handler/Parameters")).SetAttribute("period", interval.ToString());
+                            ((XmlElement)element.SelectSingleNode("Handler/Parameters") ?? (XmlElement)element["Handler"].AppendChild(element.OwnerDocument.CreateElement("Parameters"))).SetAttribute("period", interval.ToString());
                         if (element != null) 
                             xmlElement.AppendChild(element);
                     }
