@@ -29,7 +29,9 @@ namespace Tests
         {
             // Records as the device views write them; "local" shifts them by the 3 hours in brackets.
             WriteDay("Порт _dev_ttyUSB0 - SF-06 1", "2021-03-01", "10:00:05 0.5 1.5", "10:00:35 1.5 2.5");
+            WriteDay("Порт _dev_ttyUSB0 - SF-06 1", "2021-03-03", "09:00:10 0.4 4");
             WriteDay("Порт _dev_ttyUSB1 - SF-06 2", "2021-03-02", "11:30:00 0.2 1");
+            WriteDay("Порт _dev_ttyUSB1 - SF-06 2", "2021-03-03", "09:01:00 0.8 8");
             Environment.CurrentDirectory = _root;
             _form.Show();
             PumpUntil(() => Table.Controls.Count == 22);
@@ -99,6 +101,16 @@ namespace Tests
             return File.ReadAllLines(file, Encoding.GetEncoding("windows-1251"));
         }
 
+        // A line's cells under A's and B's radiation and millivolt columns, wherever the header
+        // puts them: the column order follows whichever folder was read first.
+        private static string[] Cells(string[] rows, int line)
+        {
+            string[] header = rows[0].Split(';'), cells = rows[line].Split(';');
+            Assert.Contains(rows[0], new[] { "дата время;A кВт/м2;B кВт/м2;A мВ;B мВ;", "дата время;B кВт/м2;A кВт/м2;B мВ;A мВ;" });
+            Assert.Equal(header.Length, cells.Length);
+            return new[] { "A кВт/м2", "B кВт/м2", "A мВ", "B мВ" }.Select(c => cells[Array.IndexOf(header, c)]).ToArray();
+        }
+
         [Fact]
         public void TickedFoldersMakeTheMonthArchive()
         {
@@ -109,11 +121,23 @@ namespace Tests
 
             Assert.Contains("Архив создан", Status());
             string archive = Path.Combine(output, DataElement.Actindex + "202103pel");
-            Assert.Equal("2021.03.01 13:00;1;2;", Rows(Path.Combine(archive, "MINpel", "2021-03-01.csv"))[1]);
-            Assert.Equal("2021.03.02 14:00;0.2;1;", Rows(Path.Combine(archive, "Hpel", "2021-03-02.csv"))[1]);
-            // Hour 13 of day 1: mean 2 mV / 4 * 100.
-            Assert.Contains(new string(' ', 52) + "  50" + new string(' ', 40), Rows(Path.Combine(archive, "VODpel", "A.vod")));
-            Assert.Equal("B", Rows(Path.Combine(archive, "VODpel", "B.vod"))[0]);
+            // Minute means; a channel without readings keeps its empty cells, and a minute without
+            // any is not written.
+            string[] day1 = Rows(Path.Combine(archive, "MINpel", "2021-03-01.csv")), day3 = Rows(Path.Combine(archive, "MINpel", "2021-03-03.csv"));
+            Assert.StartsWith("2021.03.01 13:00;", day1[1]);
+            Assert.Equal(new[] { "1", "", "2", "" }, Cells(day1, 1));
+            Assert.Equal(2, day1.Length);
+            Assert.Equal(new[] { "0.4", "", "4", "" }, Cells(day3, 1));
+            Assert.Equal(new[] { "", "0.8", "", "8" }, Cells(day3, 2));
+            Assert.Equal(3, day3.Length);
+            string[] hours = Rows(Path.Combine(archive, "Hpel", "2021-03-02.csv"));
+            Assert.StartsWith("2021.03.02 14:00;", hours[1]);
+            Assert.Equal(new[] { "", "0.2", "", "1" }, Cells(hours, 1));
+            // VOD: a row per day in date order, 24 four-character hours of mean mV / 4 * 100.
+            Func<int, string, string> hour = (h, cell) => new string(' ', 4 * h) + cell + new string(' ', 92 - 4 * h);
+            string blank = new string(' ', 96);
+            Assert.Equal(new[] { "A", hour(13, "  50"), blank, hour(12, " 100") }, Rows(Path.Combine(archive, "VODpel", "A.vod")));
+            Assert.Equal(new[] { "B", blank, hour(14, "  25"), hour(12, " 200") }, Rows(Path.Combine(archive, "VODpel", "B.vod")));
             Assert.True(Table.Controls.OfType<CheckBox>().All(c => c.Enabled));
         }
 

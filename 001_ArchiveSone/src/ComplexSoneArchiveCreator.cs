@@ -63,6 +63,8 @@ namespace Archive.Sone
                 //         second key is Day, value is instance of DayIndex class which contains:
                 //                  Start, End indexes for current day (from Start to End we would write lines to the csv file)
                 Dictionary<string, Dictionary<int, DayIndex>> dict = GetCollectionIndexesDictionaryWhichGroupingByChannelAndDay(monthData);
+                // The channels add their days in turn; the files and VOD rows go by date.
+                _listOfDays.Sort();
 
                 FillSoneMatrix(soneMatrix, monthData);
                 //writing lines to file by minutes
@@ -295,8 +297,9 @@ namespace Archive.Sone
         }
 
         /// <summary>
-        /// A channel with no entry for this day is left out. Each enumerator is moved Start+1
-        /// times so that Current is the element at index Start.
+        /// A channel with no entry for this day gets an empty range, so that its columns stay in
+        /// place. Each enumerator is moved Start+1 times so that Current is the element at index
+        /// Start.
         /// </summary>
         private static Dictionary<DayIndex, IEnumerator<Data>> GroupIteratorsByDay(List<DataInMonth> monthData, Dictionary<string, Dictionary<int, DayIndex>> dict, int day)
         {
@@ -306,7 +309,8 @@ namespace Archive.Sone
             {
                 Dictionary<int, DayIndex> days;
                 DayIndex dayIndex;
-                if (!dict.TryGetValue(DataInMonth.ChannelName, out days) || !days.TryGetValue(day, out dayIndex)) continue;
+                if (!dict.TryGetValue(DataInMonth.ChannelName, out days) || !days.TryGetValue(day, out dayIndex))
+                    dayIndex = new DayIndex() { ChannelName = DataInMonth.ChannelName };
 
                 IEnumerator<Data> enumerator = DataInMonth.Data.GetEnumerator();
                 for (int pos = 0; pos <= dayIndex.Start; pos++)
@@ -335,8 +339,8 @@ namespace Archive.Sone
                     Value values = GetValuesForLine(hour, minute, enumeratorsDictionary);
 
                     //if having empty lines we will not write an empty line
-                    if (!string.IsNullOrWhiteSpace(values.Radiation) ||
-                        !string.IsNullOrWhiteSpace(values.Voltage))
+                    if (!string.IsNullOrWhiteSpace(values.Radiation.Trim(_delimiter)) ||
+                        !string.IsNullOrWhiteSpace(values.Voltage.Trim(_delimiter)))
                     {
                         StringBuilder line = new StringBuilder();
                         line.Append(month.Year.ToString("D4") + "." +
@@ -401,14 +405,18 @@ namespace Archive.Sone
 
                     radiation = radiation / tempData.Count;
                     // Radiation is written with up to four decimals and voltage with up to three,
-                    // each followed by the delimiter. A channel with no readings adds nothing, so
-                    // the columns of that line shift.
+                    // each followed by the delimiter. A channel with no readings adds empty cells.
                     radiationValuesInLine.Append(string.Format("{0}{1}", string.Format("{0:0.####}", radiation), _delimiter));
 
                     voltage = voltage / tempData.Count;
                     voltageValuesInLine.Append(string.Format("{0}{1}", string.Format("{0:0.###}", voltage), _delimiter));
 
                     tempData.Clear();
+                }
+                else
+                {
+                    radiationValuesInLine.Append(_delimiter);
+                    voltageValuesInLine.Append(_delimiter);
                 }
             }
 
@@ -445,8 +453,8 @@ namespace Archive.Sone
                 Value values = GetValuesForLine(hour, enumeratorsDictionary, soneMatrix, day);
 
                 //if having empty lines we will not write an empty line
-                if (!string.IsNullOrWhiteSpace(values.Radiation) ||
-                    !string.IsNullOrWhiteSpace(values.Voltage))
+                if (!string.IsNullOrWhiteSpace(values.Radiation.Trim(_delimiter)) ||
+                    !string.IsNullOrWhiteSpace(values.Voltage.Trim(_delimiter)))
                 {
                     StringBuilder line = new StringBuilder();
                     line.Append(month.Year.ToString("D4") + "." +
@@ -520,6 +528,11 @@ namespace Archive.Sone
                     // gives 62.5, which "#0" rounds to "63" and pads to "  63".
                     double result = System.Math.Round(((double)voltage / 4d) * 100, 2);
                     soneMatrix[pair.Key.ChannelName][day][hour] = result.ToString("#0").PadLeft(4);
+                }
+                else
+                {
+                    radiationValuesInLine.Append(_delimiter);
+                    voltageValuesInLine.Append(_delimiter);
                 }
             }
 

@@ -38,7 +38,7 @@ namespace CYVENIA.Meteo.Container
             MinimizeBox = ShowInTaskbar = false;
             ClientSize = new Size(1100, 450);
 
-            _tableLayoutPanel = new TableLayoutPanel() { ColumnCount = 11, Location = new Point(0, 0), Size = new Size(1080, 0) };
+            _tableLayoutPanel = new TableLayoutPanel() { ColumnCount = 11, Location = new Point(0, 0), Size = new Size(1080, 0), AutoSize = true };
             var rowsPanel = new Panel() { Dock = DockStyle.Fill, AutoScroll = true };
             rowsPanel.Controls.Add(_tableLayoutPanel);
 
