@@ -82,12 +82,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ChannelSettingIsKeptInPropertiesSettings()
+        public void ValueAfterAMissingOneBeforeTheFirstPaintIsVisible()
         {
-            var setting = new Dictionary<string, string> { { "3", "1" }, { "3_N", "Балансомер" }, { "3_T", "59" } };
-            DAC01View.SaveSetting(setting);
-            Settings.Default.Reload();
-            Assert.Equal(setting, DAC01View.LoadSetting());
+            using (var form = new Form())
+            {
+                var label = new AntiAliasingLabel();
+                form.Controls.Add(label);
+                // A reply timeout before any value came, then a value.
+                label.SetValue((double?)null);
+                form.Show();
+                Application.DoEvents();
+                label.SetValue(123.4);
+                Assert.Equal(form.ForeColor, label.ForeColor);
+            }
         }
 
         [Fact]

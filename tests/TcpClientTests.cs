@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -29,16 +30,15 @@ namespace Tests
         }
 
         [Fact]
-        public void FrameWrittenByTheClientComesBackAsAPacket()
+        public void BadFrameIsReportedAndTheNextFrameStillComesBackAsAPacket()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             using (var client = new TCPClient(IPAddress.Loopback, port))
             {
-                var received = new ManualResetEventSlim();
-                Packet packet = null;
-                client.PacketReceived += (s, e) => { packet = e.Packet; received.Set(); };
+                var received = new BlockingCollection<ReceiveEventArgs>();
+                client.PacketReceived += (s, e) => received.Add(e);
                 client.Open();
                 using (var server = listener.AcceptSocket())
                 {
@@ -46,11 +46,18 @@ namespace Tests
                     client.Write(new byte[] { 1, 2, 3 });
                     var frame = new byte[64];
                     int n = server.Receive(frame);
+                    // First with a broken CRC, then as it was written.
+                    frame[n - 1] ^= 0xFF;
                     server.Send(frame, n, SocketFlags.None);
-                    Assert.True(received.Wait(3000));
+                    frame[n - 1] ^= 0xFF;
+                    server.Send(frame, n, SocketFlags.None);
+                    ReceiveEventArgs bad, good;
+                    Assert.True(received.TryTake(out bad, 3000));
+                    Assert.Equal("CRC Error", Assert.Throws<InvalidOperationException>(() => bad.Packet).Message);
+                    Assert.True(received.TryTake(out good, 3000));
+                    Assert.Equal(new byte[] { 1, 2, 3 }, good.Packet.Data);
+                    Assert.Equal(0, good.Packet.Channel);
                 }
-                Assert.Equal(new byte[] { 1, 2, 3 }, packet.Data);
-                Assert.Equal(0, packet.Channel);
             }
             listener.Stop();
         }

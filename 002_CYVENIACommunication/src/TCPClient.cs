@@ -93,8 +93,16 @@ namespace CYVENIA.Communication
                 // posted.
                 if (bufferSize > 0)
                 {
-                    Packet packet = ReadPacket();
-                    OnPacketReceived(packet);
+                    try
+                    {
+                        Packet packet = ReadPacket();
+                        OnPacketReceived(packet);
+                    }
+                    catch (System.InvalidOperationException ex)
+                    {
+                        // A bad frame reaches subscribers as an exception, and receiving goes on.
+                        OnPacketReceived((System.Exception) ex);
+                    }
 
                     if (clientSocket.Connected)
                     {

@@ -7,8 +7,8 @@ using System.Windows.Forms;
 namespace CYVENIA.Meteo.D6271
 {
     /// <summary>
-    /// Месячный отчёт: среднечасовые значения по суткам, декадам и за месяц из суточных .YML-записей
-    /// папки устройства в DATA.
+    /// The month report: hourly means by day, decade and month from the daily .YML records of a
+    /// device's folder in DATA.
     /// </summary>
     public class D6271Report : Form
     {

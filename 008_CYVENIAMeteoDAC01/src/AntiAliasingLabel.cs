@@ -11,9 +11,9 @@ namespace CYVENIA.Meteo.DAC01
     {
         /// <summary>
         /// Alpha 0 marks the normal colour as not yet captured; OnPaint replaces it with ForeColor
-        /// on the first paint.
+        /// on the first paint. Until then it is Empty, which gives the label the inherited colour.
         /// </summary>
-        private Color DefaultColor = Color.FromArgb(0,0,0,0);
+        private Color DefaultColor = Color.Empty;
         private Color StormColor = Color.FromArgb(245, 10, 0);
 		
         #region Component Designer generated code
@@ -76,8 +76,6 @@ namespace CYVENIA.Meteo.DAC01
 
         public bool Sthorm
         {
-            // Before the first paint DefaultColor is still the transparent value, so clearing the
-            // storm flag then sets a transparent ForeColor.
             set { this.ForeColor = value ? StormColor : DefaultColor; }
         }
 

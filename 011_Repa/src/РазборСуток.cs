@@ -1,7 +1,7 @@
 namespace Repa
 {
     /// <summary>
-    /// Разбор суточного файла: строки файла на входе, 24 часовых значения (строкой) на выходе.
+    /// Parses a day's file: the file's lines in, 24 hourly values (as strings) out.
     /// </summary>
     internal delegate string[] РазборСуток(string[] text);
 }
