@@ -65,13 +65,15 @@ namespace Tests
             try
             {
                 Assert.Equal("?11", NextPoll(link));
+                // The values are read before the next poll: a reply that comes before the poll has
+                // set its short timeout is cleared by that timeout.
                 link.Reply(LongReply);
-                Assert.Equal("?10", NextPoll(link));
                 WaitFor(() => Shown(view, "coefficientLabel") == "12.34");
                 Assert.Equal("85.3", Shown(view, "radiationLabel"));
                 Assert.Equal("Исправен", Shown(view, "statusLabel"));
                 // The container's block reads the same coefficient to pick MIN.
                 Assert.Equal(12.34, ((IRequest)view).Coefficient);
+                Assert.Equal("?10", NextPoll(link));
             }
             finally
             {
