@@ -157,13 +157,8 @@ namespace Tests
         {
             if (!File.Exists("CYVENIA.Meteo.D6271.exe"))
                 File.Copy(typeof(D6271Node).Assembly.Location, "CYVENIA.Meteo.D6271.exe");
-            var control = new UserControl { Dock = DockStyle.Fill };
-            var tree = new TreeView { Dock = DockStyle.Fill };
-            control.Controls.Add(tree);
-            main.Controls.Add(control);
-            main.Show();
             var port = new LinkTreeElement(hub, new UtcTime());
-            tree.Nodes.Add(port);
+            D6271ModuleTests.Tree(main).Nodes.Add(port);
             var doc = new XmlDocument();
             doc.LoadXml("<Connection>" + channels + "</Connection>");
             port.LoadFromElement(doc.DocumentElement);

@@ -24,15 +24,21 @@ namespace Tests
             "<Subchannel index='3' type='D6256View' name='B'><Parameters coefficient='10' offset='2' measure='МДж/м²'/></Subchannel>" +
             "</Unit>";
 
-        static D6271Node Block(Form main, ILink link)
+        // The port tree on its user control, shown in the main window.
+        internal static TreeView Tree(Form main)
         {
             var control = new UserControl { Dock = DockStyle.Fill };
             var tree = new TreeView { Dock = DockStyle.Fill };
             control.Controls.Add(tree);
             main.Controls.Add(control);
             main.Show();
+            return tree;
+        }
+
+        static D6271Node Block(Form main, ILink link)
+        {
             var node = new D6271Node(link, s => { }, new UtcTime());
-            tree.Nodes.Add(node);
+            Tree(main).Nodes.Add(node);
             return node;
         }
 
