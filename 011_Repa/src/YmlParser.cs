@@ -51,10 +51,10 @@ namespace Repa
                             // This only works if the asterisk comes first, e.g. "*0.12" gives
                             // 0.12, and the hour is marked in mmask.
                             if (tmp[hour].IndexOf('*') < 0)
-                                sums[day][hour] = double.Parse(tmp[hour]);
+                                sums[day][hour] = double.Parse(tmp[hour], CultureInfo.InvariantCulture);
                             else
                             {
-                                sums[day][hour] = double.Parse(tmp[hour].Substring(1)); //нет символа * в числе
+                                sums[day][hour] = double.Parse(tmp[hour].Substring(1), CultureInfo.InvariantCulture); //нет символа * в числе
                                 mmask[day][hour] = '*';
                             }
 
