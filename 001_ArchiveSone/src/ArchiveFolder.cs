@@ -83,8 +83,8 @@ namespace Archive.Sone
         }
 
         /// <summary>
-        /// Channels are sorted by name here, while GetLines walks the dictionary's own order, so a
-        /// header column and the values under it are not tied to each other.
+        /// Channels are sorted by name, here and in GetLines, so each value sits under its
+        /// channel's column.
         /// </summary>
         public string GetHeader()
         {
@@ -110,19 +110,23 @@ namespace Archive.Sone
 
             foreach (var dt in _dateTime)
             {
-                // A channel with no reading at this timestamp adds no cell, so later values in
-                // that row move one column left.
-                foreach (var channel in _data.Keys)
+                // A channel with no reading at this timestamp adds empty cells, so later values in
+                // that row stay under their columns.
+                foreach (var channel in _data.Keys.OrderBy(x => x))
                 {
-                    // Radiation is a non-nullable double, so FirstOrDefault returns 0 when nothing
-                    // matches, never null, and the null test below never skips.
-                    System.Nullable<double> radiation = _data[channel].Where(t => t.Date == dt).Select(r => r.Radiation).FirstOrDefault();
-                    System.Nullable<double> voltage = _data[channel].Where(t => t.Date == dt).Select(r => r.Voltage).FirstOrDefault();
+                    // Null when nothing matches, so a missing reading is not taken for a 0.
+                    System.Nullable<double> radiation = _data[channel].Where(t => t.Date == dt).Select(r => (double?)r.Radiation).FirstOrDefault();
+                    System.Nullable<double> voltage = _data[channel].Where(t => t.Date == dt).Select(r => (double?)r.Voltage).FirstOrDefault();
 
                     if (radiation != null && voltage != null)
                     {
                         str1 += " " + string.Format("{0:0.##}", radiation) + ";";
                         str2 += " " + string.Format("{0:0.##}", voltage) + ";";
+                    }
+                    else
+                    {
+                        str1 += " ;";
+                        str2 += " ;";
                     }
                 }
 
