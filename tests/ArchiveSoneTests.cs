@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Archive.Sone;
 using Xunit;
 
@@ -25,6 +26,30 @@ namespace Tests
 
             Assert.Equal("дата время; A кВт/м2;B кВт/м2; A  мВ;B  мВ;", file.GetHeader());
             Assert.Equal(new[] { "01.03.2021 10:00; ; 1; ; 10;", "01.03.2021 10:01; 3; 2; 30; 20;" }, file.GetLines());
+        }
+
+        // A month read goes on past a cut line and a line without its braced fields; an empty month
+        // makes an archive with only the channel's name in its VOD file.
+        [Fact]
+        public void ReaderSkipsBrokenLinesAndAnEmptyMonthMakesAnArchive()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "sone" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            try
+            {
+                File.WriteAllLines(Path.Combine(root, "2021-03-01.YML"), new[] { "- '10:0", "- '10:01:00'(3;9000)", "- '10:02:00'(3;9000): {Radiation: 0.5, Millivolt: 1.5}" });
+                var folder = new Folder(root);
+                DataInMonth data = new TelnerenMeteoArchiveReader(folder, "A", "utc").GetData(new DateTime(2021, 3, 1));
+                Assert.Equal(new DateTime(2021, 3, 1, 10, 2, 0), Assert.Single(data.Data).DateTime);
+
+                var creator = new SoneArchiveCreator("X", folder);
+                Assert.True(creator.Create(new DataInMonth(folder, new DateTime(2021, 4, 1), "A")));
+                Assert.Equal("A", File.ReadAllText(Path.Combine(creator.ArchiveFolderName, "VODpel", "A.vod")));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
         }
     }
 }

@@ -25,8 +25,8 @@ namespace Archive.Sone
         private static ParallelOptions _options = new ParallelOptions { MaxDegreeOfParallelism = 3 };
         /// <summary>
         /// Shared static list of the days seen in the current month. It is filled while the day
-        /// indexes are built and cleared after each month, so CreateArchive must never run twice at
-        /// the same time.
+        /// indexes are built and cleared before and after each month, so CreateArchive must never
+        /// run twice at the same time.
         /// </summary>
         private static List<int> _listOfDays = new List<int>();
 
@@ -43,6 +43,8 @@ namespace Archive.Sone
             foreach (ArchiveModel monthArchiveReaders in archiveReadersByMonthes)
             {
                 DateTime month = monthArchiveReaders.MonthDate;
+                // A call that ended in an exception leaves its days behind.
+                _listOfDays.Clear();
 
                 ArchiveFolder archiveFolder = new FolderBuilder(folderName: selectedFolder,
                     actinIndex: actinIndex,
@@ -357,8 +359,6 @@ namespace Archive.Sone
                     }
                 }
             }
-
-            enumeratorsDictionary.Clear();
         }
 
         /// <summary>

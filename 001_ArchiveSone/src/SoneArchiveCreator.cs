@@ -287,9 +287,8 @@ namespace Archive.Sone
 
 			List<Data> listForVod = _dataForVodArchive.OrderBy(d => d.DateTime).ToList();
 			string spaceString = "    ";
-			// Index 0 throws if no hourly averages were collected, so the null check that follows
-			// never sees an empty list.
-			var dt = _dataForVodArchive[0];
+			// Null if no hourly averages were collected, and then only the channel name is written.
+			var dt = _dataForVodArchive.FirstOrDefault();
 			if (dt == null) return;
 			int count = DateTime.DaysInMonth(dt.DateTime.Year, dt.DateTime.Month);
 			StringBuilder sb = new StringBuilder();
@@ -337,10 +336,10 @@ namespace Archive.Sone
 				CreateFileForAverageValues(reportFile);
 				return reportFile;
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
-				Console.WriteLine("Data list by day perhaps empty");
-				return null;
+				Console.WriteLine(e.Message);
+				throw;
 			}
 		}
 

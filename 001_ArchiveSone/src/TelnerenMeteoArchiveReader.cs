@@ -88,7 +88,7 @@ namespace Archive.Sone
 		private Data ParseData(string str, string fileName, DateTime monthDate)
 		{
 			DateTime dateTime;
-			if (!DateTime.TryParseExact(fileName + " " + str.Substring(3, 8).Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
+			if (str.Length < 11 || !DateTime.TryParseExact(fileName + " " + str.Substring(3, 8).Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
 			{
 				return null;
 			}
@@ -106,6 +106,10 @@ namespace Archive.Sone
 			data.DateTime = dateTime;
 			int i = str.IndexOf('{');
 			int i2 = str.IndexOf('}');
+			if (i == -1 || i2 < i)
+			{
+				return null;
+			}
 			// The fields between the braces are split on commas and exactly two are required:
 			// radiation first, then the voltage in millivolts. A voltage field without a colon
 			// leaves RadiationInVolt unset.
@@ -116,7 +120,7 @@ namespace Archive.Sone
 			}
 			string[] array2 = array[0].Split(':');
 			double num;
-			if (!double.TryParse(array2[1].Trim(), NumberStyles.Number, new CultureInfo("en-US"), out num))
+			if (array2.Length != 2 || !double.TryParse(array2[1].Trim(), NumberStyles.Number, new CultureInfo("en-US"), out num))
 			{
 				return null;
 			}
