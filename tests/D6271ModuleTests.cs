@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml;
 using CYVENIA.Communication;
 using CYVENIA.Meteo.D6271;
+using CYVENIA.Meteo.Service;
 using CYVENIA.Meteo.Service.DateAndTime;
 using Xunit;
 
@@ -35,9 +36,10 @@ namespace Tests
             return tree;
         }
 
-        static D6271Node Block(Form main, ILink link)
+        // Without an SD state callback: the two-argument constructor.
+        static D6271Node Block(Form main, ILink link, bool sdState = true)
         {
-            var node = new D6271Node(link, s => { }, new UtcTime());
+            var node = sdState ? new D6271Node(link, s => { }, new UtcTime()) : new D6271Node(link, new UtcTime());
             Tree(main).Nodes.Add(node);
             return node;
         }
@@ -65,13 +67,15 @@ namespace Tests
             return doc.DocumentElement;
         }
 
-        [Fact]
-        public void BlockFrameReachesSubchannelViewsInTheirUnits()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void BlockFrameReachesSubchannelViewsInTheirUnits(bool sdState)
         {
             using (var main = new Form { IsMdiContainer = true })
             using (var emulator = new Emulator(Frame, 100))
             {
-                var node = Block(main, emulator);
+                var node = Block(main, emulator, sdState);
                 node.LoadFromElement(Unit(Views));
                 Assert.Equal(8, node.Nodes.Count);
                 emulator.Open();
@@ -80,6 +84,25 @@ namespace Tests
                 string watt = string.Format("{0:0.###} Вт/м²", 1000.0), mj = string.Format("{0:0.###} МДж/м²", 3.6);
                 Func<string, bool> shown = s => main.MdiChildren.Any(v => Texts(v).Contains(s));
                 Assert.True(PumpUntil(() => shown(watt) && shown(mj)), string.Join("|", main.MdiChildren.Select(Texts)));
+                emulator.Close();
+                node.Close();
+            }
+        }
+
+        [Fact]
+        public void ViewOpenedAfterTheClockChangedShowsTheNewClock()
+        {
+            using (var main = new Form { IsMdiContainer = true })
+            using (var emulator = new Emulator(Frame, 100))
+            {
+                var node = Block(main, emulator);
+                node.SetDateTime(new SolarTime(0, 0, GeographicalLongitude.East));
+                node.LoadFromElement(Unit(Views));
+                emulator.Open();
+
+                // Solar time writes its date with colons, UTC with dashes.
+                Assert.True(PumpUntil(() => main.MdiChildren.Any(v => System.Text.RegularExpressions.Regex.IsMatch(Texts(v), @"\d{4}:\d\d:\d\d"))),
+                    string.Join("|", main.MdiChildren.Select(Texts)));
                 emulator.Close();
                 node.Close();
             }

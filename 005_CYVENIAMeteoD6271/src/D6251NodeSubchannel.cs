@@ -261,7 +261,8 @@ namespace CYVENIA.Meteo.D6271
 
         public void UpdateDateTime(IDateTime dateTime)
         {
-            // Safe when no view is open.
+            // Kept for a view opened later; safe when no view is open.
+            _dateTime = dateTime;
             view?.SetDateTime(dateTime);
         }
     }

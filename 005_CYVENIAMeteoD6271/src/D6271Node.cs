@@ -93,7 +93,7 @@ namespace CYVENIA.Meteo.D6271
             {
                 // Packets arrive off the UI thread, so the text is marshalled to it; the
                 // comparison reads Text from that background thread.
-                this.TreeView.BeginInvoke((MethodInvoker)delegate { Text = text; });
+                this.TreeView?.BeginInvoke((MethodInvoker)delegate { Text = text; });
             }
         }
 
@@ -115,9 +115,8 @@ namespace CYVENIA.Meteo.D6271
 
                     _sdState = GetSdState(packet);
                     // SetSdState is set only by the three-argument constructor; with the other
-                    // constructor it is null here, and the resulting exception ends up in the
-                    // catch below.
-                    SetSdState(_sdState);
+                    // constructor there is no one to show the state to.
+                    SetSdState?.Invoke(_sdState);
 
                     // All eight nodes are refreshed on every packet; subchannels not covered by
                     // the packet get an empty title.
