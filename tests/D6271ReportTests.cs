@@ -14,7 +14,7 @@ namespace Tests
             string folder = Path.Combine(Path.GetTempPath(), "d6271-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             // 5 March: twelve readings at 10 h (100..210, mean 155), one line without the key, twelve at 22 h.
-            var lines = Enumerable.Range(0, 12).Select(i => string.Format("- '10:{0:00}:00'(3;600): {{RadiationQ: 7, Radiation: {1}, Millivolt: 1.5}}", i, 100 + 10 * i))
+            var lines = Enumerable.Range(0, 12).Select(i => string.Format("- '10:{0:00}:00'(3;600): {{RadiationQ: 7, RadiationD: 8, Radiation: {1}, Millivolt: 1.5}}", i, 100 + 10 * i))
                 .Concat(new[] { "- '10:30:00'(3;600): {Millivolt: 1.5}" })
                 .Concat(Enumerable.Range(0, 12).Select(i => string.Format("- '22:{0:00}:00'(3;600): {{Radiation: 20, Millivolt: 0.2}}", i)));
             File.WriteAllLines(Path.Combine(folder, "2024-03-05.YML"), lines);
@@ -45,6 +45,15 @@ namespace Tests
             Assert.Equal(155, table.Days[5][14]);
             Assert.Null(table.Days[5][23]);
             Assert.Equal(20, table.Days[6][2]);
+        }
+
+        [Fact]
+        public void ComponentTablesSkipEmptyAndShortLines()
+        {
+            string folder = Folder();
+            File.AppendAllLines(Path.Combine(folder, "2024-03-05.YML"), new[] { "", "x", "- '" });
+            Assert.Equal(7, new YmlParserQ(folder).ParseData(new DateTime(2024, 3, 1)).Days[5][11]);
+            Assert.Equal(8, new YmlParserD(folder).ParseData(new DateTime(2024, 3, 1)).Days[5][11]);
         }
 
         [Fact]

@@ -138,6 +138,9 @@ namespace CYVENIA.Meteo.D6271
     private static int GetHour(ref string line)
     {
       int startIndex = line.IndexOf('\'') + 1;
+      // An empty line, or one too short to hold the two digits, gives -1.
+      if (startIndex + 1 >= line.Length)
+        return -1;
       int h1 = line[startIndex] - 48;
       int h2 = line[startIndex + 1] - 48;
       return 10 * h1 + h2;
