@@ -130,6 +130,22 @@ namespace Tests
         }
 
         [Fact]
+        public void BlockNodeOpensTheSavedSubchannelView()
+        {
+            using (var main = new Form { IsMdiContainer = true })
+            {
+                var node = new D627103Node(new RecordingLink());
+                D6271ModuleTests.Tree(main).Nodes.Add(node);
+                var saved = new XmlDocument();
+                saved.LoadXml("<Unit><Subchannel index='2' type='D625103View' name='A'><Parameters period='3000'/></Subchannel></Unit>");
+                node.LoadFromElement(saved.DocumentElement);
+                Assert.IsType<D625103View>(Assert.Single(main.MdiChildren));
+                Assert.Equal("3000", node.FillXmlElement(Parameters("")).SelectSingleNode("Subchannel[@index='2']/Parameters/@period").Value);
+                node.Close();
+            }
+        }
+
+        [Fact]
         public void ViewParametersSurviveTheXmlRoundTrip()
         {
             var link = new RecordingLink();

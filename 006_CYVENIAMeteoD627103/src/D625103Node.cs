@@ -75,7 +75,7 @@ namespace CYVENIA.Meteo.D627103
         {
             // BeginInvoke queues the change on the TreeView's thread without blocking, and equal
             // text queues nothing.
-            if (Text != text) TreeView.BeginInvoke(new MethodInvoker(() => Text = text));
+            if (Text != text) TreeView?.BeginInvoke(new MethodInvoker(() => Text = text));
         }
 
         void PacketReceived(object sender, ReceiveEventArgs e)
@@ -148,6 +148,8 @@ namespace CYVENIA.Meteo.D627103
         public void SetDateTime(IDateTime dateTime)
         {
             _dateTime = dateTime;
+
+            foreach (D625103NodeSubchannel item in this.Nodes) item.UpdateDateTime(dateTime);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 
+using CYVENIA.Communication;
 using CYVENIA.Meteo.Service;
 using CYVENIA.Meteo.Service.DateAndTime;
 
@@ -19,6 +20,8 @@ namespace CYVENIA.Meteo.D627103
         private IRadiometerView view;
 
         private D625103Subchannel Subchannel;
+
+        private IDateTime _dateTime;
 
         private static List<Type> types = new List<Type>();
 
@@ -44,6 +47,7 @@ namespace CYVENIA.Meteo.D627103
         public D625103NodeSubchannel(D625103Subchannel Subchannel, IDateTime dateTime)
         {
             this.Subchannel = Subchannel;
+            this._dateTime = dateTime;
             this.Text = Subchannel.Name;
             foreach (Type type in types)
             {
@@ -128,9 +132,10 @@ namespace CYVENIA.Meteo.D627103
 
                 if (type != null)
                 {
-                    // The view constructor is picked by reflection from these four arguments, so
-                    // every collected view class needs a constructor that accepts them.
-                    view = (IRadiometerView)Activator.CreateInstance(type, name, Subchannel, xmlElement != null ? xmlElement.SelectSingleNode("Parameters") : null, Subchannel.Index);
+                    // The view constructor is picked by reflection from these six arguments, so
+                    // every collected view class needs a constructor that accepts them. The block
+                    // pushes its frames, so the view polls nothing, as on a channel of the container.
+                    view = (IRadiometerView)Activator.CreateInstance(type, name, Subchannel, xmlElement != null ? xmlElement.SelectSingleNode("Parameters") : null, Subchannel.Index, NumberOfDeviceOnSerialPort.FirstExtended, _dateTime);
                     view.ControlBox = false;
                     view.MaximizeBox = false;
                     // Assumes the tree view sits directly inside a UserControl whose parent form
@@ -201,7 +206,7 @@ namespace CYVENIA.Meteo.D627103
         {
             int index = LaunchMenu.Items.IndexOf(((ToolStripItem)sender));
 
-            view = (IRadiometerView)Activator.CreateInstance(types[index], null, Subchannel, null, Subchannel.Index);
+            view = (IRadiometerView)Activator.CreateInstance(types[index], null, Subchannel, null, Subchannel.Index, NumberOfDeviceOnSerialPort.FirstExtended, _dateTime);
             view.ControlBox = false;
             view.MaximizeBox = false;
             view.MdiParent = ((UserControl)TreeView.Parent).ParentForm;
@@ -224,6 +229,15 @@ namespace CYVENIA.Meteo.D627103
                 view.Close();
                 view = null;
             }
+        }
+
+        /// <summary>
+        /// Kept for a view opened later; safe when no view is open.
+        /// </summary>
+        public void UpdateDateTime(IDateTime dateTime)
+        {
+            _dateTime = dateTime;
+            view?.SetDateTime(dateTime);
         }
 
         void RemoveDevice_Click(object sender, EventArgs e)

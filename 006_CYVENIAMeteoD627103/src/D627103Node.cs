@@ -67,8 +67,8 @@ namespace CYVENIA.Meteo.D627103
             // Nodes are added in list order, so Nodes[i] corresponds to SubchannelList[i + 1].
             foreach (D625103Subchannel subchannel in this.SubchannelList = new D627103SubchannelList(iLink))
             {
-                // _dateTime is still unassigned at this point; SetDateTime is the only place that
-                // sets it.
+                // _dateTime is still unassigned at this point; SetDateTime sets it later and hands
+                // it on to these nodes.
                 this.Nodes.Add(new D625103NodeSubchannel(subchannel, this._dateTime));
             }
             // Close removes this handler with a new delegate for the same method. That works
@@ -131,7 +131,7 @@ namespace CYVENIA.Meteo.D627103
             // than the UI thread.
             if (this.Text != text)
             {
-                TreeView.BeginInvoke(new MethodInvoker(() => { this.Text = text; }));
+                TreeView?.BeginInvoke(new MethodInvoker(() => { this.Text = text; }));
             }
         }
 
@@ -142,7 +142,7 @@ namespace CYVENIA.Meteo.D627103
         /// <param name="e">Параметры.</param>
         private void PacketReceived(object sender, ReceiveEventArgs e)
         {
-            String text = "";
+            String text = title;
             try
             {
                 Byte[] _data = new Byte[e.Packet.Data.Length];
@@ -181,7 +181,7 @@ namespace CYVENIA.Meteo.D627103
             }
             catch (Exception a)
             {
-                // text is still empty here, so the message starts with ": ".
+                // text holds the title, so the message follows it as in the other cases.
                 this.InvokeText(String.Format("{0}: {1}", text, a.Message));
             }
         }
@@ -255,6 +255,10 @@ namespace CYVENIA.Meteo.D627103
         public void SetDateTime(IDateTime dateTime)
         {
             _dateTime = dateTime;
+            foreach (D625103NodeSubchannel n in Nodes)
+            {
+                n.UpdateDateTime(dateTime);
+            }
         }
     }
 }
