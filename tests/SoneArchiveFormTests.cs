@@ -150,5 +150,12 @@ namespace Tests
             Assert.Contains("Порт: _dev_ttyUSB0, Прибор: SF-06 1: начало позже конца", Status());
             Assert.False(Directory.Exists(output));
         }
+
+        [Fact]
+        public void RowsAreInTheListWhenAddRangeReturns()
+        {
+            var folders = Directory.GetDirectories("DATA").Select(d => new Archive.Sone.Folder(d)).ToArray();
+            Assert.Equal(2, new RowInSoneArchiveFormCreator(new TableLayoutPanel()).AddRange(folders, _form).Count);
+        }
     }
 }

@@ -21,17 +21,17 @@ namespace CYVENIA.Meteo.Container
         }
 
         /// <summary>
-        /// The returned list fills only when the posted work runs on the form's UI thread, so a
-        /// caller reading it right after this returns can see it empty or partly filled. Rows are
-        /// appended to the same list on every call, while grid row indices restart at 0.
+        /// The rows are built on the form's UI thread and are all in the returned list when this
+        /// returns. Rows are appended to the same list on every call, while grid row indices
+        /// restart at 0.
         /// </summary>
         public List<RowInSoneArchiveForm> AddRange(Folder[] folderNames, Form form)
         {
-            // RowCount is set on the calling thread, before the controls are built in the queued
+            // RowCount is set on the calling thread, before the controls are built in the invoked
             // work.
             _tableLayoutPanel.RowCount = folderNames.Length;
-            // BeginInvoke needs the form's handle to exist and returns without waiting.
-            form.BeginInvoke(new Action(() =>
+            // Invoke needs the form's handle to exist and waits for the rows.
+            form.Invoke(new Action(() =>
             {
                 for (int i = 0; i < folderNames.Length; i++)
                 {

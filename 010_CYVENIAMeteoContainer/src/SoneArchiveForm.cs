@@ -57,7 +57,7 @@ namespace CYVENIA.Meteo.Container
         }
 
         /// <summary>
-        /// The rows are added through BeginInvoke, so only once the handle exists.
+        /// The rows are added through Invoke, so only once the handle exists.
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
