@@ -19,7 +19,7 @@ using Custom = CYVENIA.Meteo.Container.Custom;
 namespace Tests
 {
     // The container (010): init.dat, the module scan and the virtual block's polling. Needs DISPLAY.
-    // init.dat and the scan use the working directory, hence the collection.
+    // init.dat uses the working directory, hence the collection.
     [Collection("WorkingDirectory")]
     public class ContainerTests : IDisposable
     {
@@ -68,16 +68,21 @@ namespace Tests
 
         private readonly string _previousDirectory = Environment.CurrentDirectory;
         private readonly string _root = Path.Combine(Path.GetTempPath(), "container" + Guid.NewGuid().ToString("N"));
+        // The folder of the program, where the scan looks for modules: _root too.
+        private static readonly FieldInfo EntryDirectory = typeof(Custom).GetField("EntryDirectory", BindingFlags.NonPublic | BindingFlags.Static);
+        private readonly object _programFolder = EntryDirectory.GetValue(null);
 
         public ContainerTests()
         {
             Directory.CreateDirectory(_root);
             Environment.CurrentDirectory = _root;
+            EntryDirectory.SetValue(null, _root);
         }
 
         public void Dispose()
         {
             Environment.CurrentDirectory = _previousDirectory;
+            EntryDirectory.SetValue(null, _programFolder);
             Directory.Delete(_root, true);
             DataElement.Longitude = 27.57M;
             DataElement.Latitude = 53.90M;
@@ -120,6 +125,27 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsWithoutTheGlobalElementTellItAndStartTheClockInUtc()
+        {
+            File.WriteAllBytes("init.dat", AesCryptographyService.ToAes256(Encoding.UTF8.GetBytes("<Settings/>")));
+            var panel = new DeviceControlPanel();
+            panel.LoadFromXml();
+            bool told = false;
+            using (var close = new System.Windows.Forms.Timer { Interval = 200, Enabled = true })
+            {
+                close.Tick += (s, e) =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "init.dat");
+                    if (box != null) { told = true; box.Close(); }
+                };
+                panel.LoadGlobalSettings();
+            }
+            Assert.True(told);
+            var dateTime = (IDateTime)typeof(DeviceControlPanel).GetField("_dateTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+            Assert.Equal(TypeOfTime.Utc, dateTime.TimeType);
+        }
+
+        [Fact]
         public void SolarShiftTakesArcMinutesAndTheSideOfGreenwichOnce()
         {
             var panel = new DeviceControlPanel();
@@ -136,15 +162,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ScanTakesDescribedClassesOfModuleExecutablesBelowTheWorkingDirectory()
+        public void ScanTakesDescribedClassesOfModuleExecutablesBelowTheProgramsFolder()
         {
+            // Started from another folder, e.g. by a shortcut.
+            Environment.CurrentDirectory = Directory.CreateDirectory("elsewhere").FullName;
             string tests = typeof(ContainerTests).Assembly.Location;
-            File.Copy(tests, "CYVENIA.Meteo.DTest.dll");
-            File.Copy(tests, "CYVENIA.Meteo.Test.exe");
+            File.Copy(tests, Path.Combine(_root, "CYVENIA.Meteo.DTest.dll"));
+            File.Copy(tests, Path.Combine(_root, "CYVENIA.Meteo.Test.exe"));
             Assert.Equal(new[] { typeof(VirtualBlock) }, Custom.GetTypes());
 
-            Directory.CreateDirectory("modules");
-            File.Copy(tests, Path.Combine("modules", "CYVENIA.Meteo.DTest.exe"));
+            Directory.CreateDirectory(Path.Combine(_root, "modules"));
+            File.Copy(tests, Path.Combine(_root, "modules", "CYVENIA.Meteo.DTest.exe"));
             List<string> names = Custom.GetTypes().Select(t => t.FullName).ToList();
             Assert.Contains(typeof(DescribedDevice).FullName, names);
             Assert.DoesNotContain(typeof(ContainerTests).FullName, names);
@@ -152,7 +180,7 @@ namespace Tests
         }
 
         // A port with the interface block restored as at start, in the container's window; the
-        // block's module is found in the working directory.
+        // block's module is found in the program's folder.
         static LinkTreeElement RestoredPort(Form main, Hub hub, string channels)
         {
             if (!File.Exists("CYVENIA.Meteo.D6271.exe"))

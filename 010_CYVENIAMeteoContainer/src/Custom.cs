@@ -14,7 +14,7 @@ namespace CYVENIA.Meteo.Container
         static string EntryDirectory = System.IO.Path.GetDirectoryName(typeof(Custom).Assembly.Location);
 
         /// <summary>
-        /// Получить все типы из текущей папки и вложенных подпапок
+        /// Получить все типы из папки программы и вложенных подпапок
         /// </summary>
         public static List<System.Type> GetTypes()
         {
@@ -34,7 +34,7 @@ namespace CYVENIA.Meteo.Container
             List<Type> types = new List<Type>();
             List<String> files = new List<string>();
 
-            foreach (String file in Directory.GetFiles(Directory.GetCurrentDirectory(), "CYVENIA.Meteo.D????**.exe", SearchOption.AllDirectories))
+            foreach (String file in Directory.GetFiles(AddInDirectory, "CYVENIA.Meteo.D????**.exe", SearchOption.AllDirectories))
             {
                 files.Add(file);
             }

@@ -191,8 +191,10 @@ namespace CYVENIA.Meteo.Container
                 // The utctime attribute is required. It is lowercased before matching.
                 TypeOfTime = GetTypeOfTypeFromXml(node.Attributes["utctime"].Value.ToLower());
             }
-            catch (System.Xml.XPath.XPathException)
-            { MessageBox.Show("Отсутствуют основных настроек в инициализационном файле", "init.dat"); }
+            // A missing Global element or utctime attribute (a null node or attribute) gives the
+            // message; the clock then starts in UTC, as without init.dat.
+            catch (Exception e) when (e is System.Xml.XPath.XPathException || e is NullReferenceException)
+            { MessageBox.Show("Отсутствуют основных настроек в инициализационном файле", "init.dat"); TypeOfTime = TypeOfTime.Utc; }
 
         }
 
