@@ -252,6 +252,9 @@ namespace Tests
                 // The reply of the last polled device ends the round.
                 hub.Reply("=5");
                 Assert.False(hub.Written.TryTake(out poll, 500));
+                // A closed port is polled no more: the next round would start 2 s after the reply.
+                port.Close();
+                Assert.False(hub.Written.TryTake(out poll, 2500));
             }
         }
     }

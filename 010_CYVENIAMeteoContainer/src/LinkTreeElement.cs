@@ -143,9 +143,6 @@ namespace CYVENIA.Meteo.Container
             {
                 if (typeof(Form).IsAssignableFrom(type))
                 {
-                    // "Удалить" is appended to the device menu. RemoveDeviceMenuItemClick later
-                    // drops only the last item, so this add and that removal must stay paired.
-                    this.DeviceMenu.Items.Add("Удалить").Click += RemoveDeviceMenuItemClick;
                     Descriptor d = new Descriptor(type);
                     String str_name = name ?? d.Label;
 
@@ -197,6 +194,10 @@ namespace CYVENIA.Meteo.Container
                     view.Move += view_Move;
                     view.Resize += view_Resize;
                     iHandler.Storm += iHandler_Storm;
+                    // "Удалить" is appended to the device menu once the view is up.
+                    // RemoveDeviceMenuItemClick later drops only the last item, so this add and
+                    // that removal must stay paired.
+                    this.DeviceMenu.Items.Add("Удалить").Click += RemoveDeviceMenuItemClick;
                     this.DeviceMenu.Items[0].Enabled = true;
 
                     // Saved geometry is applied only when both coordinates, or both dimensions,
@@ -218,13 +219,12 @@ namespace CYVENIA.Meteo.Container
                 }
                 else if (typeof(TreeNode).IsAssignableFrom(type))
                 {
-                    this.DeviceMenu.Items.Add("Удалить").Click += RemoveDeviceMenuItemClick;
-
                     iHandler = GetHandlerInstanceFromTreeNode(type, link);
                     TreeNode iTreeNode = (TreeNode)iHandler;
                     this.Nodes.Add(iTreeNode);
                     iHandler.LoadFromElement(xmlElement);
                     iHandler.Storm += iHandler_Storm;
+                    this.DeviceMenu.Items.Add("Удалить").Click += RemoveDeviceMenuItemClick;
                     // A tree-node device cannot be renamed, so item 0 is disabled.
                     this.DeviceMenu.Items[0].Enabled = false;
                 }

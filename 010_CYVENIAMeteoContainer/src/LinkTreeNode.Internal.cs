@@ -17,6 +17,7 @@ namespace CYVENIA.Meteo.Container
         public void Close()
         {
             link.PacketReceived -= PacketReceived;
+            StopTimer();
             
             if (iHandler != null)
             {
