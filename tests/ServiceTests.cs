@@ -103,6 +103,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ReadingsKeepTheTimeTheyAreGiven()
+        {
+            // The hour's window drops a reading two hours old.
+            var radiometer = new Radiometer();
+            radiometer.Readin(new Sunlight(100, DateTime.Now.AddHours(-2)));
+            radiometer.Readin(new Sunlight(200, DateTime.Now));
+            Assert.Equal(3.6 * 200, radiometer.Total.Radiation, 6);
+
+            // True solar time of a given moment: the same shift on the same day of two common years.
+            var a = new DateTime(2023, 12, 20, 12, 0, 0, DateTimeKind.Utc);
+            var b = new DateTime(2025, 12, 20, 12, 0, 0, DateTimeKind.Utc);
+            TimeSpan shift = DataElement.TrueTimeCalculation(true, a) - a;
+            Assert.Equal(DataElement.TrueTimeCalculation(true, b) - b, shift);
+            Assert.InRange(shift.TotalMinutes, 4 * (double)DataElement.Longitude - 17, 4 * (double)DataElement.Longitude + 17);
+        }
+
+        [Fact]
         public void HumidityAndDewpointFromKnownValues()
         {
             // Psychrometric tables: dry 20 °C, wet 15 °C at 1000 hPa gives about 59 %.

@@ -9,5 +9,8 @@ namespace CYVENIA.Meteo.Service
     {
         protected Measuring()
         { }
+
+        protected Measuring(System.DateTime time) : base(time)
+        { }
     }
 }

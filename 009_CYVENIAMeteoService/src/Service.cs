@@ -50,7 +50,7 @@ namespace CYVENIA.Meteo.Service
 		static double BasisSunAngle;
 		public static DateTime TrueTimeCalculation(bool need_calc, DateTime Inp_Time)
 		{
-			Inp_Time = DateTime.UtcNow;
+			Inp_Time = Inp_Time.ToUniversalTime();
 			BasisTimeCalculation(need_calc, Inp_Time);
 			// DeltaTime is in seconds and a TimeSpan tick is 100 ns, so 90 s becomes 900,000,000
 			// ticks.
@@ -80,8 +80,7 @@ namespace CYVENIA.Meteo.Service
 			DateTime time = grincheck ? Inp_Time : Inp_Time.ToUniversalTime();
 			if (time.DayOfYear == Prev_DayOfYear && !need_calc) return;
 			int d = time.Year;
-			int d1 = d - 4 * (d / 4);
-			d1 = 1 - d1;
+			int d1 = DateTime.IsLeapYear(d) ? 1 : 0;
 			double B = 2 * Math.PI * ((double)time.DayOfYear) / (365 + d1);
 
 			int ts = grincheck ? 0 : (Inp_Time.Hour - time.Hour);
@@ -101,6 +100,10 @@ namespace CYVENIA.Meteo.Service
 		}
 		protected DataElement()
 		{
+		}
+		protected DataElement(DateTime time)
+		{
+			this.time = time;
 		}
 	}
 

@@ -23,7 +23,7 @@ namespace CYVENIA.Meteo.Service
 			this.radiation = radiation;
 		}
 
-		internal Sunlight(double radiation, DateTime time)
+		internal Sunlight(double radiation, DateTime time) : base(time)
 		{
 			this.radiation = radiation;
 		}
