@@ -81,6 +81,10 @@ namespace Tests
             vk05.Readin(Ascii("<8x1"));
             Assert.True(vk05.Shining.Shines);
             Assert.Equal(VK05.State.Heating, vk05.DeviceState);
+            vk05.Readin(Ascii("<2x1"));
+            var info = new InstrimentInfo();
+            vk05.GetInstrumentData(info);
+            Assert.Equal("Sun: 'yes', State: 'Break'", info.Yaml);
         }
 
         [Fact]
@@ -100,6 +104,11 @@ namespace Tests
             sl03.Readin(Ascii("100" + "_____" + "00700"));
             Assert.Equal(700, sl03.Measuring.MVR);
             Assert.Throws<ArgumentOtherDeviceException>(() => sl03.Readin(Ascii("x0")));
+
+            // A transmissometer taken over before its first reading.
+            var taken = new SL03(new SF01(SF01.Base.L100));
+            taken.Readin(Ascii("d0 03000215"));
+            Assert.Equal(3000, taken.Measuring.MVR);
         }
 
         [Fact]

@@ -156,9 +156,7 @@ namespace CYVENIA.Meteo.Service
         public override void GetInstrumentData(InstrimentInfo info)
         {
             base.GetInstrumentData(info);
-            // Only the temperature and timeout flags are reported. Break and short circuit are
-            // masked out here.
-            info.AddValue("State", GetStatus(device_state & (State.TemperatureRange | State.TimeOut)));
+            info.AddValue("State", GetStatus(device_state));
         }
     }
 }

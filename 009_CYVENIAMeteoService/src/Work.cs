@@ -135,7 +135,7 @@ namespace CYVENIA.Meteo.Service
 
 		public Transmissometer(Transmissometer transmissometer) : base(transmissometer)
 		{
-			smoothed = new Visibility(transmissometer.smoothed.MVR);
+			if (transmissometer.smoothed != null) smoothed = new Visibility(transmissometer.smoothed.MVR);
 		}
 
 		public override void Readin(Visibility measuring)
