@@ -85,7 +85,7 @@ namespace CYVENIA.Meteo.Service
                 {
                     // A spell that began on an earlier day counts only from midnight, so the day
                     // total is the time of day of the latest reading.
-                    if (start_shining.Value.DayOfYear < Shining.TrueTime.DayOfYear)
+                    if (start_shining.Value.Date < Shining.TrueTime.Date)
                     {
                         return Shining.TrueTime.TimeOfDay;
                     }

@@ -207,7 +207,7 @@ namespace CYVENIA.Meteo.Service
 					return String.Format("{0}{1}", dt.AddDays(-1).ToString("yyyy/MM/dd 23:59"), yaml);
 				}
 				else
-				return String.Format("{0}{1}", dt.ToString("yyyy.MM.dd HH:00"), yaml);
+				return String.Format("{0}{1}", dt.ToString("yyyy/MM/dd HH:00"), yaml);
 			}
 		}
 	}

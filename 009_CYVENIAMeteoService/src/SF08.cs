@@ -68,7 +68,7 @@ namespace CYVENIA.Meteo.Service
                     // The value for subchannel n starts at byte 3 + 6n. For example, n = 1 reads
                     // bytes 9..14.
                     int end = 3 + 6 * subchannel + 6 + 3;
-                    if (dp.Length < 12)
+                    if (dp.Length < end)
                     {
                         throw new ArgumentOtherDeviceException();
                     }

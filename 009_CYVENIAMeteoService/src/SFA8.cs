@@ -127,9 +127,9 @@ namespace CYVENIA.Meteo.Service
                 emV =Custom.GetDouble(dp, 3, 6, 1);
                 // Если датчик освещенности и отрицательное значение - то 0
                 emV = (typDev != 0x3B && emV < 0 ? 0 : emV);
-                // Only packets longer than 22 bytes carry temperature, angles and the coefficient.
+                // Only packets of 25 bytes or more carry temperature, angles and the coefficient.
                 // Shorter ones keep the previous values.
-                if (dp.Length > 22)
+                if (dp.Length > 24)
                 {
                     temp = Custom.GetDouble(dp, 9, 4, 1);
                     temperature = new Temperature(temp);

@@ -145,7 +145,7 @@ namespace CYVENIA.Meteo.Service
 		public static Measuring Parse(byte[] packet)
 		{
 			if (packet == null) throw new ArgumentNullException();
-			if (packet.Length < 9) throw new ArgumentOutOfRangeException();
+			if (packet.Length < 16) throw new ArgumentOutOfRangeException();
 
 			byte[] msg = new byte[packet.Length];
 			Array.Copy(packet, msg, msg.Length);

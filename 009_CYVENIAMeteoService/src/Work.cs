@@ -260,9 +260,9 @@ namespace CYVENIA.Meteo.Service
 				long_base_coefficient = null;
 				near_base_coefficient = null;
 				temperature = null;
-				// Temperature and both coefficients are present only in packets longer than 22
-				// bytes.
-				if (packet.Length > 22)
+				// Temperature and both coefficients are present only in packets of 27 bytes or
+				// more.
+				if (packet.Length > 26)
 				{
 					temperature = Custom.GetDouble(packet, 13, 4, 1);
 					long_base_coefficient = Custom.GetDouble(packet, 17, 5, 4);
@@ -413,7 +413,7 @@ namespace CYVENIA.Meteo.Service
 			// with '1' carry two ranges.
 			if (bytes[0] == 'd')
 			{
-				if (packet.Length < 10) throw new ArgumentOutOfRangeException();
+				if (packet.Length < 11) throw new ArgumentOutOfRangeException();
 				state = GetStatus(bytes[1]);
 				var range = GetInteger(packet, 3, 5);
 				temperature = Custom.GetDouble(packet, 8, 3, 1);
