@@ -81,6 +81,10 @@ namespace Tests
             vk05.Readin(Ascii("<8x1"));
             Assert.True(vk05.Shining.Shines);
             Assert.Equal(VK05.State.Heating, vk05.DeviceState);
+            vk05.Readin(Ascii("<2x1"));
+            var info = new InstrimentInfo();
+            vk05.GetInstrumentData(info);
+            Assert.Equal("Sun: 'yes', State: 'Break'", info.Yaml);
         }
 
         [Fact]
@@ -100,6 +104,28 @@ namespace Tests
             sl03.Readin(Ascii("100" + "_____" + "00700"));
             Assert.Equal(700, sl03.Measuring.MVR);
             Assert.Throws<ArgumentOtherDeviceException>(() => sl03.Readin(Ascii("x0")));
+
+            // A transmissometer taken over before its first reading.
+            var taken = new SL03(new SF01(SF01.Base.L100));
+            taken.Readin(Ascii("d0 03000215"));
+            Assert.Equal(3000, taken.Measuring.MVR);
+        }
+
+        [Fact]
+        public void ReadingsKeepTheTimeTheyAreGiven()
+        {
+            // The hour's window drops a reading two hours old.
+            var radiometer = new Radiometer();
+            radiometer.Readin(new Sunlight(100, DateTime.Now.AddHours(-2)));
+            radiometer.Readin(new Sunlight(200, DateTime.Now));
+            Assert.Equal(3.6 * 200, radiometer.Total.Radiation, 6);
+
+            // True solar time of a given moment: the same shift on the same day of two common years.
+            var a = new DateTime(2023, 12, 20, 12, 0, 0, DateTimeKind.Utc);
+            var b = new DateTime(2025, 12, 20, 12, 0, 0, DateTimeKind.Utc);
+            TimeSpan shift = DataElement.TrueTimeCalculation(true, a) - a;
+            Assert.Equal(DataElement.TrueTimeCalculation(true, b) - b, shift);
+            Assert.InRange(shift.TotalMinutes, 4 * (double)DataElement.Longitude - 17, 4 * (double)DataElement.Longitude + 17);
         }
 
         [Fact]
