@@ -65,9 +65,9 @@ namespace Tests
         }
 
         [Fact]
-        public void ZoneParserCollectsNumberedChannelsInLocalTime()
+        public void ZoneParserCollectsNumberedChannelsInLocalTimeAndSkipsEmptyItemsAndLinesWithoutTime()
         {
-            string folder = Folder("2024-06-01", "- '12:00:00'(3;-1800): {1: 0.5 mV,2: 1.5 mV}\n- '12:01:00'(3;-1800): {1: 0.6 mV,2: bad mV}\n");
+            string folder = Folder("2024-06-01", "- '12:00:00'(3;-1800): {1: 0.5 mV,2: 1.5 mV,}\n- '12:01:00'(3;-1800): {1: 0.6 mV,2: bad mV}\n{1: 9 mV}\n");
             var parser = new ZoneParser(folder, "local");
 
             parser.Parse(new DateTime(2024, 6, 1), new DateTime(2024, 6, 1));

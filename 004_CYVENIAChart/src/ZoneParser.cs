@@ -85,8 +85,8 @@ namespace CYVENIA.Chart
         /// <param name="line"></param>
         private void AddLines(string line, string filename)
         {
-            // Lines of 12 characters or fewer keep the current clock time as their timestamp.
-            DateTime dt = DateTime.Now;
+            // Lines of 12 characters or fewer hold no time, so they are dropped.
+            DateTime dt;
 
             if (IsLineCanContainTime(line))
             {
@@ -95,12 +95,14 @@ namespace CYVENIA.Chart
                 if (dt == DateTime.MinValue)
                     return;
             }
+            else
+                return;
 
             line = GetLineWithoutTime(line);
             if (line == null)
                 return;
 
-            string[] channels = line.Split(',');
+            string[] channels = line.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (channels.Length == 0)
                 return;
             foreach (var item in channels)

@@ -294,7 +294,8 @@ namespace CYVENIA.Chart
                     Series.Remove(ser_del);
                 }
             }
-            // Zoom is cleared as well, so new data is shown at full range.
+            // Zoom and the day labels are cleared as well, so new data is shown at full range.
+            ChartAreas[0].AxisX.CustomLabels.Clear();
             InSize();
         }
 
