@@ -78,9 +78,9 @@ namespace CYVENIA.Meteo.D8XXX
         {
             InitializeComponent();
 
-            // The dialog keeps the caller's dictionary, not a copy, so every toggle and validated
-            // edit reaches the caller even when the dialog is cancelled.
-            settingSUN8 = _setting;
+            // The dialog edits a copy, so the caller's dictionary stays as it was when the dialog
+            // is cancelled; SETSUN8 gives the edited one.
+            settingSUN8 = new Dictionary<string, double>(_setting);
             // The keys are copied into a list first because SetPiran writes to settingSUN8 inside
             // the loop, and changing a Dictionary while enumerating its Keys throws
             // InvalidOperationException.
@@ -117,8 +117,7 @@ namespace CYVENIA.Meteo.D8XXX
                     }
                     else
                     {
-                        // A channel that is not in _names is written back to the caller as 0
-                        // (off).
+                        // A channel that is not in _names is set to 0 (off).
                         SetPiran(key, false);
                         ((CheckBox)groupBox1.Controls[key]).Checked = false;
                         groupBox1.Controls[key + "_Z"].Visible = false;
@@ -156,15 +155,16 @@ namespace CYVENIA.Meteo.D8XXX
 
         }
         /// <summary>
-        /// The text is parsed with the current culture and stored under the text box name, for
-        /// example "S_Z". Invalid text cancels validation, so focus stays in the box.
+        /// The text is parsed as OK parses it (a comma or a dot before the decimals) and stored
+        /// under the text box name, for example "S_Z". Invalid text cancels validation, so focus
+        /// stays in the box.
         /// </summary>
         private void textBoxMy_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
             double val = Double.MinValue;
             string key = ((TextBox)sender).Name;
             string val_str = ((TextBox)sender).Text;
-            if (double.TryParse(val_str, out val))
+            if (double.TryParse(val_str.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out val))
             {
 
                 if (errWith.ContainsKey(key)) ((ErrorProvider)errWith[key]).Clear();
@@ -175,7 +175,7 @@ namespace CYVENIA.Meteo.D8XXX
                 if (!errWith.ContainsKey(key))
                 {
 
-                    ErrorProvider ep = new ErrorProvider();
+                    ErrorProvider ep = new ErrorProvider(components);
                     errWith[key] = ep;
                 }
                 ((ErrorProvider)errWith[key]).SetError((TextBox)sender, "Неверный формат данных");
@@ -188,13 +188,13 @@ namespace CYVENIA.Meteo.D8XXX
             bool res = true;
             // Commas become dots and the invariant culture is used, so "0,5" and "0.5" both give
             // 0.5. The non-short-circuit &= runs every parse, and a failed parse leaves its field
-            // at 0.
-            res &= double.TryParse(S_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetS);
-            res &= double.TryParse(S_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientS);
-            res &= double.TryParse(D_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetD);
-            res &= double.TryParse(D_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientD);
-            res &= double.TryParse(Q_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetQ);
-            res &= double.TryParse(Q_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientQ);
+            // at 0; only a shown box must hold a number (a hidden one may be empty).
+            res &= double.TryParse(S_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetS) || !S_Z.Visible;
+            res &= double.TryParse(S_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientS) || !S_K.Visible;
+            res &= double.TryParse(D_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetD) || !D_Z.Visible;
+            res &= double.TryParse(D_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientD) || !D_K.Visible;
+            res &= double.TryParse(Q_Z.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out offsetQ) || !Q_Z.Visible;
+            res &= double.TryParse(Q_K.Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out coefficientQ) || !Q_K.Visible;
             // button1 carries no DialogResult (under Mono a button's OK closes the dialog before
             // Click runs), so None keeps the form open.
             DialogResult = res ? DialogResult.OK : DialogResult.None;
@@ -211,6 +211,7 @@ namespace CYVENIA.Meteo.D8XXX
 
         private void InitializeComponent()
         {
+            this.components = new Container();
             this.groupBox1 = new GroupBox();
             this.X_K = new TextBox();
             this.X_Z = new TextBox();
