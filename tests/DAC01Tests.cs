@@ -81,18 +81,20 @@ namespace Tests
             listener.Stop();
         }
 
-        [Fact]
-        public void ValueAfterAMissingOneBeforeTheFirstPaintIsVisible()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LabelKeepsItsNormalColourAfterAMissingValueOrAStormBeforeTheFirstPaint(bool storm)
         {
             using (var form = new Form())
             {
                 var label = new AntiAliasingLabel();
                 form.Controls.Add(label);
-                // A reply timeout before any value came, then a value.
-                label.SetValue((double?)null);
+                // A reply timeout before any value came, then a value; or a storm, then its end.
+                if (storm) label.Sthorm = true; else label.SetValue((double?)null);
                 form.Show();
                 Application.DoEvents();
-                label.SetValue(123.4);
+                if (storm) label.Sthorm = false; else label.SetValue(123.4);
                 Assert.Equal(form.ForeColor, label.ForeColor);
             }
         }

@@ -11,7 +11,8 @@ namespace CYVENIA.Meteo.DAC01
     {
         /// <summary>
         /// Alpha 0 marks the normal colour as not yet captured; OnPaint replaces it with ForeColor
-        /// on the first paint. Until then it is Empty, which gives the label the inherited colour.
+        /// on the first paint outside a storm. Until then it is Empty, which gives the label the
+        /// inherited colour.
         /// </summary>
         private Color DefaultColor = Color.Empty;
         private Color StormColor = Color.FromArgb(245, 10, 0);
@@ -21,9 +22,9 @@ namespace CYVENIA.Meteo.DAC01
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            // Captured only once, so later red storm colouring is never taken as the normal
-            // colour.
-            if (DefaultColor.A == 0)
+            // Captured only once and not while the storm colour is shown, so red storm colouring
+            // is never taken as the normal colour.
+            if (DefaultColor.A == 0 && this.ForeColor != StormColor)
             {
                 DefaultColor = this.ForeColor;
             }
