@@ -57,8 +57,18 @@ namespace Tests
         [Fact]
         public void FrameWithABadChecksumComesWithChannelMinusOne()
         {
-            var packet = Echo(port => port.Write(new byte[] { 49, 50, 51 }), frame => { frame[1] ^= 1; return frame; });
-            Assert.Equal(-1, packet.Channel);
+            Func<byte[], byte[]> spoil = frame => { frame[1] ^= 1; return frame; };
+            Assert.Equal(-1, Echo(port => port.Write(new byte[] { 49, 50, 51 }), spoil).Channel);
+            // The channel digit after the CR does not override it.
+            Assert.Equal(-1, Echo(port => port.Channels[3].Write(new byte[] { 49, 50, 51 }), spoil).Channel);
+        }
+
+        [Fact]
+        public void FrameAtAnotherRateComesBackWhole()
+        {
+            var packet = Echo(port => { port.BaudRate = 9600; port.Write(new byte[] { 49, 50, 51 }); }, frame => frame);
+            Assert.Equal(new byte[] { 49, 50, 51 }, packet.Data);
+            Assert.Equal(0, packet.Channel);
         }
 
         [Fact]

@@ -160,8 +160,9 @@ namespace CYVENIA.Communication
                                     }
                     
                                     // Waits up to 50 × 10 ms, about half a second, for one byte
-                                    // after the CR. A digit '1'..'8' becomes the channel; any
-                                    // other byte is kept as the start of the next frame.
+                                    // after the CR. A digit '1'..'8' becomes the channel, unless
+                                    // the checksum failed (-1 stays); any other byte is kept as
+                                    // the start of the next frame.
                                     int n = 50;
                                     do {
                                         if (serialPort.BytesToRead > 0) {
@@ -169,7 +170,7 @@ namespace CYVENIA.Communication
                                             int supPacket = (byte)serialPort.ReadByte();
 
                                             if (57 > supPacket && supPacket > 48)
-                                                packet = new Packet(packet.Data, supPacket & 15);
+                                                packet = new Packet(packet.Data, packet.Channel < 0 ? packet.Channel : supPacket & 15);
                                             else
                                             {
                                                 Xxx.Push((byte)supPacket);
@@ -255,7 +256,7 @@ namespace CYVENIA.Communication
 
                                             int supPacket = (byte)serialPort.ReadByte();
                                             if (57 > supPacket && supPacket > 48)
-                                                packet = new Packet(packet.Data, supPacket & 15);
+                                                packet = new Packet(packet.Data, packet.Channel < 0 ? packet.Channel : supPacket & 15);
                                             else
                                                 xxx.Push((byte)supPacket);
                                           n = 0;
@@ -314,7 +315,7 @@ namespace CYVENIA.Communication
                     Array.Copy(_bf, 1, Ms1, 0, msgLength - 6);
                     return new Packet(Ms1, ch1);
                 }
-                byte[] Ms2 = new byte[msgLength - 2];
+                byte[] Ms2 = new byte[msgLength - 3];
                 Array.Copy(_bf, Ms2, msgLength - 3);
                 return new Packet(Ms2, -1);
             } catch(Exception) {
@@ -328,11 +329,11 @@ namespace CYVENIA.Communication
                 int CSTM = (((_bf[msgLength - 3] & 15) << 4) + (_bf[msgLength - 2] & 15));
                 int CS = Custom.CRC08(_bf, msgLength - 3);
                 if (CSTM == CS) {
-                    var data = new byte[msgLength - 2];
+                    var data = new byte[msgLength - 3];
                     Array.Copy(_bf, data, msgLength - 3);
                     return new Packet(data, 1);
                 }
-                var data1 = new byte[msgLength - 2];
+                var data1 = new byte[msgLength - 3];
                 Array.Copy(_bf, data1, msgLength - 3);
                 return new Packet(data1, -1);
             } catch(Exception) {
@@ -488,10 +489,9 @@ namespace CYVENIA.Communication
                     container = Custom.Concat(container, new byte[]{(byte)('0' + channel)});
                 }
             } else {
-                if(channel > 0) {
-                    // A channel written as one hex digit is part of the CRC16 input.
-                    container = Custom.Concat(Encoding.Default.GetBytes(channel.ToString("X1")), container);
-                }
+                // The channel, 0 for the hub itself, is written as one hex digit, which the
+                // receiving side always reads, and is part of the CRC16 input.
+                container = Custom.Concat(Encoding.Default.GetBytes(channel.ToString("X1")), container);
                 var checksum = Custom.CRC16(container);
                 container = Custom.Concat(container, Encoding.Default.GetBytes(checksum.ToString("X4")));
                 container = Custom.Concat(new byte[]{32}, container, new byte[]{13});
