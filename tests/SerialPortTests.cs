@@ -20,7 +20,7 @@ namespace Tests
 
         /// <summary>
         /// The port writes a frame onto a pty; the other end changes it and sends it back as a
-        /// device would; returns the packet that reaches the hub or its channel 3.
+        /// device would; returns the first packet that reaches the hub or its channel 3.
         /// </summary>
         static Packet Echo(Action<SerialPort> send, Func<byte[], byte[]> change)
         {
@@ -29,9 +29,9 @@ namespace Tests
             unlockpt(master);
             using (var port = new SerialPort(Marshal.PtrToStringAnsi(ptsname(master)), 1200))
             {
-                Packet packet = null;
+                ReceiveEventArgs first = null;
                 var received = new ManualResetEventSlim();
-                EventHandler<ReceiveEventArgs> handler = (s, e) => { packet = e.Packet; received.Set(); };
+                EventHandler<ReceiveEventArgs> handler = (s, e) => { Interlocked.CompareExchange(ref first, e, null); received.Set(); };
                 port.PacketReceived += handler;
                 port.Channels[3].PacketReceived += handler;
                 port.Open();
@@ -42,7 +42,7 @@ namespace Tests
                 Assert.True(received.Wait(3000));
                 port.Close();
                 close(master);
-                return packet;
+                return first.Packet;
             }
         }
 
@@ -59,8 +59,19 @@ namespace Tests
         {
             Func<byte[], byte[]> spoil = frame => { frame[1] ^= 1; return frame; };
             Assert.Equal(-1, Echo(port => port.Write(new byte[] { 49, 50, 51 }), spoil).Channel);
-            // The channel digit after the CR does not override it.
+            // Neither the channel digit after the CR nor the virtual block's device digit overrides it.
             Assert.Equal(-1, Echo(port => port.Channels[3].Write(new byte[] { 49, 50, 51 }), spoil).Channel);
+            Assert.Equal(-1, Echo(port => { port.Regim = 1; port.Write(new byte[] { 49, 51, 51 }); }, spoil).Channel);
+        }
+
+        [Fact]
+        public void VirtualBlockDropsAFrameWithoutADeviceDigitAndTakesTheNext()
+        {
+            int crc = Custom.CRC08(new byte[] { 49 });
+            var first = new byte[] { 32, 49, (byte)('@' + (crc >> 4)), (byte)('@' + (crc & 15)), 13 };
+            var packet = Echo(port => { port.Regim = 1; port.Write(new byte[] { 49, 51, 51 }); }, frame => first.Concat(frame).ToArray());
+            Assert.Equal(new byte[] { 49, 51, 51 }, packet.Data);
+            Assert.Equal(3, packet.Channel);
         }
 
         [Fact]

@@ -30,6 +30,40 @@ namespace Tests
         }
 
         [Fact]
+        public void ChannelsAddedToAHubReceiveTheirPackets()
+        {
+            using (var emulator = new Emulator(new byte[] { (byte)'?', (byte)'5' }, 50))
+            {
+                // Leaving the virtual block's mode gives back every channel.
+                emulator.Regim = 1;
+                emulator.Regim = 0;
+                Assert.Equal(32, emulator.Channels.Count);
+                emulator.Channels.ReSize(2);
+                emulator.Regim = 1;
+                var received = new ManualResetEventSlim();
+                emulator.Channels[5].PacketReceived += (s, e) => received.Set();
+                emulator.Open();
+                Assert.True(received.Wait(2000));
+            }
+        }
+
+        [Fact]
+        public void DisposedHubRaisesNoTimeout()
+        {
+            int timeouts = 0;
+            var received = new ManualResetEventSlim();
+            var emulator = new Emulator(new byte[] { 1 }, 0);
+            emulator.PacketReceived += (s, e) => { try { if (e.Packet != null) received.Set(); } catch (ReceiveTimeoutException) { Interlocked.Increment(ref timeouts); } };
+            emulator.SetTimeoutInterval(300);
+            emulator.Open();
+            Assert.True(received.Wait(2000));
+            emulator.Dispose();
+            int disposed = timeouts;
+            Thread.Sleep(800);
+            Assert.Equal(disposed, timeouts);
+        }
+
+        [Fact]
         public void BadFrameIsReportedAndTheNextFrameStillComesBackAsAPacket()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -61,5 +95,6 @@ namespace Tests
             }
             listener.Stop();
         }
+
     }
 }

@@ -14,12 +14,14 @@ namespace CYVENIA.Communication
         /// The array is sized from the static count current when this instance is created.
         /// </summary>
         private Channel[] Channels = new Channel[NumberOfChannels];
+        private readonly Hub source;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ChannelList"></see> class.
         /// </summary>
         public ChannelList(Hub source)
         {
+            this.source = source;
             for (int i = 0; i < Channels.Length; i++)
             {
                 Channels[i] = new Channel(source, i + 1);
@@ -28,9 +30,10 @@ namespace CYVENIA.Communication
 
         public void ReSize(int count)
         {
-            // Shrinking drops the highest channels. Growing adds slots that stay null, because no
-            // Channel is created for them.
+            // Shrinking drops the highest channels. Growing creates a Channel for each slot it adds.
+            int length = Channels.Length;
             System.Array.Resize(ref Channels, count);
+            for (int i = length; i < count; i++) Channels[i] = new Channel(source, i + 1);
         }
 
         /// <summary>
@@ -60,8 +63,7 @@ namespace CYVENIA.Communication
         /// </returns>
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
-            // Yields the Channel objects in channel order, including any null slots left by
-            // ReSize.
+            // Yields the Channel objects in channel order.
             return Channels.GetEnumerator();
         }
 

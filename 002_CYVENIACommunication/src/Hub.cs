@@ -11,9 +11,9 @@ namespace CYVENIA.Communication {
       get { return regim; }
       set {
         regim = value;
-        // Every set to 1 resizes the channel list to 9, while other values leave its size
-        // unchanged.
-        if (regim == 1u) channels.ReSize(9);
+        // Every set to 1 resizes the channel list to 9, and any other value gives it back its
+        // full count.
+        channels.ReSize(regim == 1u ? 9 : ChannelList.NumberOfChannels);
       } 
     }
     uint regim = 0u;
@@ -27,15 +27,17 @@ namespace CYVENIA.Communication {
     }
     protected override void OnPacketReceived(Packet packet) {
       ResetTimer();
-      if (regim == 1u) {
+      if (regim == 1u && packet.Channel >= 0) {
         // The channel number is read from the second data byte as an ASCII digit, e.g. '3' (51)
-        // minus '0' (48) gives 3, so Data needs at least two bytes.
-        int number = packet.Data[1] - '0';
-        Packet fullPacket = new Packet(packet.Data, number);
-        channels.OnPacketReceived(fullPacket);
+        // minus '0' (48) gives 3; a packet without the digit of a listed channel is dropped.
+        int number = packet.Data.Length > 1 ? packet.Data[1] - '0' : 0;
+        if (number > 0 && number <= channels.Count) {
+          Packet fullPacket = new Packet(packet.Data, number);
+          channels.OnPacketReceived(fullPacket);
+        }
       } else {
         // Outside mode 1, packets with a positive channel go to the channel list, and channel 0 or
-        // below goes to the base handler.
+        // below goes to the base handler; so does a packet marked -1 (bad checksum) in mode 1.
         if (packet.Channel > 0) {
           channels.OnPacketReceived(packet);
         } else {
@@ -56,8 +58,9 @@ namespace CYVENIA.Communication {
       {
         if (disposing)
         {
-          // Dispose all managed resources.
+          // Dispose all managed resources, and no timeout fires any more.
           DisposeManagedResources();
+          StopTimer();
         }
       }
       // Once disposed is true, DisposeManagedResources never runs again, and the finalizer's
