@@ -96,5 +96,49 @@ namespace Tests
             listener.Stop();
         }
 
+        [Fact]
+        public void FrameInPiecesComesBackWhole()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            using (var client = new TCPClient(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port))
+            {
+                var received = new BlockingCollection<ReceiveEventArgs>();
+                client.PacketReceived += (s, e) => received.Add(e);
+                client.Open();
+                using (var server = listener.AcceptSocket())
+                {
+                    server.NoDelay = true;
+                    SpinWait.SpinUntil(() => client.IsOpen, 2000);
+                    client.Write(new byte[] { 1, 2, 3 });
+                    var frame = new byte[64];
+                    int n = server.Receive(frame);
+                    // Part of the header, the rest of it, then the rest of the frame.
+                    foreach (var piece in new[] { new[] { 0, 2 }, new[] { 2, 5 }, new[] { 7, n - 7 } })
+                    {
+                        server.Send(frame, piece[0], piece[1], SocketFlags.None);
+                        Thread.Sleep(100);
+                    }
+                    ReceiveEventArgs whole;
+                    Assert.True(received.TryTake(out whole, 3000));
+                    Assert.Equal(new byte[] { 1, 2, 3 }, whole.Packet.Data);
+                }
+            }
+            listener.Stop();
+        }
+
+        [Fact]
+        public void CloseBeforeTheConnectionStopsTheTimeout()
+        {
+            using (var client = new TCPClient(IPAddress.Loopback, 1))
+            {
+                var received = new BlockingCollection<ReceiveEventArgs>();
+                client.PacketReceived += (s, e) => received.Add(e);
+                client.SetTimeoutInterval(200);
+                client.Close();
+                ReceiveEventArgs timeout;
+                Assert.False(received.TryTake(out timeout, 600));
+            }
+        }
     }
 }

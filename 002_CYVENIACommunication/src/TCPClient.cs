@@ -53,10 +53,14 @@ namespace CYVENIA.Communication
 
         public override void Close()
         {
-            // Disconnect(true) allows the socket to be reused, so Open can connect again. Stopping
+            // Disconnect(true) allows the socket to be reused, so Open can connect again. Both are
+            // called only while connected, because they throw on an unconnected socket. Stopping
             // the timer prevents timeout events after closing.
-            clientSocket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
-            clientSocket.Disconnect(true);
+            if (clientSocket.Connected)
+            {
+                clientSocket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+                clientSocket.Disconnect(true);
+            }
             StopTimer();
         }
 
@@ -95,6 +99,8 @@ namespace CYVENIA.Communication
                 {
                     try
                     {
+                        // A header that came in parts is completed before it is read.
+                        Receive(bufferSize, 5 - bufferSize);
                         Packet packet = ReadPacket();
                         OnPacketReceived(packet);
                     }
@@ -122,7 +128,6 @@ namespace CYVENIA.Communication
             // A frame must begin with the bytes 170, 85.
             if (buffer[0] == 170 && buffer[1] == 85)
             {
-                System.Net.Sockets.SocketError error;
                 // Little-endian length, e.g. bytes 0x0C, 0x00 give 12. The whole frame is length +
                 // 4 bytes.
                 int length = buffer[2] + (buffer[3] << 8);
@@ -132,11 +137,26 @@ namespace CYVENIA.Communication
                 }
                 // Reads the rest after the first 5 bytes. For length 12 it reads 11 more, filling
                 // bytes 0 to 15.
-                clientSocket.Receive(buffer, 5, length + 2 + 2 - 5, System.Net.Sockets.SocketFlags.None, out error);
+                Receive(5, length + 2 + 2 - 5);
                 // Parsing continues from index 2, where the length field sits.
                 return ReadPacket(2);
             }
             throw new System.InvalidOperationException("The start of packet character was not received");
+        }
+
+        /// <summary>
+        /// Fills count bytes of the buffer from offset, in as many segments as they come. A socket
+        /// error throws SocketException; a peer that closes before the end, a bad frame.
+        /// </summary>
+        private void Receive(int offset, int count)
+        {
+            while (count > 0)
+            {
+                int n = clientSocket.Receive(buffer, offset, count, System.Net.Sockets.SocketFlags.None);
+                if (n == 0) throw new System.InvalidOperationException("The end of packet was not received");
+                offset += n;
+                count -= n;
+            }
         }
 
         private Packet ReadPacket(int index)
