@@ -257,5 +257,21 @@ namespace Tests
                 Assert.False(hub.Written.TryTake(out poll, 2500));
             }
         }
+
+        [Fact]
+        public void PortWithoutItsRadiometerViewGetsBackAllItsChannels()
+        {
+            File.Copy(typeof(CYVENIA.Meteo.D627103.D625103View).Assembly.Location, "CYVENIA.Meteo.D627103.exe");
+            var hub = new RecordingHub();
+            using (var main = new Form { IsMdiContainer = true })
+            {
+                // A digital pyranometer restored on the port itself takes the hub's channel 1.
+                var port = RestoredPort(main, hub, "<Handler type='D625103View' name='A'><Parameters index='1'/></Handler>");
+                Assert.Equal(9, hub.Channels.Count);
+                // "Удалить"
+                port.ContextMenuStrip.Items[port.ContextMenuStrip.Items.Count - 1].PerformClick();
+                Assert.Equal(32, hub.Channels.Count);
+            }
+        }
     }
 }

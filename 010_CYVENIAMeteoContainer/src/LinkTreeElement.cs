@@ -359,7 +359,11 @@ namespace CYVENIA.Meteo.Container
                 this.iHandler = null;
             }
             if (this.link is Hub)
+            {
+                // A radiometer view on the port switched the hub to Regim 1; the port goes back to 0.
+                ((Hub)this.link).Regim = 0;
                 ((Hub)this.link).Close();
+            }
             Console.WriteLine(((ToolStripMenuItem)sender).Name ?? "");
         }
 
