@@ -18,7 +18,7 @@ using Custom = CYVENIA.Meteo.Container.Custom;
 
 namespace Tests
 {
-    // The container (010): init.dat, the module scan and the virtual block's polling. Needs DISPLAY.
+    // The container: init.dat, the module scan and the virtual block's polling. Needs DISPLAY.
     // init.dat uses the working directory, hence the collection.
     [Collection("WorkingDirectory")]
     public class ContainerTests : IDisposable

@@ -8,7 +8,7 @@ namespace Tests
 {
     public class D6271ReportTests
     {
-        // Records as 009's DataRecorder writes them: UTC time, (local offset in hours; solar shift in seconds).
+        // Records as CYVENIA.Meteo.Service's DataRecorder writes them: UTC time, (local offset in hours; solar shift in seconds).
         static string Folder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "d6271-" + Guid.NewGuid().ToString("N"));

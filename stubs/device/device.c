@@ -1,7 +1,8 @@
 /* Stands in for the station's serial instruments: the digital SFA8 sensors (SF-06, SF-08, SF-12),
  * which answer polls, and the D6271 8-channel block, which pushes a frame every second.
  * It opens a pseudo-terminal, optionally links it as /dev/ttyUSB<n> (root) and speaks the frames
- * of 002 SerialPort.cs and 009 SFA8.cs / SF08.cs; all values come from the arguments.
+ * of CYVENIA.Communication SerialPort.cs and CYVENIA.Meteo.Service SFA8.cs / SF08.cs; all values
+ * come from the arguments.
  *   device sfa8  [--link PATH] [--channel N] TYPE,ID,VALUE[,TEMP,ANGLEX,ANGLEY,COEF[,STATUS]]...
  *       TYPE 06|08|12, ID 1..9; answers "U ?<id>0" (MIN) and "U ?<id>1" (MAX)
  *   device d6271 [--link PATH] [--channel N] MV1 ... MV8 [TEMP]
@@ -22,7 +23,7 @@
 static const char *link_path;
 static int master, channel;
 
-/* The same checks as 002 Custom.CRC08: CRC-8/SMBUS (poly 0x07, init 0). */
+/* The same checks as CYVENIA.Communication Custom.CRC08: CRC-8/SMBUS (poly 0x07, init 0). */
 static int crc08(const char *data, int count)
 {
     int crc = 0;

@@ -1,6 +1,6 @@
 // Stand-in for UniReport.exe, the report program of the suite that the device presenters start
-// (009 DevicePresenter.RunReportViewer / SuperReportViewer) and that is not in this tree. It makes
-// no report: it shows what it was handed (the record folder, the archive kind, the time type) and
+// (CYVENIA.Meteo.Service DevicePresenter.RunReportViewer / SuperReportViewer) and that is not in
+// this tree. It makes no report: it shows what it was handed (the record folder, the archive kind, the time type) and
 // the record files found in that folder.
 using System;
 using System.Drawing;

@@ -1,7 +1,7 @@
 using System.Collections;
 
 /// <summary>
-/// A row of 24 hourly values of a month table and their sum (the month reports of 005, 006 and 011).
+/// A row of 24 hourly values of a month table and their sum (the month reports of CYVENIA.Meteo.D6271, CYVENIA.Meteo.D627103 and Repa).
 /// </summary>
 public interface I24H : IEnumerable
 {

@@ -6,7 +6,7 @@ namespace CYVENIA.Chart
 {
     /// <summary>
     /// The overload with three time arrays; the rest of myChart (wheel zoom, right-button panning)
-    /// is in 004.
+    /// is in myChart.cs.
     /// </summary>
     partial class myChart : System.Windows.Forms.DataVisualization.Charting.Chart
     {
