@@ -104,36 +104,36 @@ namespace Archive.Sone
 				_allExistingDate.Add(new DateTime(dateTime.Year,dateTime.Month,dateTime.Day,dateTime.Hour,dateTime.Minute,0));
 			}
 			data.DateTime = dateTime;
-			int i = str.IndexOf('{');
-			int i2 = str.IndexOf('}');
-			if (i == -1 || i2 < i)
+			int openBrace = str.IndexOf('{');
+			int closeBrace = str.IndexOf('}');
+			if (openBrace == -1 || closeBrace < openBrace)
 			{
 				return null;
 			}
 			// The fields between the braces are split on commas and exactly two are required:
 			// radiation first, then the voltage in millivolts. A voltage field without a colon
 			// leaves RadiationInVolt unset.
-			string[] array = str.Substring(i, i2 - i).Split(',');
-			if (array.Length != 2)
+			string[] fields = str.Substring(openBrace, closeBrace - openBrace).Split(',');
+			if (fields.Length != 2)
 			{
 				return null;
 			}
-			string[] array2 = array[0].Split(':');
-			double num;
-			if (array2.Length != 2 || !double.TryParse(array2[1].Trim(), NumberStyles.Number, new CultureInfo("en-US"), out num))
+			string[] keyAndValue = fields[0].Split(':');
+			double radiation;
+			if (keyAndValue.Length != 2 || !double.TryParse(keyAndValue[1].Trim(), NumberStyles.Number, new CultureInfo("en-US"), out radiation))
 			{
 				return null;
 			}
-			data.Radiation = num;
-			array2 = array[1].Split(':');
-			if (array2.Length == 2)
+			data.Radiation = radiation;
+			keyAndValue = fields[1].Split(':');
+			if (keyAndValue.Length == 2)
 			{
-				double num2;
-				if (!double.TryParse(array2[1].Trim(), NumberStyles.Number, new CultureInfo("en-US"), out num2))
+				double voltage;
+				if (!double.TryParse(keyAndValue[1].Trim(), NumberStyles.Number, new CultureInfo("en-US"), out voltage))
 				{
 					return null;
 				}
-				data.RadiationInVolt = num2;
+				data.RadiationInVolt = voltage;
 			}
 			return data;
 		}
@@ -145,21 +145,21 @@ namespace Archive.Sone
 		/// </summary>
 		private int GetTimeShift(string line)
 		{
-			int num = line.IndexOf('(');
-			int num2 = line.IndexOf(')');
+			int openParen = line.IndexOf('(');
+			int closeParen = line.IndexOf(')');
 			int result = 0;
-			if (num2 == -1 || num == -1 || num == num2)
+			if (closeParen == -1 || openParen == -1 || openParen == closeParen)
 			{
 				return result;
 			}
-			string[] array = line.Substring(num + 1, num2 - num - 1).Split(';');
-			if (array.Length != 2)
+			string[] shiftParts = line.Substring(openParen + 1, closeParen - openParen - 1).Split(';');
+			if (shiftParts.Length != 2)
 			{
 				return result;
 			}
 			if (_typeOfTime == "local")
 			{
-				if (!int.TryParse(array[0], out result))
+				if (!int.TryParse(shiftParts[0], out result))
 				{
 					return result;
 				}
@@ -171,7 +171,7 @@ namespace Archive.Sone
 				{
 					return result;
 				}
-				if (!int.TryParse(array[1], out result))
+				if (!int.TryParse(shiftParts[1], out result))
 				{
 					return result;
 				}
