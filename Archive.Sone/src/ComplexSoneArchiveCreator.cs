@@ -162,8 +162,6 @@ namespace Archive.Sone
                 {
                     monthData.Add(dataMonth);
                 }
-
-                return;
             });
 
             return monthData;
@@ -179,17 +177,17 @@ namespace Archive.Sone
         {
             Dictionary<string, Dictionary<int, DayIndex>> dict = new Dictionary<string, Dictionary<int, DayIndex>>();
 
-            foreach (DataInMonth DataInMonth in monthData)
+            foreach (DataInMonth channelData in monthData)
             {
                 // Channels with no data get no entry.
-                if (DataInMonth.Data.Count == 0) continue; 
+                if (channelData.Data.Count == 0) continue; 
                 
                 Data currentData = null;
-                IEnumerator<Data> enumerator = DataInMonth.Data.GetEnumerator();
+                IEnumerator<Data> enumerator = channelData.Data.GetEnumerator();
                 int indexOfDataInMonth = 0;
                 Data dataToChecks = null;
                 
-                dict.Add(DataInMonth.ChannelName, new Dictionary<int, DayIndex>());
+                dict.Add(channelData.ChannelName, new Dictionary<int, DayIndex>());
 
                 while (enumerator.MoveNext())
                 {
@@ -212,23 +210,23 @@ namespace Archive.Sone
                     //create dayIndex for current day in Data list having indx = current...
                     DayIndex dayIndex = new DayIndex()
                     {
-                        ChannelName = DataInMonth.ChannelName,
+                        ChannelName = channelData.ChannelName,
                         Start = indexOfDataInMonth,
                         Current = indexOfDataInMonth,
                         End = -1
                     };
 
                     //add current day index to dictionary dict(by channel name and day)....
-                    dict[DataInMonth.ChannelName].Add(dataToChecks.DateTime.Day, dayIndex);
+                    dict[channelData.ChannelName].Add(dataToChecks.DateTime.Day, dayIndex);
 
                     //if currentData = null then we have initial data...
                     //if currentData is not null then we have dateTime... And if currentData`s day is not dataToChecks day...
                     //after adding new dayIndex = we should add last index to previose dayIndex...
 
                     if (currentData != null
-                        && dict[DataInMonth.ChannelName].ContainsKey(currentData.DateTime.Day))
+                        && dict[channelData.ChannelName].ContainsKey(currentData.DateTime.Day))
                     {
-                        dict[DataInMonth.ChannelName][currentData.DateTime.Day].End = indexOfDataInMonth;
+                        dict[channelData.ChannelName][currentData.DateTime.Day].End = indexOfDataInMonth;
                     }
 
                     currentData = dataToChecks;
@@ -238,10 +236,10 @@ namespace Archive.Sone
                 // The last day seen never has a following day to set its End, so it is closed at
                 // Count.
                 if (currentData != null &&
-                    dict[DataInMonth.ChannelName].ContainsKey(currentData.DateTime.Day) &&
-                    dict[DataInMonth.ChannelName][currentData.DateTime.Day].End == -1)
+                    dict[channelData.ChannelName].ContainsKey(currentData.DateTime.Day) &&
+                    dict[channelData.ChannelName][currentData.DateTime.Day].End == -1)
                 {
-                    dict[DataInMonth.ChannelName][currentData.DateTime.Day].End = DataInMonth.Data.Count;
+                    dict[channelData.ChannelName][currentData.DateTime.Day].End = channelData.Data.Count;
                 }
             }
 
@@ -307,14 +305,14 @@ namespace Archive.Sone
         {
             Dictionary<DayIndex, IEnumerator<Data>> enumeratorsDictionary = new Dictionary<DayIndex, IEnumerator<Data>>();
 
-            foreach (DataInMonth DataInMonth in monthData)
+            foreach (DataInMonth channelData in monthData)
             {
                 Dictionary<int, DayIndex> days;
                 DayIndex dayIndex;
-                if (!dict.TryGetValue(DataInMonth.ChannelName, out days) || !days.TryGetValue(day, out dayIndex))
-                    dayIndex = new DayIndex() { ChannelName = DataInMonth.ChannelName };
+                if (!dict.TryGetValue(channelData.ChannelName, out days) || !days.TryGetValue(day, out dayIndex))
+                    dayIndex = new DayIndex() { ChannelName = channelData.ChannelName };
 
-                IEnumerator<Data> enumerator = DataInMonth.Data.GetEnumerator();
+                IEnumerator<Data> enumerator = channelData.Data.GetEnumerator();
                 for (int pos = 0; pos <= dayIndex.Start; pos++)
                 {
                     enumerator.MoveNext();
@@ -420,21 +418,20 @@ namespace Archive.Sone
                 }
             }
 
-            Value values = new Value()
+            return new Value()
             {
                 Radiation = radiationValuesInLine.ToString(),
                 Voltage = voltageValuesInLine.ToString()
             };
-            return values;
         }
 
         private static void ResetToStartIndexes(Dictionary<string, Dictionary<int, DayIndex>> dict, int day)
         {
-            foreach (var item in dict.Keys)
+            foreach (var channel in dict.Keys)
             {
-                foreach (var item1 in dict[item].Keys.Where(d => d == day))
+                foreach (var dayKey in dict[channel].Keys.Where(d => d == day))
                 {
-                    dict[item][item1].Current = dict[item][item1].Start;
+                    dict[channel][dayKey].Current = dict[channel][dayKey].Start;
                 }
             }
         }
@@ -526,7 +523,7 @@ namespace Archive.Sone
 
                     // The mean millivolts are divided by 4 and multiplied by 100. Example: 2.5 mV
                     // gives 62.5, which "#0" rounds to "63" and pads to "  63".
-                    double result = System.Math.Round(((double)voltage / 4d) * 100, 2);
+                    double result = System.Math.Round((voltage / 4d) * 100, 2);
                     soneMatrix[pair.Key.ChannelName][day][hour] = result.ToString("#0").PadLeft(4);
                 }
                 else
@@ -536,13 +533,11 @@ namespace Archive.Sone
                 }
             }
 
-            Value values = new Value()
+            return new Value()
             {
                 Radiation = radiationValuesInLine.ToString(),
                 Voltage = voltageValuesInLine.ToString()
             };
-
-            return values;
         }
 
         /// <summary>
