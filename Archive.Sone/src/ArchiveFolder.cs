@@ -16,12 +16,12 @@ namespace Archive.Sone
         public bool IsFolderForMinutesExist { get; private set; }
         public bool IsFolderForSoneExist { get; private set; }
 
-        public ArchiveFolder(string folderForHours, string folderForMinutes, string folderForSone, bool isFolderFourHoursExist, bool isFolderForMinutesExist, bool isFolderForSoneExist)
+        public ArchiveFolder(string folderForHours, string folderForMinutes, string folderForSone, bool isFolderForHoursExist, bool isFolderForMinutesExist, bool isFolderForSoneExist)
         {
             FolderForHours = folderForHours;
             FolderForMinutes = folderForMinutes;
             FolderForSone = folderForSone;
-            IsFolderForHoursExist = isFolderFourHoursExist;
+            IsFolderForHoursExist = isFolderForHoursExist;
             IsFolderForMinutesExist = isFolderForMinutesExist;
             IsFolderForSoneExist = isFolderForSoneExist;
         }
@@ -89,23 +89,23 @@ namespace Archive.Sone
         public string GetHeader()
         {
             var header = "дата время;";
-            var channels1 = " ";
-            var channels2 = " ";
+            var radiationColumns = " ";
+            var voltageColumns = " ";
             var sortedData = _data.Keys.OrderBy(x => x);
 
             foreach (var channel in sortedData)
             {
-                channels1 += channel + " кВт/м2;";
-                channels2 += channel + "  мВ;";
+                radiationColumns += channel + " кВт/м2;";
+                voltageColumns += channel + "  мВ;";
             }
 
-            return header + channels1 + channels2;
+            return header + radiationColumns + voltageColumns;
         }
 
         public System.Collections.Generic.List<string> GetLines()
         {
-            var str1 = string.Empty;
-            var str2 = string.Empty;
+            var radiationCells = string.Empty;
+            var voltageCells = string.Empty;
             System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
 
             foreach (var dt in _dateTime)
@@ -120,13 +120,13 @@ namespace Archive.Sone
 
                     if (radiation != null && voltage != null)
                     {
-                        str1 += " " + string.Format("{0:0.##}", radiation) + ";";
-                        str2 += " " + string.Format("{0:0.##}", voltage) + ";";
+                        radiationCells += " " + string.Format("{0:0.##}", radiation) + ";";
+                        voltageCells += " " + string.Format("{0:0.##}", voltage) + ";";
                     }
                     else
                     {
-                        str1 += " ;";
-                        str2 += " ;";
+                        radiationCells += " ;";
+                        voltageCells += " ;";
                     }
                 }
 
@@ -137,11 +137,11 @@ namespace Archive.Sone
                     _date.Year.ToString("D4") + " " +
                     dt.Hour.ToString("D2") + ":" +
                     dt.Minute.ToString("D2") + ";" +
-                    str1 +
-                    str2);
+                    radiationCells +
+                    voltageCells);
 
-                str1 = string.Empty;
-                str2 = string.Empty;
+                radiationCells = string.Empty;
+                voltageCells = string.Empty;
             }
 
             return lines;
