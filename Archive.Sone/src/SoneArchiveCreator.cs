@@ -58,7 +58,7 @@ namespace Archive.Sone
 			}
 			// The three subfolders are deleted and created again, so running again for the same
 			// month replaces their files instead of appending to them.
-			IsFoldersExistForSone6(_outputFolder, data.Date);
+			CreateFoldersForSone6(_outputFolder, data.Date);
 			
 			var listOfDay = data.Data.Select(d => d.DateTime.Day).Distinct();
 
@@ -70,7 +70,7 @@ namespace Archive.Sone
 			return true;
 		}
 
-		public void IsFoldersExistForSone6(Folder folder, DateTime date)
+		public void CreateFoldersForSone6(Folder folder, DateTime date)
 		{
 			string yearMonth = date.ToString("yyyyMM");
 			_archiveFolderName = _stationIndex + yearMonth + "pel";
@@ -203,13 +203,12 @@ namespace Archive.Sone
 				dt = data.First().DateTime;
 				dt = dt.AddSeconds(-data.First().DateTime.Second);
 			}
-			Data averageDataItem = new Data()
+			return new Data()
 				                       {
 					                       DateTime = dt,
 					                       Radiation = data.Select(x => x.Radiation).Average(),
 					                       RadiationInVolt = data.Select(x => x.RadiationInVolt).Average()
 				                       };
-			return averageDataItem;
 		}
 		/// <summary>
 		/// Архивация данных по часам
