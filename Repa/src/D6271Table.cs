@@ -68,7 +68,7 @@ namespace Repa
 
         public I24H Month
         {
-            get { return new C24H(month_sums) as I24H; }
+            get { return new C24H(month_sums); }
         }
     }
 

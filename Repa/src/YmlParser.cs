@@ -42,19 +42,19 @@ namespace Repa
                 {
                     // The delegate's array is read up to its own length, so more than 24 entries
                     // would overflow the hour array.
-                    string[] tmp = SumsForOneDay(monthDate.AddDays(day));
+                    string[] hourValues = SumsForOneDay(monthDate.AddDays(day));
 
-                    for (int hour = 0; hour < tmp.Length; hour++)
-                        if (tmp[hour] != null)
+                    for (int hour = 0; hour < hourValues.Length; hour++)
+                        if (hourValues[hour] != null)
                         {
                             // A value with an asterisk loses its first character before parsing.
                             // This only works if the asterisk comes first, e.g. "*0.12" gives
                             // 0.12, and the hour is marked in mmask.
-                            if (tmp[hour].IndexOf('*') < 0)
-                                sums[day][hour] = double.Parse(tmp[hour], CultureInfo.InvariantCulture);
+                            if (hourValues[hour].IndexOf('*') < 0)
+                                sums[day][hour] = double.Parse(hourValues[hour], CultureInfo.InvariantCulture);
                             else
                             {
-                                sums[day][hour] = double.Parse(tmp[hour].Substring(1), CultureInfo.InvariantCulture); //нет символа * в числе
+                                sums[day][hour] = double.Parse(hourValues[hour].Substring(1), CultureInfo.InvariantCulture); //нет символа * в числе
                                 mmask[day][hour] = '*';
                             }
 
@@ -97,8 +97,7 @@ namespace Repa
             // no digit checks.
             int h1 = line[posStart] - 0x30;
             int h2 = line[posStart + 1] - 0x30;
-            int hour = 10 * h1 + h2;
-            return hour;
+            return 10 * h1 + h2;
         }
 
         private static double? GetValue(ref string line)
