@@ -85,7 +85,7 @@ namespace CYVENIA.Communication
         /// <summary>
         /// Appends a line to the log file; a log that cannot be written is skipped.
         /// </summary>
-        public static void WriteLoggg(string file, string text)
+        public static void WriteLog(string file, string text)
         {
             try
             {

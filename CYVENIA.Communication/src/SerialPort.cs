@@ -35,8 +35,8 @@ namespace CYVENIA.Communication
         /// Bytes received since the last CR, held in reverse order; the receive loop pops them to
         /// rebuild a frame that starts at the most recent space.
         /// </summary>
-        Stack<byte> Xxx = new Stack<byte>();
-        Stack<byte> xxx = new Stack<byte>();
+        Stack<byte> received = new Stack<byte>();
+        Stack<byte> receivedByReadPacket = new Stack<byte>();
         /// <summary>
         /// A byte read just after a packet that turned out not to be a channel digit; the next read
         /// uses it instead of reading the port again.
@@ -139,8 +139,8 @@ namespace CYVENIA.Communication
                     case 13:
                         list.Clear();
                         list.Push((byte)c);
-                        while(Xxx.Count > 0) {
-                            byte x =  Xxx.Pop();
+                        while(received.Count > 0) {
+                            byte x =  received.Pop();
                             if (x == 32) //  ' '
                             {
                                 // A frame needs more than three bytes, at least two checksum
@@ -173,7 +173,7 @@ namespace CYVENIA.Communication
                                                 packet = new Packet(packet.Data, packet.Channel < 0 ? packet.Channel : supPacket & 15);
                                             else
                                             {
-                                                Xxx.Push((byte)supPacket);
+                                                received.Push((byte)supPacket);
                                             }
 
                                           n = 0;
@@ -189,22 +189,22 @@ namespace CYVENIA.Communication
                             }
                             list.Push(x);
                         }
-                        Xxx.Clear();
+                        received.Clear();
                         break;
                     default:
-                        Xxx.Push((byte)c);
+                        received.Push((byte)c);
                         break;
                 }
             }
              // Reached only once the port is closed; the unfinished bytes are logged before the
              // exception.
-             var strr = Xxx.Count.ToString();
-            Custom.WriteLoggg("Logg.txt", "\n\rInvalidOperationException (КОНЦА пакета не поймали) " + str + strr); 
-            Console.WriteLine("InvalidOperationException (КОНЦА пакета не поймали_315) " + str + strr);
-            throw new InvalidOperationException("КОНЦА пакета не поймали_317 " + str + strr);
+             var unfinishedCount = received.Count.ToString();
+            Custom.WriteLog("Logg.txt", "\n\rInvalidOperationException (КОНЦА пакета не поймали) " + str + unfinishedCount); 
+            Console.WriteLine("InvalidOperationException (КОНЦА пакета не поймали_315) " + str + unfinishedCount);
+            throw new InvalidOperationException("КОНЦА пакета не поймали_317 " + str + unfinishedCount);
         }
 
-        private Packet ReadPacket________() {
+        private Packet ReadPacketByStartByte() {
             var stack = new Stack<int>();
             var str = "";
             while(serialPort.BytesToRead > 0) {
@@ -237,8 +237,8 @@ namespace CYVENIA.Communication
                     case 13:
                         list.Clear();
                         list.Push((byte)c);
-                        while(xxx.Count > 0) {
-                            byte x = xxx.Pop();
+                        while(receivedByReadPacket.Count > 0) {
+                            byte x = receivedByReadPacket.Pop();
                             if (x == 32) //  ' '
                             {
                                 if(list.Count > 3) {
@@ -258,7 +258,7 @@ namespace CYVENIA.Communication
                                             if (57 > supPacket && supPacket > 48)
                                                 packet = new Packet(packet.Data, packet.Channel < 0 ? packet.Channel : supPacket & 15);
                                             else
-                                                xxx.Push((byte)supPacket);
+                                                receivedByReadPacket.Push((byte)supPacket);
                                           n = 0;
                                         } else {
                                             Thread.Sleep(10);
@@ -272,17 +272,17 @@ namespace CYVENIA.Communication
                             }
                             list.Push(x);
                         }
-                        xxx.Clear();
+                        receivedByReadPacket.Clear();
                         break;
                     default:
-                        xxx.Push((byte)c);
+                        receivedByReadPacket.Push((byte)c);
                         break;
                 }
             }
 
 
-            var strr = xxx.Count.ToString();
-            throw new InvalidOperationException("КОНЦА пакета не поймали " + str + strr);
+            var unfinishedCount = receivedByReadPacket.Count.ToString();
+            throw new InvalidOperationException("КОНЦА пакета не поймали " + str + unfinishedCount);
         }
 
         /// <summary>
@@ -291,50 +291,50 @@ namespace CYVENIA.Communication
         /// digit. When neither matches, the channel is -1. Any index error, such as a frame that is
         /// too short, gives a three-zero packet with channel -1.
         /// </summary>
-        private Packet Read_0x0D_0x20_PacketT(byte[] _bf) {
+        private Packet Read_0x0D_0x20_PacketT(byte[] frame) {
             try {
-                int msgLength = _bf.Length;
+                int msgLength = frame.Length;
                 // Each checksum character carries one nibble in its low four bits; '@'+3 followed
                 // by '@'+10 decodes as 0x3A.
-                int CSTM = (((_bf[msgLength - 3] & 15) << 4) + (_bf[msgLength - 2] & 15));
-                int CS = Custom.CRC08(_bf, msgLength - 3);
-                if (CSTM == CS)
+                int receivedChecksum = (((frame[msgLength - 3] & 15) << 4) + (frame[msgLength - 2] & 15));
+                int calculatedChecksum = Custom.CRC08(frame, msgLength - 3);
+                if (receivedChecksum == calculatedChecksum)
                 {
                     byte[] Ms = new byte[msgLength - 3];
-                    Array.Copy(_bf, Ms, msgLength - 3);
+                    Array.Copy(frame, Ms, msgLength - 3);
                     return new Packet(Ms, 0);
                 }
-                int CSTM16 = ((GetDigit(_bf[msgLength - 5]) << 12) + (GetDigit(_bf[msgLength - 4]) << 8) + (GetDigit(_bf[msgLength - 3]) << 4) + GetDigit(_bf[msgLength - 2]));
-                int CSCC16 = Custom.CRC16(_bf, msgLength - 5);
-                if (CSTM16 == CSCC16)
+                int receivedChecksum16 = ((GetDigit(frame[msgLength - 5]) << 12) + (GetDigit(frame[msgLength - 4]) << 8) + (GetDigit(frame[msgLength - 3]) << 4) + GetDigit(frame[msgLength - 2]));
+                int calculatedChecksum16 = Custom.CRC16(frame, msgLength - 5);
+                if (receivedChecksum16 == calculatedChecksum16)
                 {
-                    int ch1 = GetDigit(_bf[0]);
+                    int channel = GetDigit(frame[0]);
                   // Removes the channel digit, the four checksum digits and the CR: six bytes in
                   // all.
                   byte[] Ms1 = new byte[msgLength - 6];
-                    Array.Copy(_bf, 1, Ms1, 0, msgLength - 6);
-                    return new Packet(Ms1, ch1);
+                    Array.Copy(frame, 1, Ms1, 0, msgLength - 6);
+                    return new Packet(Ms1, channel);
                 }
                 byte[] Ms2 = new byte[msgLength - 3];
-                Array.Copy(_bf, Ms2, msgLength - 3);
+                Array.Copy(frame, Ms2, msgLength - 3);
                 return new Packet(Ms2, -1);
             } catch(Exception) {
                 return new Packet(new byte[]{0, 0, 0}, -1);
             }
         }
 
-        private Packet Read_0x0D_0x20_Packet(byte[] _bf) {
+        private Packet Read_0x0D_0x20_Packet(byte[] frame) {
             try {
-                int msgLength = _bf.Length;
-                int CSTM = (((_bf[msgLength - 3] & 15) << 4) + (_bf[msgLength - 2] & 15));
-                int CS = Custom.CRC08(_bf, msgLength - 3);
-                if (CSTM == CS) {
+                int msgLength = frame.Length;
+                int receivedChecksum = (((frame[msgLength - 3] & 15) << 4) + (frame[msgLength - 2] & 15));
+                int calculatedChecksum = Custom.CRC08(frame, msgLength - 3);
+                if (receivedChecksum == calculatedChecksum) {
                     var data = new byte[msgLength - 3];
-                    Array.Copy(_bf, data, msgLength - 3);
+                    Array.Copy(frame, data, msgLength - 3);
                     return new Packet(data, 1);
                 }
                 var data1 = new byte[msgLength - 3];
-                Array.Copy(_bf, data1, msgLength - 3);
+                Array.Copy(frame, data1, msgLength - 3);
                 return new Packet(data1, -1);
             } catch(Exception) {
                 return new Packet(new byte[]{0, 0, 0}, -1);
@@ -423,9 +423,9 @@ namespace CYVENIA.Communication
             // length is filled.
             while(offset < buffer.Length)
                 offset += serialPort.Read(buffer, offset, (buffer.Length - offset));
-            int hi_bb = serialPort.ReadByte() << 8;
-            int lo_bb = serialPort.ReadByte();
-            int checksum = hi_bb | lo_bb;
+            int high = serialPort.ReadByte() << 8;
+            int low = serialPort.ReadByte();
+            int checksum = high | low;
             if(checksum == Custom.CRC16(buffer)) {
                 Custom.Truncate(ref buffer, 3);
                 return new Packet(buffer, set);
