@@ -37,7 +37,7 @@ namespace CYVENIA.Communication
             }
         }
 
-        public DateTime Kali
+        public DateTime Time
         {
             get { return dTime; }
         }

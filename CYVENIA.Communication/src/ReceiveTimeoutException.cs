@@ -19,7 +19,7 @@ namespace CYVENIA.Communication
         /// </summary>
         private DateTime dTime = DateTime.Now;
 
-        public DateTime Kali
+        public DateTime Time
         {
             get { return dTime; }
         }
