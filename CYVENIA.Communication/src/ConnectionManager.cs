@@ -66,7 +66,7 @@ namespace CYVENIA.Communication
                     {
                         // Duplicate titles make Add throw ArgumentException. Init then stops,
                         // keeping whatever was added before.
-                        links.Add(node.Attributes["title"].Value, (ILink) connection);
+                        links.Add(node.Attributes["title"].Value, connection);
                     }
                     else
                     {
@@ -78,7 +78,7 @@ namespace CYVENIA.Communication
                             foreach (System.Xml.XmlNode device in channel.SelectNodes("device"))
                             {
                                 string device_title = device.Attributes["title"].Value;
-                                string device_instum = device.Attributes["instrument"].Value;
+                                string device_instrument = device.Attributes["instrument"].Value;
                                 // The index is one-based. A value outside 1..Count throws
                                 // ArgumentOutOfRangeException from the channel list.
                                 links.Add(device_title, connection.Channels[int.Parse(channel_index)]);

@@ -35,8 +35,8 @@ namespace CYVENIA.Communication
 
         public override void Close()
         {
-            // A due time of -1 stops the timer. Open can start it again.
-            timer.Change(-1, period);
+            // An infinite due time stops the timer. Open can start it again.
+            timer.Change(System.Threading.Timeout.Infinite, period);
         }
 
         // No device stands behind the emulator: whatever is written goes nowhere.

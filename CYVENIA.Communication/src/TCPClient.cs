@@ -83,7 +83,7 @@ namespace CYVENIA.Communication
             {
                 // Socket errors reach subscribers as an event carrying the exception.
                 // ObjectDisposedException after disposal is ignored.
-                OnPacketReceived((System.Exception) ex);
+                OnPacketReceived(ex);
             }
             catch (System.ObjectDisposedException) {}
         }
@@ -92,22 +92,22 @@ namespace CYVENIA.Communication
         {
             try
             {
-                int bufferSize = clientSocket.EndReceive(rs);
+                int received = clientSocket.EndReceive(rs);
                 // Zero bytes means the peer closed the connection, so no further receive is
                 // posted.
-                if (bufferSize > 0)
+                if (received > 0)
                 {
                     try
                     {
                         // A header that came in parts is completed before it is read.
-                        Receive(bufferSize, 5 - bufferSize);
+                        Receive(received, 5 - received);
                         Packet packet = ReadPacket();
                         OnPacketReceived(packet);
                     }
                     catch (System.InvalidOperationException ex)
                     {
                         // A bad frame reaches subscribers as an exception, and receiving goes on.
-                        OnPacketReceived((System.Exception) ex);
+                        OnPacketReceived(ex);
                     }
 
                     if (clientSocket.Connected)
@@ -118,7 +118,7 @@ namespace CYVENIA.Communication
             }
             catch (System.Net.Sockets.SocketException ex)
             {
-                OnPacketReceived((System.Exception) ex);
+                OnPacketReceived(ex);
             }
             catch (System.ObjectDisposedException) {}
         }
