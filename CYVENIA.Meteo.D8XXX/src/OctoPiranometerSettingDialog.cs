@@ -62,11 +62,11 @@ namespace CYVENIA.Meteo.D8XXX
 
         public double OffsetQ    { get { return offsetQ; } }
         public double OffsetD    { get { return offsetD; } }
-        public double OffsetR    { get { return offsetS; } }
+        public double OffsetS    { get { return offsetS; } }
 
         public double CoefficientQ   { get { return coefficientQ; } }
         public double CoefficientD   { get { return coefficientD; } }
-        public double CoefficientR   { get { return coefficientS; } }
+        public double CoefficientS   { get { return coefficientS; } }
 
         public Dictionary<string, double> SETSUN8 { get { return settingSUN8; } }    
         public OctoPiranometerSettingDialog()
