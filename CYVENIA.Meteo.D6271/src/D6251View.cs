@@ -19,15 +19,15 @@ namespace CYVENIA.Meteo.D6271
         }
 
         /// <summary>
-        /// The XML parameters supply elevation, emissivity and radiometer; the subchannel number is
+        /// The XML parameters supply coefficient, offset and measure; the subchannel number is
         /// passed on to the SF06 model.
         /// </summary>
         public D6251View(string name, ILink iLink, XmlElement xmlElement, IDateTime dateTime, int subchannel)
         {
             _dateTime = dateTime;
-            TryParseElement(xmlElement, out double elevation, out double emissivity, out string radiometer);
-            SF06 _SF = new SF06(elevation, emissivity, subchannel);
-            Presenter = new RadiometerPresenter(name, this, _SF, iLink, radiometer, dateTime);
+            TryParseElement(xmlElement, out double coefficient, out double offset, out string measure);
+            SF06 sf06 = new SF06(coefficient, offset, subchannel);
+            Presenter = new RadiometerPresenter(name, this, sf06, iLink, measure, dateTime);
             LoadFromElement(xmlElement);
         }
 

@@ -21,9 +21,9 @@ namespace CYVENIA.Meteo.D6271
         public D6256View(string name, ILink iLink, XmlElement xmlElement, IDateTime dateTime, int subchannel)
         {
             _dateTime = dateTime;
-            TryParseElement(xmlElement, out double elevation, out double emissivity, out string radiometer);
-            SF08 _SF = new SF08(elevation, emissivity, subchannel);
-            Presenter = new RadiometerPresenter(name, this, _SF, iLink, radiometer, dateTime);
+            TryParseElement(xmlElement, out double coefficient, out double offset, out string measure);
+            SF08 sf08 = new SF08(coefficient, offset, subchannel);
+            Presenter = new RadiometerPresenter(name, this, sf08, iLink, measure, dateTime);
             LoadFromElement(xmlElement);
         }
 

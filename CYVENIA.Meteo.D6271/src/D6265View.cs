@@ -23,14 +23,13 @@ namespace CYVENIA.Meteo.D6271
             // The date/time source is stored before the presenter is built, so the view has it
             // from the moment the presenter is attached.
             _dateTime = dateTime;
-            double z, k2;
-            string k3;
+            double coefficient, offset;
+            string measure;
             // Reads the sensor coefficients and the presenter setting from the configuration
             // element; whatever it returns is used as is.
-            TryParseElement(xmlElement, out z, out k2, out k3);
-            var sf06 = new SF06(z, k2, subchannel);
-            var presenter = new RadiometerPresenter(name, this, sf06, iLink, k3, dateTime);
-            this.Presenter = presenter;
+            TryParseElement(xmlElement, out coefficient, out offset, out measure);
+            var sf06 = new SF06(coefficient, offset, subchannel);
+            Presenter = new RadiometerPresenter(name, this, sf06, iLink, measure, dateTime);
             LoadFromElement(xmlElement);
         }
 
