@@ -111,7 +111,7 @@ namespace CYVENIA.Meteo.D6271
                 int numberOfSubchannels = (packet.Length - 7) / 6;
                 if (packet[0] == 0x33 || packet[0] == 0x30 || packet[0] == 0x73)
                 {
-                    string nm = System.Text.Encoding.Default.GetString(packet, packet.Length - 3, 3);
+                    string temperature = System.Text.Encoding.Default.GetString(packet, packet.Length - 3, 3);
 
                     _sdState = GetSdState(packet);
                     // SetSdState is set only by the three-argument constructor; with the other
@@ -124,20 +124,20 @@ namespace CYVENIA.Meteo.D6271
                     {
                         // A copy is taken per iteration so each queued delegate captures its own
                         // index rather than the loop variable.
-                        int __i = i;
-                        string __s = "";
+                        int index = i;
+                        string text = "";
                         if (i < numberOfSubchannels)
                         {
-                            Descriptor d = ((D6251NodeSubchannel)Nodes[i]).GetDescriptor();
-                            __s = SubchannelList[i + 1].Name;
-                            if (d.Title.Length > 0)
+                            Descriptor descriptor = ((D6251NodeSubchannel)Nodes[i]).GetDescriptor();
+                            text = SubchannelList[i + 1].Name;
+                            if (descriptor.Title.Length > 0)
                             {
-                                __s += string.Format(" - {0} ({1})", d.Title, d.Label);
+                                text += string.Format(" - {0} ({1})", descriptor.Title, descriptor.Label);
                             }
                             ((D6251Subchannel)SubchannelList[i + 1]).OnSubchannelPacketReceived(e.Packet);
                         }
 
-                        this.TreeView.BeginInvoke((MethodInvoker)delegate { Nodes[__i].Text = __s; });
+                        this.TreeView.BeginInvoke((MethodInvoker)delegate { Nodes[index].Text = text; });
                     }
                 }
                 else
