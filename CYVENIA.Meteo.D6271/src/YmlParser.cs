@@ -16,17 +16,17 @@ namespace CYVENIA.Meteo.D6271
     private string channel;
     private readonly string _timeType;
 
-    public YmlParser(string datapath, string _channel, string timeType)
+    public YmlParser(string datapath, string channel, string timeType)
     {
       SetPath(datapath);
-      channel = _channel;
+      this.channel = channel;
       _timeType = timeType;
     }
 
-    public YmlParser(string datapath, string _channel)
+    public YmlParser(string datapath, string channel)
     {
       SetPath(datapath);
-      channel = _channel;
+      this.channel = channel;
     }
 
     public YmlParser(string datapath)
@@ -55,21 +55,21 @@ namespace CYVENIA.Meteo.D6271
     /// </summary>
     public D6271Table ParseData(DateTime date)
     {
-      double?[][] temperatures = new double?[31][];
+      double?[][] daySums = new double?[31][];
 
       DateTime monthStart = new DateTime(date.Year, date.Month, 1);
-      for (int i = 0; i < temperatures.Length; ++i)
+      for (int i = 0; i < daySums.Length; ++i)
       {
         if (monthStart.AddDays(i) < monthStart.AddMonths(1))
         {
-          temperatures[i] = SumsForOneDay(monthStart.AddDays(i));
+          daySums[i] = SumsForOneDay(monthStart.AddDays(i));
         }
         else
         {
-          temperatures[i] = new double?[24];
+          daySums[i] = new double?[24];
         }
       }
-      return new D6271Table(temperatures);
+      return new D6271Table(daySums);
     }
 
 
@@ -217,9 +217,9 @@ namespace CYVENIA.Meteo.D6271
           {
             // The first offset is in hours, so 3 becomes 10800 seconds; an unparsable value leaves
             // a zero shift.
-            int localOffsetHours = (Int32.TryParse(offsets[0], out offsetValue)) ? offsetValue * 3600 : offsetValue;
+            int localOffsetSeconds = (Int32.TryParse(offsets[0], out offsetValue)) ? offsetValue * 3600 : offsetValue;
 
-            time = time + TimeSpan.FromSeconds(localOffsetHours);
+            time = time + TimeSpan.FromSeconds(localOffsetSeconds);
 
             if ((time.Year == date.Year) && (time.Month == date.Month) && (time.Day == date.Day))
             {
@@ -350,12 +350,12 @@ namespace CYVENIA.Meteo.D6271
     /// Assumes one separator character after the channel name, then reads up to the next comma or
     /// closing brace. Parsing uses the invariant culture, so the decimal point is always a dot.
     /// </summary>
-    private double? GetValue(string line, string _chanell)
+    private double? GetValue(string line, string channel)
     {
-      int startPos = line.IndexOf(_chanell + ":");
+      int startPos = line.IndexOf(channel + ":");
       if (startPos < 0)
         return null;
-      startPos += _chanell.Length + 1;
+      startPos += channel.Length + 1;
       int endPos = line.IndexOf(',', startPos);
       if (endPos < 0)
       {

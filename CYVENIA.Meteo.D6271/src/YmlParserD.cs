@@ -34,21 +34,21 @@ namespace CYVENIA.Meteo.D6271
     /// </summary>
     public D6271Table ParseData(DateTime date)
     {
-      double?[][] temperatures = new double?[31][];
+      double?[][] daySums = new double?[31][];
 
       DateTime monthStart = new DateTime(date.Year, date.Month, 1);
-      for (int i = 0; i < temperatures.Length; ++i)
+      for (int i = 0; i < daySums.Length; ++i)
       {
         if (monthStart.AddDays(i) < monthStart.AddMonths(1))
         {
-          temperatures[i] = SumsForOneDay(monthStart.AddDays(i));
+          daySums[i] = SumsForOneDay(monthStart.AddDays(i));
         }
         else
         {
-          temperatures[i] = new double?[24];
+          daySums[i] = new double?[24];
         }
       }
-      return new D6271Table(temperatures);
+      return new D6271Table(daySums);
     }
 
 
