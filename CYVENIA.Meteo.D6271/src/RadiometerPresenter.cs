@@ -85,7 +85,7 @@ namespace CYVENIA.Meteo.D6271
 				{
 					try
 					{
-						await recorder.RecordAsync((IInstrument) instrument, _dateTime);
+						await recorder.RecordAsync(instrument, _dateTime);
 					}
 					catch (Exception e1)
 					{
@@ -126,7 +126,6 @@ namespace CYVENIA.Meteo.D6271
 
 		private SF08 filtrQueue(SF08 curInstr)
 		{
-			SF08 result = curInstr;
 			// On the first call the queue is filled to five copies of the current millivolt
 			// reading.
 			while (queue.Count < 5)
@@ -138,30 +137,30 @@ namespace CYVENIA.Meteo.D6271
 			// - 10 - 1) / 3 = 3.
 			var avg = (queue.Sum() - queue.Max() - queue.Min()) / 3;
 
-			result.Readin(avg);
+			curInstr.Readin(avg);
 
 			// Leaves four values, so the next call adds one new reading.
 			queue.Dequeue();
 
-			return result;
+			return curInstr;
 		}
 
 		public void ShowPropertiesDialog()
 		{
-			RadiometerSettingDialog d = new RadiometerSettingDialog(instrument);
+			RadiometerSettingDialog dialog = new RadiometerSettingDialog(instrument);
 
-			d.Text = base.Text;
-			d.Measure = _measure;
-			if (d.ShowDialog() != DialogResult.OK) return;
+			dialog.Text = base.Text;
+			dialog.Measure = _measure;
+			if (dialog.ShowDialog() != DialogResult.OK) return;
 
-			if (d.Measure != _measure)
+			if (dialog.Measure != _measure)
 			{
-				_unitMeasure = GetUnitMeasure(d.Measure);
+				_unitMeasure = GetUnitMeasure(dialog.Measure);
 			}
 			// Update already uses the new unit, so the chart is redrawn before _measure changes.
 			Update();
 
-			iView.SetData(instrument.Coefficient = d.Coefficient, instrument.Offset = d.Offset, _measure = d.Measure);
+			iView.SetData(instrument.Coefficient = dialog.Coefficient, instrument.Offset = dialog.Offset, _measure = dialog.Measure);
 		}
 
 		public override XmlElement FillXmlElement(XmlElement xmlElement)
@@ -180,9 +179,7 @@ namespace CYVENIA.Meteo.D6271
 
 		public override void RunChartViewer(string parameter)
 		{
-			string param = string.Empty;
-			param = parameter + _dateTime.GetParametersForCommandLine();
-			base.RunChartViewer(param);
+			base.RunChartViewer(parameter + _dateTime.GetParametersForCommandLine());
 		}
 
 		private ActinometryUnitMeasure GetUnitMeasure(string measure)
