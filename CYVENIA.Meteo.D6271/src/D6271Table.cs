@@ -58,20 +58,20 @@ namespace CYVENIA.Meteo.D6271
         /// </summary>
         private double?[] SumsOverPeriod(int start, int end)
         {
-            double?[] monthSum = new double?[24];
-            for (int i = 0; i < monthSum.Length; i++)
+            double?[] periodSums = new double?[24];
+            for (int i = 0; i < periodSums.Length; i++)
             {
                 for (int j = start; j <= end; j++)
                 {
                     if (day_sums[j][i] == null)
                         continue;
 
-                    if (monthSum[i] == null)
-                        monthSum[i] = day_sums[j][i];
-                    else monthSum[i] += day_sums[j][i];
+                    if (periodSums[i] == null)
+                        periodSums[i] = day_sums[j][i];
+                    else periodSums[i] += day_sums[j][i];
                 }
             }
-            return monthSum;
+            return periodSums;
         }
     }
 
@@ -142,8 +142,7 @@ namespace CYVENIA.Meteo.D6271
                     throw new ArgumentOutOfRangeException("index");
                 // The row is wrapped without copying, so changes to the table's arrays show
                 // through.
-                var result = new C24H(sums[index - 1]);
-                return result;
+                return new C24H(sums[index - 1]);
             }
         }
 
