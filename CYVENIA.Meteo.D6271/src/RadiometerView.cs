@@ -51,7 +51,7 @@ namespace CYVENIA.Meteo.D6271
                 panel.Controls.Add(label);
             }
 
-            // Recent values: the chart stand-in of stubs/DataVisualization under Mono.
+            // The chart of recent values.
             chart.Dock = DockStyle.Fill;
             chart.ChartAreas.Add(new ChartArea());
             series.ChartType = SeriesChartType.Line;
