@@ -21,7 +21,7 @@ namespace CYVENIA.Meteo.Service
         /// History window, bounded by countPeriod readings or by period minutes. If both are set,
         /// each reading is queued twice.
         /// </summary>
-        protected Queue<T> j = new Queue<T>();
+        protected Queue<T> measurings = new Queue<T>();
 
         private readonly Object readin_event_lock = new Object();
 
@@ -59,7 +59,7 @@ namespace CYVENIA.Meteo.Service
         {
             period = instrument.period;
             // The copy keeps period and history but not countPeriod or the current reading.
-            j = new Queue<T>(instrument.j);
+            measurings = new Queue<T>(instrument.measurings);
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace CYVENIA.Meteo.Service
         /// </summary>
         protected Queue<T> Measurings
         {
-            get { return j; }
+            get { return measurings; }
         }
 
         public T Measuring
@@ -94,22 +94,22 @@ namespace CYVENIA.Meteo.Service
 
             if (countPeriod > 0)
             {
-                j.Enqueue(measuring);
+                measurings.Enqueue(measuring);
 
-                while (j.Count > countPeriod)
+                while (measurings.Count > countPeriod)
                 {
-                    j.Dequeue();
+                    measurings.Dequeue();
                 }
             }
 
             if (period > 0)
             {
-                j.Enqueue(measuring);
+                measurings.Enqueue(measuring);
                 // Drops readings older than period minutes relative to the newest, e.g. period 10
                 // keeps 12:00–12:10.
-                while ((measuring.Time - j.Peek().Time).TotalMinutes > period)
+                while ((measuring.Time - measurings.Peek().Time).TotalMinutes > period)
                 {
-                    j.Dequeue();
+                    measurings.Dequeue();
                 }
             }
         }

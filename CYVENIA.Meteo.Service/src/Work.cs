@@ -119,12 +119,12 @@ namespace CYVENIA.Meteo.Service
 			{
 				// With no stored readings or a zero period there is nothing to average, so the
 				// latest reading is returned instead of dividing by zero.
-				if (j.Count == 0 || period == 0) return Measuring;
+				if (measurings.Count == 0 || period == 0) return Measuring;
 				else
 				{
 					double result = 0;
-					foreach (var m in j) result += m.MVR;
-					return new Visibility(result / j.Count);
+					foreach (var m in measurings) result += m.MVR;
+					return new Visibility(result / measurings.Count);
 				}
 			}
 		}
