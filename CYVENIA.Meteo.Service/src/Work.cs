@@ -254,7 +254,7 @@ namespace CYVENIA.Meteo.Service
 				near_base_range = GetRange(packet, 8);
 				// Bit 0 of the third byte selects the long base range; when it is clear the near
 				// base range is used.
-				var Range = (bytes[2] & 0x1) > 0 ? long_base_range.Value : near_base_range.Value;
+				var range = (bytes[2] & 0x1) > 0 ? long_base_range.Value : near_base_range.Value;
 				// Optional fields are cleared first so that a short packet never leaves values
 				// from an earlier long packet behind.
 				long_base_coefficient = null;
@@ -268,7 +268,7 @@ namespace CYVENIA.Meteo.Service
 					long_base_coefficient = Custom.GetDouble(packet, 17, 5, 4);
 					near_base_coefficient = Custom.GetDouble(packet, 22, 5, 4);
 				}
-				Readin(new Visibility(Range));
+				Readin(new Visibility(range));
 			}
 			else throw new ArgumentOtherDeviceException();
 		}
@@ -323,10 +323,9 @@ namespace CYVENIA.Meteo.Service
 			// 1.0000.
 			if (correction <= 0)
 			{
-				var packet = Custom.Concat(new byte[] { (byte)'1' },
+				return Custom.Concat(new byte[] { (byte)'1' },
 					new byte[] { (byte)'1', (byte)'0', (byte)'0', (byte)'0', (byte)'0' },
 					new byte[] { (byte)'1', (byte)'0', (byte)'0', (byte)'0', (byte)'0' });
-				return packet;
 			}
 			else
 			{
@@ -336,11 +335,10 @@ namespace CYVENIA.Meteo.Service
 					throw new ArgumentNullException("Агрегат не в режиме настройки", new Exception());
 				// The long base length from the high byte is paired with the long base
 				// coefficient, and the near base length from the low byte with the near one.
-				var NXf = GetXf((int)base_value >> 8, (double)long_base_coefficient, (int)long_base_range, correction);
-				var FXf = GetXf((int)base_value & 0xFF, (double)near_base_coefficient, (int)near_base_range, correction);
-				var packet = Custom.Concat(new byte[]{ (byte)'1' },
-					ConvertXf(NXf), ConvertXf(FXf));
-				return packet;
+				var longXf = GetXf((int)base_value >> 8, (double)long_base_coefficient, (int)long_base_range, correction);
+				var nearXf = GetXf((int)base_value & 0xFF, (double)near_base_coefficient, (int)near_base_range, correction);
+				return Custom.Concat(new byte[]{ (byte)'1' },
+					ConvertXf(longXf), ConvertXf(nearXf));
 			}
 		}
 
