@@ -8,7 +8,7 @@ namespace CYVENIA.Meteo.Service
 {
 	public abstract class DataElement : ParseOutcome
 	{
-		static bool grincheck = true;
+		static bool checkUtc = true;
 
 		static decimal latitude = 53.90M;
 
@@ -31,8 +31,8 @@ namespace CYVENIA.Meteo.Service
 		}
 		public static bool CheckUTC
 		{
-			get { return grincheck; }
-			set { grincheck = value; }
+			get { return checkUtc; }
+			set { checkUtc = value; }
 		}
 		public static string Actindex
 		{
@@ -60,7 +60,7 @@ namespace CYVENIA.Meteo.Service
 		public static double SinhCalculation(bool need_calc, DateTime Inp_Time)
 		{
 			BasisTimeCalculation(need_calc, Inp_Time);
- 			if (grincheck)
+ 			if (checkUtc)
 			{
 				// With CheckUTC set, the time is shifted by its own offset from UTC before its
 				// time of day is used.
@@ -77,21 +77,21 @@ namespace CYVENIA.Meteo.Service
 			// Results are cached by day of year only, so pass need_calc true after changing
 			// Longitude or CheckUTC. TrueTimeCalculation and SinhCalculation both read the static
 			// DeltaTime and BasisSunAngle left by the latest call.
-			DateTime time = grincheck ? Inp_Time : Inp_Time.ToUniversalTime();
+			DateTime time = checkUtc ? Inp_Time : Inp_Time.ToUniversalTime();
 			if (time.DayOfYear == Prev_DayOfYear && !need_calc) return;
-			int d = time.Year;
-			int d1 = DateTime.IsLeapYear(d) ? 1 : 0;
-			double B = 2 * Math.PI * ((double)time.DayOfYear) / (365 + d1);
+			int year = time.Year;
+			int leapDay = DateTime.IsLeapYear(year) ? 1 : 0;
+			double B = 2 * Math.PI * time.DayOfYear / (365 + leapDay);
 
-			int ts = grincheck ? 0 : (Inp_Time.Hour - time.Hour);
-			double xxt_ =(4 * (double)longitude - ((ts < 0) ? (24 + ts) : ts) * 60);
+			int zoneHours = checkUtc ? 0 : (Inp_Time.Hour - time.Hour);
+			double longitudeShift =(4 * (double)longitude - ((zoneHours < 0) ? (24 + zoneHours) : zoneHours) * 60);
 
-			// Decl and xxt_ are in minutes, and DeltaTime is in seconds. Each degree of longitude
-			// adds 4 minutes, so 27.57 gives 110.28 minutes.
-			double Decl = 0.0172 + 0.4281 * Math.Cos(B) - 7.3515 * Math.Sin(B) - 3.3495 * Math.Cos(2 * B) - 9.3619 * Math.Sin(2 * B);
+			// equationOfTime and longitudeShift are in minutes, and DeltaTime is in seconds. Each degree
+			// of longitude adds 4 minutes, so 27.57 gives 110.28 minutes.
+			double equationOfTime = 0.0172 + 0.4281 * Math.Cos(B) - 7.3515 * Math.Sin(B) - 3.3495 * Math.Cos(2 * B) - 9.3619 * Math.Sin(2 * B);
 			// This is in radians, and SinhCalculation uses it as the declination.
 			BasisSunAngle = 0.006918 - 0.399912 * Math.Cos(B) + 0.070257 * Math.Sin(B) - 0.006758 * Math.Cos(2 * B) + 0.000908 * Math.Sin(2 * B);
-			DeltaTime = (int)(60 * (Decl + xxt_));
+			DeltaTime = (int)(60 * (equationOfTime + longitudeShift));
 			Prev_DayOfYear = time.DayOfYear;
 		}
 		public override string ToString()
