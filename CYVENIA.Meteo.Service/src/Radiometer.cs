@@ -21,11 +21,11 @@ namespace CYVENIA.Meteo.Service
                 // With no measurings the total is 0 rather than a division by zero.
                 if ( Measurings.Count > 0 )
                 {
-                    double kDjaul = 0;
+                    double sum = 0;
                     foreach (Sunlight k in Measurings)
-                        kDjaul += k.Radiation;
+                        sum += k.Radiation;
 					// The mean is scaled by 3.6. For example, a mean of 100 gives 360.
-					return new Sunlight( 3.6 * (kDjaul / Measurings.Count) );
+					return new Sunlight( 3.6 * (sum / Measurings.Count) );
                 }
 				
 				return new Sunlight(0);

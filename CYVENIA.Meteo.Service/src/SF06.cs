@@ -22,8 +22,8 @@ namespace CYVENIA.Meteo.Service
 		{
             // (mV − offset) / coefficient. Negative results are clamped to 0. For example, offset
             // 2, coefficient 10 and 12 mV give 1.
-            double kjVat = ((mV = millivolt) - offset) / coefficient;
-			base.Readin(new Sunlight(Math.Max(kjVat, 0)));
+            double radiation = ((mV = millivolt) - offset) / coefficient;
+			base.Readin(new Sunlight(Math.Max(radiation, 0)));
 		}
 	}
 }

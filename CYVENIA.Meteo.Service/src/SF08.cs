@@ -29,13 +29,13 @@ namespace CYVENIA.Meteo.Service
 
 		public SF08(double coefficient, double offset, int subchannel)
         {
-            SetPRM(coefficient, offset, subchannel);
+            SetParameters(coefficient, offset, subchannel);
         }
 
 		public SF08(Radiometer radiometer, double coefficient, double offset, int subchannel) 
             : base(radiometer)
 		{
-            SetPRM(coefficient, offset, subchannel);
+            SetParameters(coefficient, offset, subchannel);
 		}
         
         /// <summary>
@@ -45,7 +45,7 @@ namespace CYVENIA.Meteo.Service
 
         public SF08(Radiometer radiometer, double coefficient, double offset) : this(radiometer, coefficient, offset, 0) {}
 
-        private void SetPRM(double coefficient, double offset, int subchannel)
+        private void SetParameters(double coefficient, double offset, int subchannel)
         {
             this.coefficient = coefficient;
             this.offset = offset;

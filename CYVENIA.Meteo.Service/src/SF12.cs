@@ -14,8 +14,8 @@ namespace CYVENIA.Meteo.Service
 		{
             // The offset is added here, whereas SF06 subtracts it. Negative results are clamped to
             // 0.
-            double kjVat = (offset + (mV = millivolt)) / coefficient;
-			base.Readin(new Sunlight(System.Math.Max(kjVat, 0)));
+            double radiation = (offset + (mV = millivolt)) / coefficient;
+			base.Readin(new Sunlight(System.Math.Max(radiation, 0)));
 		}
 	}
 }
