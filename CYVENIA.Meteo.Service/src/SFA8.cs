@@ -61,7 +61,7 @@ namespace CYVENIA.Meteo.Service
         public SFA8()
         {
            
-            this.SetTYID(0x3C, 0x30);
+            this.SetTypeAndId(0x3C, 0x30);
             
         }
         /// <summary>
@@ -71,11 +71,11 @@ namespace CYVENIA.Meteo.Service
         /// <param name="_iddev">ИД Датчика (по умолчанию 0x30 = 48)</param>
         public SFA8( byte _typdev, byte _iddev)
         {
-            this.SetTYID( _typdev, _iddev);
+            this.SetTypeAndId( _typdev, _iddev);
             
         }
 
-        private void SetTYID( byte _typdev, byte _iddev)
+        private void SetTypeAndId( byte _typdev, byte _iddev)
         {
             typDev = _typdev;
             idDev = _iddev;
@@ -112,36 +112,34 @@ namespace CYVENIA.Meteo.Service
             // Fewer than 9 bytes cannot hold the value field at bytes 3..8.
             if (dp.Length < 9)
                 throw new ArgumentOtherDeviceException();
-            byte _typ = dp[0];
-            byte _idDev = dp[1];
-            _idDev -= 0x30;
+            byte type = dp[0];
+            byte id = dp[1];
+            id -= 0x30;
             int ang = 0;
-            double emV = 0;
-            double temp = 0;
+            double energy = 0;
             // Packets with another type byte are rejected, so type 0x3B and others share this
             // reader.
-            if (_typ == typDev)
+            if (type == typDev)
             {
                 this.state =  GetStatus(dp[2]);
                 ang = Custom.GetInteger(dp, 1, 1);
-                emV =Custom.GetDouble(dp, 3, 6, 1);
+                energy =Custom.GetDouble(dp, 3, 6, 1);
                 // Если датчик освещенности и отрицательное значение - то 0
-                emV = (typDev != 0x3B && emV < 0 ? 0 : emV);
+                energy = (typDev != 0x3B && energy < 0 ? 0 : energy);
                 // Only packets of 25 bytes or more carry temperature, angles and the coefficient.
                 // Shorter ones keep the previous values.
                 if (dp.Length > 24)
                 {
-                    temp = Custom.GetDouble(dp, 9, 4, 1);
-                    temperature = new Temperature(temp);
+                    temperature = new Temperature(Custom.GetDouble(dp, 9, 4, 1));
                     angleX = Custom.GetInteger(dp, 13, 3);
                     angleY = Custom.GetInteger(dp, 16, 3);
                     coefficient = Custom.GetDouble(dp, 19, 6, 2);
                 }
 
                 // The energy value is stored as read, and mV is then derived from it.
-                this.Readin(emV);
+                this.Readin(energy);
                 // With no coefficient yet, this divides by double.MinValue and gives about 0.
-                mV =System.Math.Round( emV / coefficient,3);
+                mV =System.Math.Round( energy / coefficient,3);
             }
             else
             {
@@ -149,9 +147,9 @@ namespace CYVENIA.Meteo.Service
             }
         }
 
-        public virtual void Readin(double _energie)
+        public virtual void Readin(double energy)
         {
-            base.Readin(new Sunlight(_energie));
+            base.Readin(new Sunlight(energy));
         }
         public override string ToString()
         {
@@ -164,12 +162,9 @@ namespace CYVENIA.Meteo.Service
         /// <returns>Код состояния</returns>
         public static State GetStatus(byte s)
         {
-            State state = State.Correct;
             // Subtraction binds before &, so this is (s − 0x30) & 0x17. For example, 0x32 gives
             // NoHorizon and 0x36 gives NoHorizon | OutOfRange.
-            state = (State)(s - 0x30 & 23);
-
-            return state;
+            return (State)(s - 0x30 & 23);
         }
         /// <summary>
         /// Получить текущий статус датчика
