@@ -39,7 +39,6 @@ namespace CYVENIA.Meteo.Service
                 // The mass field is read as a whole number in hundredths of a gram. For example,
                 // 4000 gives 40 g and 2 mm.
                 int mass_int = Custom.GetInteger(packet, 10, 6);
-                double mass_after = mass_int / 100.0;
                 // The divisor 2000 matches Precipitation.Grams = mm * 20: 4000 / 2000 = 2 mm, and
                 // 2 * 20 = 40 g.
                 double millimetres = mass_int / 2000.0;
@@ -72,9 +71,7 @@ namespace CYVENIA.Meteo.Service
         /// </summary>
         static State GetStatus(byte s)
         {
-            State state = State.Correct;
-            state = (State)(s & 3);
-            return state;
+            return (State)(s & 3);
         }
 
         /// <summary>

@@ -50,16 +50,16 @@ namespace CYVENIA.Meteo.Service
             // Bytes 0, 1 and 3 are read, so at least four bytes are required.
             if (packet.Length < 4) throw new ArgumentOutOfRangeException();
 
-            var temp = new byte[packet.Length];
-            Array.Copy(packet, temp, temp.Length);
+            var bytes = new byte[packet.Length];
+            Array.Copy(packet, bytes, bytes.Length);
 
             // Only packets with this start byte are taken. Others are turned into a hex string
             // that is then not used.
-            if (temp[0] == 0x3C)
+            if (bytes[0] == 0x3C)
             {
-                device_state = GetStatus(temp[1]);
+                device_state = GetStatus(bytes[1]);
                 // Sun is reported only when byte 3 equals this value. Anything else means no sun.
-                if (temp[3] == 0x31) sun_state = true;
+                if (bytes[3] == 0x31) sun_state = true;
                 else sun_state = false;
                 var sunshining = _dateTime == null
                     ? new Sunshining(sun_state)
@@ -69,7 +69,7 @@ namespace CYVENIA.Meteo.Service
             else
             {
                 var error = "";
-                foreach (var x in temp)
+                foreach (var x in bytes)
                 {
                     error = error + " " + x.ToString("X2");
                 }
@@ -98,59 +98,57 @@ namespace CYVENIA.Meteo.Service
         /// <returns>Состояние прибора</returns>
         private static State GetStatus(byte s)
         {
-            var a = State.Correct;
             // Masking with 0x0F keeps the four device flags and drops TimeOut, so a new packet
             // clears an earlier timeout.
-            a = (State)(s & 0x0F);
-            return a;
+            return (State)(s & 0x0F);
         }
 
         private string GetStatusRu(State s)
         {
-            string a = "";
+            string text = "";
             
             // Heating alone still counts as correct. It is appended afterwards as extra
             // information.
             if ((s & (State.ShortCircuit | State.Break | State.TemperatureRange | State.TimeOut)) == State.Correct)
-                a = "Исправен.";
+                text = "Исправен.";
             else
             {
                 if ((s & State.Break) != 0)
-                    a += "Вероятен обрыв фотоприемника.";
+                    text += "Вероятен обрыв фотоприемника.";
                 if ((s & State.ShortCircuit) != 0)
-                    a += " Вероятно КЗ фотоприемника.";
+                    text += " Вероятно КЗ фотоприемника.";
                 if ((s & State.TemperatureRange) != 0)
-                    a += " Выход температуры за пределы (меньше 5°С и больше 50°С).";
+                    text += " Выход температуры за пределы (меньше 5°С и больше 50°С).";
                 if ((s & State.TimeOut) != 0)
-                    a += " Тайм-Аут";
+                    text += " Тайм-Аут";
             }
 
-            if ((s & State.Heating) == State.Heating) a += " Включен обогрев.";
+            if ((s & State.Heating) == State.Heating) text += " Включен обогрев.";
 
-            return a.Trim();
+            return text.Trim();
         }
 
         private string GetStatus(State s)
         {
-            string a = "";
+            string text = "";
 
             if ((s & (State.ShortCircuit | State.Break | State.TemperatureRange | State.TimeOut)) == State.Correct)
-                a = "Correct";
+                text = "Correct";
             else
             {
                 if ((s & State.Break) != 0)
-                    a += "Break";
+                    text += "Break";
                 if ((s & State.ShortCircuit) != 0)
-                    a += " ShortCircuit";
+                    text += " ShortCircuit";
                 if ((s & State.TemperatureRange) != 0)
-                    a += " OutOfTemperatureRange";
+                    text += " OutOfTemperatureRange";
                 if ((s & State.TimeOut) != 0)
-                    a += " TimeOut";
+                    text += " TimeOut";
             }
 
-            if ((s & State.Heating) == State.Heating) a += " Heating";
+            if ((s & State.Heating) == State.Heating) text += " Heating";
 
-            return a.Trim();
+            return text.Trim();
         }
 
         public override void GetInstrumentData(InstrimentInfo info)
