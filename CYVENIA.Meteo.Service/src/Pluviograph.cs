@@ -96,7 +96,7 @@ namespace CYVENIA.Meteo.Service
             {
                 // The gauge value is cumulative, so a positive difference means new rain since the
                 // previous reading.
-                var dlt = value.Millimetres - measuring.Millimetres;
+                var delta = value.Millimetres - measuring.Millimetres;
                 var seconds = (value.Time - measuring.Time).TotalSeconds;
                 var filtered = filtrQueue(value);
                 // Intensity in mm/min over about the last minute, e.g. 0.5 mm over 30 s gives 1.0
@@ -104,7 +104,7 @@ namespace CYVENIA.Meteo.Service
                 intensity = (value.Time - filtered.Time).TotalSeconds > 0 
                     ? new Precipitation(Math.Max(value.Millimetres - filtered.Millimetres, 0) * 60 / (value.Time - filtered.Time).TotalSeconds) 
                     : null;
-                if (dlt > 0)
+                if (delta > 0)
                 {
                     if (last_positive_intensity != null) // предыдущий пакет с ненулевыми дождем
                     {
@@ -143,7 +143,7 @@ namespace CYVENIA.Meteo.Service
                     last_positive_intensity = value.Time;
                     // The total is updated after any reset above, so the new increment counts
                     // toward the new event.
-                    rainfall = new Precipitation(rainfall.Millimetres + Math.Max(0, dlt)); // то, что нового
+                    rainfall = new Precipitation(rainfall.Millimetres + Math.Max(0, delta)); // то, что нового
                 }
                 else
                 {
@@ -220,12 +220,12 @@ namespace CYVENIA.Meteo.Service
         private Precipitation filtrQueue(Precipitation meass)
         {
             queue.Enqueue(meass);
-            var val = queue.Peek();
+            var oldest = queue.Peek();
             while ((meass.Time - queue.Peek().Time).TotalSeconds > 60)
             {
                 queue.Dequeue();
             }
-            return val;
+            return oldest;
         }
 
         public override void GetInstrumentData(InstrimentInfo info)
