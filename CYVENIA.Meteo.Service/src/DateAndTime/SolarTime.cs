@@ -45,10 +45,10 @@ namespace CYVENIA.Meteo.Service.DateAndTime
         {
             int secondsInOneMinute = 60;
             int secondsInOneHour = 3600;
-            int centralMeridian = 15;
+            int degreesInOneHour = 15;
             // Each degree of longitude adds 240 seconds and each minute 4 seconds; for example
             // 37°30' east gives 8880 + 120 = 9000 seconds.
-            return _direction * ((secondsInOneHour * _degrees / centralMeridian) + (_minutes * secondsInOneHour / (centralMeridian * secondsInOneMinute)));
+            return _direction * ((secondsInOneHour * _degrees / degreesInOneHour) + (_minutes * secondsInOneHour / (degreesInOneHour * secondsInOneMinute)));
         }
 
         public string GetDate()
