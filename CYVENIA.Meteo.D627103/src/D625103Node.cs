@@ -90,7 +90,7 @@ namespace CYVENIA.Meteo.D627103
                 // throws here, and the catch shows its message in the node text.
                 if (bytes[0] == '3' || bytes[0] == '0' || bytes[0] == 's')
                 {
-                    string crc = Encoding.Default.GetString(bytes, bytes.Length - 3, 3);
+                    string md = Encoding.Default.GetString(bytes, bytes.Length - 3, 3);
 
                     foreach (D625103Subchannel item in SubchannelList) item.OnSubchannelPacketReceived(e.Packet);
 

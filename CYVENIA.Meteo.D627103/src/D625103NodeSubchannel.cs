@@ -254,13 +254,13 @@ namespace CYVENIA.Meteo.D627103
         /// </summary>
         void RenameDevice_Click(object sender, EventArgs e)
         {
-            IHandler o = (IHandler)view;
-            RenameDialogForm dialog = new RenameDialogForm(Text, o.Name);
+            IHandler handler = (IHandler)view;
+            RenameDialogForm dialog = new RenameDialogForm(Text, handler.Name);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                Descriptor a = new Descriptor(view.GetType());
-                o.Name = dialog.Value;
-                Text = String.Format("{0} - {1}", Subchannel.Name, a.ToString(o.Name));
+                Descriptor descriptor = new Descriptor(view.GetType());
+                handler.Name = dialog.Value;
+                Text = String.Format("{0} - {1}", Subchannel.Name, descriptor.ToString(handler.Name));
             }
         }
     }

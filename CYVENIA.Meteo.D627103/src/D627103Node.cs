@@ -39,7 +39,7 @@ namespace CYVENIA.Meteo.D627103
         /// <summary>
         /// SubchannelCount.
         /// </summary>
-        private Int32 SubchannelCount = 8;
+        private Int32 SubchannelCount = D627103SubchannelList.NumberOfSubchannels;
 
         /// <summary>
         /// Имя.
@@ -149,28 +149,28 @@ namespace CYVENIA.Meteo.D627103
                 Array.Copy(e.Packet.Data, _data, _data.Length);
                 // Number of subchannel records: 7 bytes of framing and 6 bytes per record, e.g. 25
                 // bytes gives 3.
-                int n = (_data.Length - 7) / 6;
+                int recordCount = (_data.Length - 7) / 6;
                 if (_data[0] == 0x33 || _data[0] == 0x30 || _data[0] == 0x73) // Тест и Расчет.
                 {
                     String md = Encoding.Default.GetString(_data, _data.Length - 3, 3); // MD в конце ответа.
                     for (int i = 0; i < SubchannelCount; i++)
                     {
                         // Copied to a local so that each queued lambda captures its own index.
-                        int __i = i;
-                        String _s = "";
-                        // Subchannels beyond n receive neither the packet nor a name, and their
+                        int nodeIndex = i;
+                        String nodeText = "";
+                        // Subchannels beyond recordCount receive neither the packet nor a name, and their
                         // text is set to empty.
-                        if (i < n)
+                        if (i < recordCount)
                         {
                             Descriptor d = ((D625103NodeSubchannel)Nodes[i]).GetDescriptor();
-                            _s = this.SubchannelList[i + 1].Name;
+                            nodeText = this.SubchannelList[i + 1].Name;
                             if (d.Title.Length > 0)
                             {
-                                _s += String.Format(" - {0} ({1})", d.Title, d.Label);
+                                nodeText += String.Format(" - {0} ({1})", d.Title, d.Label);
                             }
                             ((D625103Subchannel)SubchannelList[i + 1]).OnSubchannelPacketReceived(e.Packet);
                         }
-                        TreeView.BeginInvoke(new MethodInvoker(() => { this.Nodes[__i].Text = _s; }));
+                        TreeView.BeginInvoke(new MethodInvoker(() => { this.Nodes[nodeIndex].Text = nodeText; }));
                         
                     }
                 }
@@ -179,10 +179,10 @@ namespace CYVENIA.Meteo.D627103
                     this.InvokeText(String.Format("{0}: {1}", title, "Не верный источник данных."));
                 }
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
                 // text holds the title, so the message follows it as in the other cases.
-                this.InvokeText(String.Format("{0}: {1}", text, a.Message));
+                this.InvokeText(String.Format("{0}: {1}", text, ex.Message));
             }
         }
 
