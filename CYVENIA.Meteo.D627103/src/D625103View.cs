@@ -82,8 +82,8 @@ namespace CYVENIA.Meteo.D627103
         {
             Dictionary<String, Object> parameters = new Dictionary<String, Object>()
             {
-                    {"timeout", (int)500}, 
-                    {"period", (int)2000}, 
+                    {"timeout", 500}, 
+                    {"period", 2000}, 
                     {"index", (byte)subchannel}
             };
             // Saved attributes override the defaults, parsed according to each default's type.

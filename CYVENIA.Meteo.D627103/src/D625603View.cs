@@ -89,8 +89,8 @@ namespace CYVENIA.Meteo.D627103
         {
             Dictionary<String, Object> parameters = new Dictionary<String, Object>()
             {
-                    {"timeout", (int)500}, 
-                    {"period", (int)2000}, 
+                    {"timeout", 500}, 
+                    {"period", 2000}, 
                     {"index", (byte)subchannel}
             };
 
@@ -113,7 +113,7 @@ namespace CYVENIA.Meteo.D627103
         /// Overwrites a default only when the attribute parses as the same type as the current
         /// value. Keys whose values are of other types are left as they are.
         /// </summary>
-        private Dictionary<string, object> TryParseElement__(XmlElement xmlElement, Dictionary<string, object> _out)
+        private Dictionary<string, object> TryParseElement(XmlElement xmlElement, Dictionary<string, object> _out)
         {
             Double d = 0;
             Int32 n = 0;
@@ -154,7 +154,7 @@ namespace CYVENIA.Meteo.D627103
         /// Collects only the attributes that parse. Missing or unparsable keys are absent from the
         /// result rather than defaulted, and a null element yields an empty dictionary.
         /// </summary>
-        private Dictionary<String, Object> TryParseElement_(XmlElement xmlElement)
+        private Dictionary<String, Object> TryParseElement(XmlElement xmlElement)
         {
             Dictionary<String, Object> _out = new Dictionary<String, Object>();
             Double d = 0;

@@ -88,8 +88,8 @@ namespace CYVENIA.Meteo.D627103
         {
             Dictionary<String, Object> parameters = new Dictionary<String, Object>()
             {
-                    {"timeout", (int)1000}, 
-                    {"period", (int)2000}, 
+                    {"timeout", 1000}, 
+                    {"period", 2000}, 
                     {"index", (byte)subchannel}
             };
 
@@ -111,7 +111,7 @@ namespace CYVENIA.Meteo.D627103
         /// <summary>
         /// Collects only the attributes that parse; a null element yields an empty dictionary.
         /// </summary>
-        private Dictionary<String, Object> TryParseElement_(XmlElement xmlElement)
+        private Dictionary<String, Object> TryParseElement(XmlElement xmlElement)
         {
             Dictionary<String, Object> _out = new Dictionary<String, Object>();
             Double d = 0;
