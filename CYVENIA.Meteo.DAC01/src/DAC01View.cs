@@ -72,7 +72,7 @@ namespace CYVENIA.Meteo.DAC01
                 var value = new AntiAliasingLabel { Name = "Value" + key, AutoSize = true };
                 table.Controls.Add(new Label { Text = setting[key + "_N"], AutoSize = true });
                 table.Controls.Add(value);
-                sensors[key] = new SFA8(Custom.ByteTryParse(setting[key + "_T"], (byte)62), byte.Parse(key));
+                sensors[key] = new SFA8(Custom.ByteTryParse(setting[key + "_T"], 62), byte.Parse(key));
                 values[key] = value;
             }
         }
@@ -154,8 +154,8 @@ namespace CYVENIA.Meteo.DAC01
             var dialog = new OctoPiranometerSettingDialog(new Dictionary<string, string>(setting));
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                SaveSetting(dialog.SunSET);
-                ShowSensors(dialog.SunSET);
+                SaveSetting(dialog.Setting);
+                ShowSensors(dialog.Setting);
             }
         }
 

@@ -7,7 +7,7 @@ namespace CYVENIA.Meteo.DAC01
 {
     public partial class OctoPiranometerSettingDialog
     {
-        string[] itemsy = new string[] { "актинометр", "балансомер", "пиранометр","не настроен", "неизвестно" };
+        string[] typeNames = new string[] { "актинометр", "балансомер", "пиранометр","не настроен", "неизвестно" };
         /// <summary>
         /// Required designer variable.
         /// </summary>
@@ -333,7 +333,7 @@ namespace CYVENIA.Meteo.DAC01
             this.NM4.Name = "NM4";
             this.NM4.Size = new System.Drawing.Size(112, 33);
             this.NM4.TabIndex = 10;
-            this.NM4.Enter += new System.EventHandler(this.Ы3);
+            this.NM4.Enter += new System.EventHandler(this.NM4_Enter);
             // 
             // CH8
             // 

@@ -15,7 +15,7 @@ namespace CYVENIA.Meteo.DAC01
         double coefficientQ;
         double coefficientD;
         double coefficientR;
-        Dictionary<string, string> SettingSUN = new Dictionary<string, string>();        
+        Dictionary<string, string> setting = new Dictionary<string, string>();        
         Hashtable errWith = new Hashtable();
         public OctoPiranometerSettingDialog()
         {
@@ -52,16 +52,16 @@ namespace CYVENIA.Meteo.DAC01
         {
             get { return coefficientR; }
         }
-        public Dictionary<string,string>SunSET
+        public Dictionary<string,string>Setting
         {
-            get{ return SettingSUN; }
+            get{ return setting; }
         }
         public OctoPiranometerSettingDialog(Dictionary<string, string>_setting)
         {
             // Maps a stored type code to a combo index. 60 and 61 are swapped: 60 gives 3 ("не
             // настроен") and 61 gives 2 ("пиранометр"). button1_Click holds the inverse map, so
             // change both together.
-            IntTyp Tt =new IntTyp(x=>{switch (x)
+            IntTyp typeIndex =new IntTyp(x=>{switch (x)
                                      {
                                          case 58:return 0;                                         
                                          case 59:return 1;                                         
@@ -74,15 +74,15 @@ namespace CYVENIA.Meteo.DAC01
             InitializeComponent();
             // The caller's dictionary is kept, not copied, so checkbox toggles write into it even
             // if the dialog is cancelled.
-            SettingSUN =_setting;
+            setting =_setting;
             // Keys without "_" are channel numbers. Each channel X also needs "X_N" and "X_T"
             // entries, and controls CHX, NMX and TYPX must exist (0–9).
-            foreach(var it in SettingSUN.Keys.ToList())
+            foreach(var it in setting.Keys.ToList())
             {
                 if (!it.Contains("_"))
                 {
                     groupBox1.Controls["CH" + it].Visible = true;
-                    if (SettingSUN[it] == "1")
+                    if (setting[it] == "1")
                     {
                         (groupBox1.Controls["CH" + it] as CheckBox).Checked = true;
                         groupBox1.Controls["NM" + it].Visible = true;
@@ -94,12 +94,11 @@ namespace CYVENIA.Meteo.DAC01
                         groupBox1.Controls["NM" + it].Visible = false;
                         groupBox1.Controls["TYP" + it].Visible = false;
                     }
-                    groupBox1.Controls["NM" + it].Text = SettingSUN[it+"_N"];
-                    (groupBox1.Controls["TYP"+it]as ComboBox).Items.AddRange(itemsy);                                         
+                    groupBox1.Controls["NM" + it].Text = setting[it+"_N"];
+                    (groupBox1.Controls["TYP"+it]as ComboBox).Items.AddRange(typeNames);                                         
                     // 62 is passed as the fallback; it maps to index 4, "неизвестно".
-                    var Typ = Custom.ByteTryParse(SettingSUN[it + "_T"],((byte)62));
-                    var answewrTyp = Tt(Typ);                    
-                    (groupBox1.Controls["TYP" + it] as ComboBox).SelectedIndex = answewrTyp;
+                    var typeCode = Custom.ByteTryParse(setting[it + "_T"],62);
+                    (groupBox1.Controls["TYP" + it] as ComboBox).SelectedIndex = typeIndex(typeCode);
                 }
             }
         }
@@ -114,13 +113,13 @@ namespace CYVENIA.Meteo.DAC01
         {
             if (_enable)
             {
-                SettingSUN[_piran] = "1";
+                setting[_piran] = "1";
                 groupBox1.Controls["NM" + _piran].Visible = true;
                 groupBox1.Controls["TYP" + _piran].Visible = true;
             }
             else
             {
-                SettingSUN[_piran] = "0";
+                setting[_piran] = "0";
                 groupBox1.Controls["NM" + _piran].Visible = false;
                 groupBox1.Controls["TYP" + _piran].Visible = false;
 
@@ -142,40 +141,40 @@ namespace CYVENIA.Meteo.DAC01
         {
             // Keys are copied first because the loop writes to the dictionary, which would break a
             // live enumeration.
-            List<string> sun = SettingSUN.Keys.ToList();
+            List<string> keys = setting.Keys.ToList();
             string alert = string.Empty;
-            foreach (var s in sun)
+            foreach (var s in keys)
             {
                 if (!s.Contains("_"))
                 {
-                    SettingSUN[s + "_N"] = groupBox1.Controls["NM" + s].Text;
-                    int Ntyp = (groupBox1.Controls["TYP" + s] as ComboBox).SelectedIndex;
+                    setting[s + "_N"] = groupBox1.Controls["NM" + s].Text;
+                    int typeIndex = (groupBox1.Controls["TYP" + s] as ComboBox).SelectedIndex;
                     // With nothing selected (index -1), the code stays 5.
-                    byte Ttyp = 5;
-                    switch (Ntyp)
+                    byte typeCode = 5;
+                    switch (typeIndex)
                     {
-                        case 0:Ttyp = 58;
+                        case 0:typeCode = 58;
                             break;
-                        case 1: Ttyp = 59;
+                        case 1: typeCode = 59;
                             break;
-                        case 3: Ttyp = 60;
+                        case 3: typeCode = 60;
                             break;
-                        case 2: Ttyp = 61;
+                        case 2: typeCode = 61;
                             break;
-                        case 4: Ttyp = 62;
+                        case 4: typeCode = 62;
                             break;
                     }
-                    SettingSUN[s + "_T"] = Ttyp.ToString();
+                    setting[s + "_T"] = typeCode.ToString();
 
-                    if (SettingSUN[s] == "1")
+                    if (setting[s] == "1")
                     {
-                        if (string.IsNullOrEmpty(SettingSUN[s + "_N"]))
+                        if (string.IsNullOrEmpty(setting[s + "_N"]))
                         {
                             alert += "Имя для датчика на канале " + s + " неустановлено \r\n";
                         }
                         // 60 and 62 are the codes for "не настроен" and "неизвестно", so they
                         // count as no type chosen.
-                        if ((SettingSUN[s + "_T"] == 60.ToString()) || (SettingSUN[s + "_T"] == 62.ToString()))
+                        if ((setting[s + "_T"] == 60.ToString()) || (setting[s + "_T"] == 62.ToString()))
                         {
                             alert += "Тип датчика на канале " + s + " неустановлен \r\n";
                         }
@@ -206,7 +205,7 @@ namespace CYVENIA.Meteo.DAC01
             
             }
 
-        private void Ы3(object sender, EventArgs e)
+        private void NM4_Enter(object sender, EventArgs e)
         {
 
         }
