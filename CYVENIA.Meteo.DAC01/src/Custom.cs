@@ -18,7 +18,7 @@ namespace CYVENIA.Meteo.DAC01
         /// </summary>
         public static byte ByteTryParse(object sdata, byte defaultdata = Byte.MaxValue)
         {
-            byte curtulm = defaultdata;
+            byte result = defaultdata;
             string s = "";
             switch (sdata.GetType().Name)
             {
@@ -35,20 +35,20 @@ namespace CYVENIA.Meteo.DAC01
             // Any type other than string or string[] leaves s empty, so parsing fails and the
             // fallback is returned. NumberStyles.Number permits a sign, thousands separators and a
             // decimal point, but the result must still be a whole number from 0 to 255.
-            if (!Byte.TryParse(s, style , Culture, out curtulm))
+            if (!Byte.TryParse(s, style , Culture, out result))
             {
-                curtulm = defaultdata;
+                result = defaultdata;
             }
-            return curtulm;
+            return result;
         }
         public static byte ByteTryParse(string sdata, byte defaultdata)
         {
-            byte curtulm = 0;
-            if (!Byte.TryParse(sdata, style, Custom.Culture, out curtulm))
+            byte result = 0;
+            if (!Byte.TryParse(sdata, style, Custom.Culture, out result))
             {
-                curtulm = defaultdata;
+                result = defaultdata;
             }
-            return curtulm;
+            return result;
         }
         #endregion
     }
