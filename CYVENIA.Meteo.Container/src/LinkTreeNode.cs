@@ -37,7 +37,7 @@ namespace CYVENIA.Meteo.Container
 
         protected IRequest request;
 
-        protected int laSTchanell = 0;
+        protected int lastChannel = 0;
         /// <summary>
         /// Runs on the link's receive thread, not the UI thread; every change to node text or
         /// colour goes through TreeView.BeginInvoke, while the polling steps below run directly on
@@ -45,15 +45,15 @@ namespace CYVENIA.Meteo.Container
         /// </summary>
         private void PacketReceived(object sender, ReceiveEventArgs e)
         {
-            int _lastCh = 0;
-            int __ee = 0;
-            string _ss = e.GetType().FullName;
+            int channelIndex = 0;
+            int errorState = 0;
+            string stateText = e.GetType().FullName;
             
-            // The delegate runs later on the UI thread, so __ee and _ss read after this call do
-            // not yet hold its results; the hub branch below usually sees __ee as 0.
+            // The delegate runs later on the UI thread, so errorState and stateText read after this
+            // call do not yet hold its results; the hub branch below usually sees errorState as 0.
             TreeView.BeginInvoke(new MethodInvoker(delegate ()
             {
-                _lastCh = laSTchanell;
+                channelIndex = lastChannel;
                 
                 try
                 {
@@ -63,7 +63,7 @@ namespace CYVENIA.Meteo.Container
                         {
                             // A channel node's parent is taken to be a hub LinkTreeNode; a reply
                             // on a channel also marks its hub as online.
-                            _ss = "Онлайн " + ((LinkTreeNode)this.Parent).laSTchanell.ToString();
+                            stateText = "Онлайн " + ((LinkTreeNode)this.Parent).lastChannel.ToString();
                             
                             ((LinkTreeNode)Parent).State = "Online";
                         }
@@ -73,21 +73,21 @@ namespace CYVENIA.Meteo.Container
                 }
                 catch (Exception ee)
                 {
-                    _ss = ee.Message + "-->LinkTreeNode";
+                    stateText = ee.Message + "-->LinkTreeNode";
                     
                     this.Error = ee.Message;
                     
-                    __ee = 1;
+                    errorState = 1;
                     
                     Console.WriteLine(string.Format("LinkTreeNodes Exception {0}.{1} [{2}]", DateTime.Now, DateTime.Now.Millisecond, sender));
 
-                    // _lastCh indexes the child nodes, so it is checked against Nodes.Count before
-                    // use; with one or no children nothing is marked.
-                    if (this.Nodes.Count > 1 && _lastCh < this.Nodes.Count)
+                    // channelIndex indexes the child nodes, so it is checked against Nodes.Count
+                    // before use; with one or no children nothing is marked.
+                    if (this.Nodes.Count > 1 && channelIndex < this.Nodes.Count)
                     {
-                        if (((LinkTreeNode)this.Nodes[_lastCh]).iHandler != null)
+                        if (((LinkTreeNode)this.Nodes[channelIndex]).iHandler != null)
                         {
-                            ((LinkTreeNode)this.Nodes[_lastCh]).Error = _ss;
+                            ((LinkTreeNode)this.Nodes[channelIndex]).Error = stateText;
 
                             Console.WriteLine(string.Format("LinkTreeNodes Chanell Exception {0}.{1} [{2}]", DateTime.Now, DateTime.Now.Millisecond, sender));
                         }
@@ -102,42 +102,42 @@ namespace CYVENIA.Meteo.Container
             if (this.link.GetType() == typeof(Channel))
             {
                 Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
-                Console.WriteLine(string.Format(" LinkTreeNodes PacketReceived index {0:X} LINK {1} link {2}", ((LinkTreeNode)this.Parent).laSTchanell, ((LinkTreeNode)this.Parent).link,this.link));
+                Console.WriteLine(string.Format(" LinkTreeNodes PacketReceived index {0:X} LINK {1} link {2}", ((LinkTreeNode)this.Parent).lastChannel, ((LinkTreeNode)this.Parent).link,this.link));
 
                 // A reply on a channel in automatic mode moves the hub's cursor on to the next
                 // child that has a handler and sends its request at once, without waiting for the
                 // timer.
                 if (((Channel)this.link).HubRegim == (int)HubMode.AUTO)
                 {
-                    int _iii = ((LinkTreeNode)this.Parent).laSTchanell;
+                    int nextIndex = ((LinkTreeNode)this.Parent).lastChannel;
 
-                    IRequest _iiиHandler = null;
+                    IRequest nextRequest = null;
                     
                     // The cursor equals Nodes.Count once a round has finished; then no step is
                     // taken and the hub only goes back to its slow idle timing.
-                    if (_iii < ((System.Windows.Forms.TreeNode)this.Parent).Nodes.Count)
+                    if (nextIndex < this.Parent.Nodes.Count)
                     {
                         do
                         {
-                            _iii++;
+                            nextIndex++;
 
                             // Running past the last child ends the round: the cursor is parked at
                             // Nodes.Count, the link timeout is raised to 60000 ms and the hub
                             // timer restarts so the next round begins from child 0.
-                            if (_iii < ((System.Windows.Forms.TreeNode)this.Parent).Nodes.Count)
+                            if (nextIndex < this.Parent.Nodes.Count)
                             {
-                                _iiиHandler = ((LinkTreeElement)((System.Windows.Forms.TreeNode)this.Parent).Nodes[_iii]).iHandler as IRequest;
+                                nextRequest = ((LinkTreeElement)this.Parent.Nodes[nextIndex]).iHandler as IRequest;
                             }
                             else
                             {
-                                ((LinkTreeNode)this.Parent).laSTchanell = _iii;
+                                ((LinkTreeNode)this.Parent).lastChannel = nextIndex;
                                 ((LinkTreeNode)this.Parent).link.SetTimeoutInterval(60000);
                                 ((LinkTreeNode)this.Parent).ResetTimer();
                                 Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
                                 Console.WriteLine(string.Format(" Больше ничего не нашли порт {0} канал {1} ", ((LinkTreeNode)this.Parent).link,this.link));
                                 break;
                             }
-                        } while (_iiиHandler == null);
+                        } while (nextRequest == null);
                     }
                     else
                     {
@@ -147,21 +147,21 @@ namespace CYVENIA.Meteo.Container
                         Console.WriteLine(" Опрошенный канал был последним.");
                     }
 
-                    if (_iiиHandler != null)
+                    if (nextRequest != null)
                     {
                         // The "MAX" request is used only while Coefficient still equals
                         // double.MinValue; after that the "MIN" request is sent.
-                        byte[] packet = _iiиHandler.Request["MIN"];
+                        byte[] packet = nextRequest.Request["MIN"];
 
-                        if (_iiиHandler.Coefficient == double.MinValue)
+                        if (nextRequest.Coefficient == double.MinValue)
                         {
-                            packet = _iiиHandler.Request["MAX"];
+                            packet = nextRequest.Request["MAX"];
                         }
 
                         // Byte 1 carries the device address as the child index plus 49, so index 0
                         // gives 49 and index 2 gives 51. This writes into the array held by the
                         // handler's Request.
-                        packet[1] = (byte)(_iii + 49);
+                        packet[1] = (byte)(nextIndex + 49);
 
                         Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
                         Console.WriteLine(string.Format(" PreSend Packet from VirtualBlock index {0:X} device {1:X}", packet[2], packet[1]));
@@ -170,14 +170,14 @@ namespace CYVENIA.Meteo.Container
                         Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
                         Console.WriteLine(string.Format(" PostSend Packet from VirtualBlock index {0:X} device {1:X}", packet[2], packet[1]));
 
-                        ((LinkTreeNode)this.Parent).laSTchanell = _iii;
+                        ((LinkTreeNode)this.Parent).lastChannel = nextIndex;
                     }
 
                 }
                 else
                 {
                     Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
-                    Console.WriteLine(string.Format(" ПОЛуЛевый PacketReceived index {0:X} ErrState {1:X} {2}", ((LinkTreeNode)this.Parent).laSTchanell,__ee ,sender));
+                    Console.WriteLine(string.Format(" ПОЛуЛевый PacketReceived index {0:X} ErrState {1:X} {2}", ((LinkTreeNode)this.Parent).lastChannel,errorState ,sender));
                 }
             }
 
@@ -190,11 +190,11 @@ namespace CYVENIA.Meteo.Container
             ////////////////////////////////////////////////////////////////////
             else if (((Hub)link).Regim == 0)
             {
-                if (__ee != 0)
+                if (errorState != 0)
                 {
                     TreeView.BeginInvoke(new MethodInvoker(delegate ()
                     {
-                        this.Error = _ss;
+                        this.Error = stateText;
                       
                     }));
                 }
@@ -202,22 +202,22 @@ namespace CYVENIA.Meteo.Container
             else
             {
                 Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
-                Console.WriteLine(string.Format(" Левый PacketReceived index {0:X} ErrStat {1:X} {2}  {3}",this.laSTchanell, __ee,this.link,this.link));
+                Console.WriteLine(string.Format(" Левый PacketReceived index {0:X} ErrStat {1:X} {2}  {3}",this.lastChannel, errorState,this.link,this.link));
 
-                int __iii = 0;
-                __iii = this.laSTchanell;
+                int nextIndex = 0;
+                nextIndex = this.lastChannel;
 
-                IRequest __iиHandler = null;
+                IRequest nextRequest = null;
                 
-                if (__iii < this.Nodes.Count)
+                if (nextIndex < this.Nodes.Count)
                 {
                     do
                     {
-                        __iii++;
+                        nextIndex++;
 
-                        if (__iii < this.Nodes.Count)
+                        if (nextIndex < this.Nodes.Count)
                         {
-                            __iиHandler = ((LinkTreeNode)this.Nodes[__iii]).iHandler as IRequest;
+                            nextRequest = ((LinkTreeNode)this.Nodes[nextIndex]).iHandler as IRequest;
                         }
                         else
                         {
@@ -229,19 +229,19 @@ namespace CYVENIA.Meteo.Container
 
                            
                         }
-                    } while (__iиHandler == null);
+                    } while (nextRequest == null);
 
-                    if (__iиHandler != null)
+                    if (nextRequest != null)
                     {
-                        byte[] packet = __iиHandler.Request["MIN"];
+                        byte[] packet = nextRequest.Request["MIN"];
 
-                        if (__iиHandler.Coefficient == double.MinValue)
+                        if (nextRequest.Coefficient == double.MinValue)
                         {
-                            packet = __iиHandler.Request["MAX"];
+                            packet = nextRequest.Request["MAX"];
                         }
 
                         // Same addressing rule as above: child index plus 49.
-                        packet[1] = (byte)(__iii + 49);
+                        packet[1] = (byte)(nextIndex + 49);
 
 
 
@@ -254,7 +254,7 @@ namespace CYVENIA.Meteo.Container
                         Console.Write(string.Format(" {0}.{1} ", DateTime.Now, DateTime.Now.Millisecond));
                         Console.WriteLine(string.Format(" PostSend Packet after TimeOut from VirtualBlock index {0:X} device {1:X}", packet[2], packet[1]));
 
-                        this.laSTchanell  =  __iii;
+                        this.lastChannel  =  nextIndex;
                     }
                 }
                 else
@@ -378,19 +378,19 @@ namespace CYVENIA.Meteo.Container
             // started one would throw here.
             if (Nodes.Count > 0 && ((Hub)link).Regim == (uint)HubMode.AUTO)
             {
-                laSTchanell = 0;
+                lastChannel = 0;
 
-                IRequest _iiиHandler = ((LinkTreeElement)Nodes[laSTchanell]).iHandler as IRequest;
+                IRequest nextRequest = ((LinkTreeElement)Nodes[lastChannel]).iHandler as IRequest;
 
                 // Skips children without a handler; if none has one, the round ends with the 60000
                 // ms timeout and the timer keeps running at its normal interval.
-                while (_iiиHandler == null)
+                while (nextRequest == null)
                 {
-                    laSTchanell++;
+                    lastChannel++;
                     
-                    if (laSTchanell < Nodes.Count)
+                    if (lastChannel < Nodes.Count)
                     {
-                        _iiиHandler = ((LinkTreeElement)Nodes[laSTchanell]).iHandler as IRequest;
+                        nextRequest = ((LinkTreeElement)Nodes[lastChannel]).iHandler as IRequest;
                     }
                     else
                     {
@@ -399,29 +399,29 @@ namespace CYVENIA.Meteo.Container
                     }
                 }
 
-                if (_iiиHandler != null)
+                if (nextRequest != null)
                 {
                     // The timer is stopped before sending so that the next request is driven only
                     // by PacketReceived, which calls ResetTimer once the round has passed the last
                     // child.
                     StopTimer();
 
-                    byte[] packet = _iiиHandler.Request["MIN"];
+                    byte[] packet = nextRequest.Request["MIN"];
 
-                    if (_iiиHandler.Coefficient == double.MinValue)
+                    if (nextRequest.Coefficient == double.MinValue)
                     {
-                        packet = _iiиHandler.Request["MAX"];
+                        packet = nextRequest.Request["MAX"];
                     }
 
-                    packet[1] = (byte)(laSTchanell + 49);
+                    packet[1] = (byte)(lastChannel + 49);
 
                     link.IWrite(packet);
 
                     // Stores the polled index on the child node as well; its bound check matters
                     // only if the loop above stopped at Nodes.Count.
-                    if (laSTchanell < Nodes.Count)
+                    if (lastChannel < Nodes.Count)
                     {
-                        ((LinkTreeNode)Nodes[laSTchanell]).laSTchanell = laSTchanell;
+                        ((LinkTreeNode)Nodes[lastChannel]).lastChannel = lastChannel;
                     }
 
                     Console.WriteLine();
