@@ -13,6 +13,7 @@ namespace CYVENIA.Meteo.Container
 	using Communication;
 	using Meteo.Service;
     using Meteo.Service.DateAndTime;
+    using Meteo.Transport;
 	#endregion
 
     /// <summary>
@@ -112,10 +113,10 @@ namespace CYVENIA.Meteo.Container
             }
             else//Канал
             {
-                uint r = ((Channel)link).HubRegim;
-                if(r > 0)
+                uint hubRegim = ((Channel)link).HubRegim;
+                if(hubRegim > 0)
                 {
-                    ChoiceDeviceForm f = new ChoiceDeviceForm(link, r);
+                    ChoiceDeviceForm f = new ChoiceDeviceForm(link, hubRegim);
                     if (f.ShowDialog() == DialogResult.OK)
                     {
                         int index = ((Channel)link).Index;
@@ -160,25 +161,25 @@ namespace CYVENIA.Meteo.Container
                         }
 
                         ILink ilink;
-                        NumberOfDeviceOnSerialPort newLink = NumberOfDeviceOnSerialPort.NotExtended;
+                        NumberOfDeviceOnSerialPort numberOfDevice = NumberOfDeviceOnSerialPort.NotExtended;
                         if (this.link is Channel)
                         {
                             ilink = this.link;
-                            newLink = NumberOfDeviceOnSerialPort.FirstExtended;
+                            numberOfDevice = NumberOfDeviceOnSerialPort.FirstExtended;
                         }
                         else
                         {
-                            ((Hub)this.link).Regim = 1;
+                            ((Hub)this.link).Regim = (uint)HubMode.AUTO;
                             // idDev indexes Channels directly, so it has to lie within the hub's
                             // channel count.
                             ilink = ((Hub)this.link).Channels[idDev];
-                            newLink = NumberOfDeviceOnSerialPort.NotExtended;
+                            numberOfDevice = NumberOfDeviceOnSerialPort.NotExtended;
                         }
 
                         // Argument order differs between the two constructor shapes: radiometers
-                        // take idDev before newLink and the date-time source, while other forms
-                        // take the date-time source before idDev.
-                        iHandler = (IHandler)Activator.CreateInstance(type, str_name, ilink, xmlElement == null ? null : xmlElement.SelectSingleNode("Handler/Parameters"), idDev, newLink, _dateTime);
+                        // take idDev before numberOfDevice and the date-time source, while other
+                        // forms take the date-time source before idDev.
+                        iHandler = (IHandler)Activator.CreateInstance(type, str_name, ilink, xmlElement == null ? null : xmlElement.SelectSingleNode("Handler/Parameters"), idDev, numberOfDevice, _dateTime);
                     }
                     else
                         iHandler = (IHandler)Activator.CreateInstance(type, str_name, this.link, xmlElement == null ? null : xmlElement.SelectSingleNode("Handler/Parameters"), _dateTime, idDev);
@@ -232,7 +233,7 @@ namespace CYVENIA.Meteo.Container
                 {
                     AddVirtualBlock();                    
                     this.DeviceMenu.Items.Add("Настройка периода опроса").Click += SetTimePeriod;
-                    this.DeviceMenu.Items.Add("Удалить").Click += UseVirtualBlockMenuItemClick;
+                    this.DeviceMenu.Items.Add("Удалить").Click += RemoveVirtualBlockMenuItemClick;
                 }
                 this.Title = new Descriptor(type).ToString(name);
                 this.ContextMenuStrip = this.DeviceMenu;
@@ -373,17 +374,17 @@ namespace CYVENIA.Meteo.Container
         /// </summary>
         private void AddInterfaceBlock()
         {
-            Hub t = (Hub)link;
+            Hub hub = (Hub)link;
             try
             {
-                foreach (Channel ch in t.Channels)
+                foreach (Channel ch in hub.Channels)
                     this.Nodes.Add(new LinkTreeElement(ch, _dateTime));
                 this.Title = "Аппаратный блок сопряжения";
                 this.State = "";
                 this.LaunchMenu.Items[0].Visible = false;
                 ((ToolStripMenuItem)this.LaunchMenu.Items[1]).Checked = true;
                 this.LaunchMenu.Items[2].Visible = false;
-                t.Open();
+                hub.Open();
             }
             catch (Exception e)
             {
@@ -397,7 +398,7 @@ namespace CYVENIA.Meteo.Container
         /// </summary>
         private void UseInterfaceBlockMenuItemClick(object sender, EventArgs e)
         {
-            Hub t = (Hub)link;
+            Hub hub = (Hub)link;
             if (!((ToolStripMenuItem)sender).Checked)
             {
                 ChoiceBlockSpeedForm f = new ChoiceBlockSpeedForm();
@@ -414,7 +415,7 @@ namespace CYVENIA.Meteo.Container
                     foreach (LinkTreeNode tr in this.Nodes)
                         tr.Close();
                     this.Nodes.Clear();
-                    t.Close();
+                    hub.Close();
                     ((SerialPort)link).BaudRate = 1200;
                     this.Title = "";
                     this.State = "";
@@ -433,18 +434,18 @@ namespace CYVENIA.Meteo.Container
         /// Removes a virtual block. The timer is stopped first so that polling does not reach
         /// closed channels, and the two removals undo the two menu items added with the block.
         /// </summary>
-        private void UseVirtualBlockMenuItemClick(object sender, EventArgs e)
+        private void RemoveVirtualBlockMenuItemClick(object sender, EventArgs e)
         {
-            Hub t = (Hub)link;
+            Hub hub = (Hub)link;
             try
             {
                 StopTimer();
                 foreach (LinkTreeNode tr in this.Nodes)
                     tr.Close();
                 this.Nodes.Clear();
-                t.Regim = 0;
-                t.SetTimeoutInterval(99999999);
-                t.Close();
+                hub.Regim = 0;
+                hub.SetTimeoutInterval(99999999);
+                hub.Close();
                 ((SerialPort)link).BaudRate = 1200;
                 this.Title = "";
                 this.State = "";
@@ -473,18 +474,18 @@ namespace CYVENIA.Meteo.Container
         /// </summary>
         private void AddVirtualBlock()
         {
-            Hub t = (Hub)link;
-            t.Regim = 1;
+            Hub hub = (Hub)link;
+            hub.Regim = (uint)HubMode.AUTO;
             try
             {
-                foreach (Channel ch in t.Channels)
+                foreach (Channel ch in hub.Channels)
                     this.Nodes.Add(new LinkTreeElement(ch, _dateTime));
                 this.Title = "Виртуальный блок";
                 this.State = "";
                 // The block holds no device to rename, so item 0 is disabled.
                 this.DeviceMenu.Items[0].Enabled = false;
-                t.Open();
-                t.SetTimeoutInterval(99999999);
+                hub.Open();
+                hub.SetTimeoutInterval(99999999);
                 SetTimer();
             }
             catch (Exception e)
@@ -606,7 +607,7 @@ namespace CYVENIA.Meteo.Container
                     {
                         AddVirtualBlock();
                         this.DeviceMenu.Items.Add("Настройка периода опроса").Click += SetTimePeriod;
-                        this.DeviceMenu.Items.Add("Удалить").Click += UseVirtualBlockMenuItemClick;
+                        this.DeviceMenu.Items.Add("Удалить").Click += RemoveVirtualBlockMenuItemClick;
                         this.ContextMenuStrip = this.DeviceMenu;
                     }
                     else
@@ -700,8 +701,8 @@ namespace CYVENIA.Meteo.Container
             // The equation of time is in minutes, converted to whole seconds. The second term
             // reaches up to 10 minutes.
             double dayAngle = s_dayOfTheYear * 360 / 365.0;
-            return TimeSpan.FromSeconds((int)((7.8 * Math.Sin((Math.PI / (double)180) * (dayAngle - 2))
-                                                    + 10 * Math.Sin((Math.PI / (double)180) * (2 * dayAngle + 10))) * 60));
+            return TimeSpan.FromSeconds((int)((7.8 * Math.Sin((Math.PI / 180) * (dayAngle - 2))
+                                                    + 10 * Math.Sin((Math.PI / 180) * (2 * dayAngle + 10))) * 60));
         }
 
         private static int GetSign()
