@@ -42,7 +42,6 @@ namespace CYVENIA.Meteo.Container
             foreach (String file in files)
             {
                 Assembly module = Assembly.LoadFrom(file);
-                Type[] exp = module.GetExportedTypes();
 
                 foreach (Type type in module.GetExportedTypes())
                 {

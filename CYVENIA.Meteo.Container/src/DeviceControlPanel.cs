@@ -105,14 +105,14 @@ namespace CYVENIA.Meteo.Container
             }
             // The whole document is UTF-8 encoded and then encrypted. LoadFromXml reverses both
             // steps.
-            byte[] bPath = Encoding.UTF8.GetBytes(document.OuterXml);
-            bPath = AesCryptographyService.ToAes256(bPath);
+            byte[] bytes = Encoding.UTF8.GetBytes(document.OuterXml);
+            bytes = AesCryptographyService.ToAes256(bytes);
             using (FileStream stream = new FileStream("init.dat", FileMode.Create, FileAccess.Write))
             {
                 using (BinaryWriter writer = new BinaryWriter(stream))
                 {
                     stream.SetLength(0);
-                    writer.Write(bPath);
+                    writer.Write(bytes);
                 }
             }
         }
@@ -154,16 +154,16 @@ namespace CYVENIA.Meteo.Container
             _xmlDocument.XmlResolver = null;
             try
             {
-                byte[] bPath;
+                byte[] bytes;
                 using (FileStream stream = new FileStream("init.dat", FileMode.Open, FileAccess.Read))
                 {
                     using (BinaryReader reader = new BinaryReader(stream, Encoding.UTF8))
                     {
-                        bPath = new byte[new FileInfo("init.dat").Length];
-                        reader.Read(bPath, 0, bPath.Length);
+                        bytes = new byte[new FileInfo("init.dat").Length];
+                        reader.Read(bytes, 0, bytes.Length);
                     }
                 }
-                using (var mstream = new MemoryStream(AesCryptographyService.FromAes256(bPath)))
+                using (var mstream = new MemoryStream(AesCryptographyService.FromAes256(bytes)))
                 {
                     _xmlDocument.Load(mstream);
                 }
@@ -189,7 +189,7 @@ namespace CYVENIA.Meteo.Container
                 // West.
                 _geographicalLongitude = (DataElement.Longitude > 0) ? GeographicalLongitude.East : GeographicalLongitude.West;
                 // The utctime attribute is required. It is lowercased before matching.
-                TypeOfTime = GetTypeOfTypeFromXml(node.Attributes["utctime"].Value.ToLower());
+                TypeOfTime = GetTypeOfTimeFromXml(node.Attributes["utctime"].Value.ToLower());
             }
             // A missing Global element or utctime attribute (a null node or attribute) gives the
             // message; the clock then starts in UTC, as without init.dat.
@@ -218,7 +218,7 @@ namespace CYVENIA.Meteo.Container
         /// Matching is case-insensitive because callers lowercase the value. "true" also means
         /// Solar, and anything else gives UTC.
         /// </summary>
-        TypeOfTime GetTypeOfTypeFromXml(string xmlAttribute)
+        TypeOfTime GetTypeOfTimeFromXml(string xmlAttribute)
         {
             if (xmlAttribute == TypeOfTime.Local.ToString().ToLower())
                 return TypeOfTime.Local;
