@@ -21,7 +21,7 @@ namespace CYVENIA.Chart
         /// The help text is stored as RTF bytes in the resources and is loaded when the form first
         /// loads.
         /// </summary>
-        private void D6435HelpForm_Load(object sender, EventArgs e)
+        private void HelpForm_Load(object sender, EventArgs e)
         {
             MemoryStream memStream = new MemoryStream(Resources.Help);
             richTextBox1.LoadFile(memStream, RichTextBoxStreamType.RichText);
@@ -68,7 +68,7 @@ namespace CYVENIA.Chart
             this.MinimizeBox = false;
             this.Name = "HelpForm";
             this.Text = "Справка";
-            this.Load += new EventHandler(this.D6435HelpForm_Load);
+            this.Load += new EventHandler(this.HelpForm_Load);
             this.ResumeLayout(false);
         }
     }

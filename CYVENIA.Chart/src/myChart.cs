@@ -22,11 +22,11 @@ namespace CYVENIA.Chart
             this.MouseLeave += new EventHandler(myChart_MouseLeave);
             this.MouseMove += new MouseEventHandler(myChart_MouseMove);
             this.MouseDown += new MouseEventHandler(myChart_MouseDown);
-            this.GetToolTipText += Chart1OnGetToolTipText;
+            this.GetToolTipText += myChart_GetToolTipText;
 
         }
 
-        void Chart1OnGetToolTipText(object sender, ToolTipEventArgs toolTipEventArgs)
+        void myChart_GetToolTipText(object sender, ToolTipEventArgs toolTipEventArgs)
         {
             double valueX, valueY;
             switch (toolTipEventArgs.HitTestResult.ChartElementType)
