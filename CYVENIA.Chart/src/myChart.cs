@@ -627,15 +627,15 @@ namespace CYVENIA.Chart
         }
 
         /// <summary>
-        /// All series whose colour matches Series[v2] are switched together. This includes pieces
+        /// All series whose colour matches Series[index] are switched together. This includes pieces
         /// split off by the channel overload of SetData. Any other channel given the same colour
         /// would be switched as well.
         /// </summary>
-        internal void SetSeriaVisibility(bool v1, int v2)
+        internal void SetSeriaVisibility(bool visible, int index)
         {
-            foreach(var x in this.Series.Where(x=>x.Color==this.Series[v2].Color))
+            foreach(var x in this.Series.Where(x=>x.Color==this.Series[index].Color))
             {
-                x.Enabled = v1;
+                x.Enabled = visible;
             }
         }
     }
