@@ -213,21 +213,20 @@ namespace CYVENIA.Chart
         /// <summary>
         /// The method parses a channel measurement and adds it to the channel collection
         /// </summary>
-        /// <param name="c">a channel part of the line</param>
+        /// <param name="item">a channel part of the line</param>
         /// <param name="dt">time of the measurement</param>
-        private void AddMeasureToCollection(string c, DateTime dt)
+        private void AddMeasureToCollection(string item, DateTime dt)
         {
-            var tempLine = c;
-            int dwl = tempLine.IndexOf(':');
+            int colonIndex = item.IndexOf(':');
 
             // The channel id is only the first character as a digit, so ids run 0 to 9 and an item
             // like "12:..." counts as channel 1.
-            int id = (int)char.GetNumericValue(tempLine[0]);
+            int id = (int)char.GetNumericValue(item[0]);
             if (id == -1) return;
 
             // After the colon the value must be exactly two space-separated tokens, a number and
             // one more token, or the item is ignored.
-            string[] value = tempLine.Substring(dwl + 1).Trim().Split(' ');
+            string[] value = item.Substring(colonIndex + 1).Trim().Split(' ');
             if (value.Length != 2)
                 return;
             double val;
@@ -250,16 +249,14 @@ namespace CYVENIA.Chart
         /// </summary>
         public Channel GetChannel(int number)
         {
-            Channel ret = null;
             foreach (var ch in this._channels)
             {
                 if (ch.Number == number)
                 {
-                    ret = ch;
                     return ch;
                 }
             }
-            return ret;
+            return null;
         }
         public void Clear()
         {
