@@ -311,11 +311,11 @@ namespace CYVENIA.Chart
         /// </summary>
         private static TimeSpan GetTime(string line)
         {
-            int ka = line.IndexOf('\'');
-            ka++;
-            int kb = line.IndexOf('\'', ka);
-            int le = kb - ka;
-            return TimeSpan.Parse(line.Substring(ka, le));
+            int start = line.IndexOf('\'');
+            start++;
+            int end = line.IndexOf('\'', start);
+            int length = end - start;
+            return TimeSpan.Parse(line.Substring(start, length));
         }
 
         /// <summary>
@@ -323,60 +323,60 @@ namespace CYVENIA.Chart
         /// following '{'. Either way it runs up to the next comma, so for "{RadiationQ:12.5,..." it
         /// yields 12.5.
         /// </summary>
-        private static double GetValue(string line, string name1)
+        private static double GetValue(string line, string fieldName)
         {
-            int ka;
-            if (name1 != null)
+            int start;
+            if (fieldName != null)
             {
-                string cz = string.Format("{0}:", name1);
-                // If "name:" is absent, IndexOf returns -1 and ka becomes cz.Length - 1, so a
+                string key = string.Format("{0}:", fieldName);
+                // If "name:" is absent, IndexOf returns -1 and start becomes key.Length - 1, so a
                 // wrong span is read; this usually fails to parse and the line is skipped.
-                ka = line.IndexOf(cz) + cz.Length;
+                start = line.IndexOf(key) + key.Length;
             }
             else
             {
-                ka = line.IndexOf(":", line.IndexOf('{')) + 1;
+                start = line.IndexOf(":", line.IndexOf('{')) + 1;
             }
-            int kb = line.IndexOf(',', ka);
-            int le = kb - ka;
+            int end = line.IndexOf(',', start);
+            int length = end - start;
             // Invariant culture keeps '.' as the decimal separator whatever the system locale is.
-            return double.Parse(line.Substring(ka, le), CultureInfo.InvariantCulture);
+            return double.Parse(line.Substring(start, length), CultureInfo.InvariantCulture);
         }
 
-        private static double GetValueNext(string line, string name1)
+        private static double GetValueNext(string line, string fieldName)
         {
-            int ka;
-            if (name1 != null)
+            int start;
+            if (fieldName != null)
             {
-                string cz = string.Format("{0}:", name1);
-                ka = line.IndexOf(cz) + cz.Length;
+                string key = string.Format("{0}:", fieldName);
+                start = line.IndexOf(key) + key.Length;
             }
             else
             {
                 // Without a name, the value is the one after the first comma's following colon,
                 // that is, the second field.
-                ka = line.IndexOf(":", line.IndexOf(',')) + 1;
+                start = line.IndexOf(":", line.IndexOf(',')) + 1;
             }
-            int kb = line.IndexOf(',', ka);
-            int le = kb - ka;
-            return double.Parse(line.Substring(ka, le), CultureInfo.InvariantCulture);
+            int end = line.IndexOf(',', start);
+            int length = end - start;
+            return double.Parse(line.Substring(start, length), CultureInfo.InvariantCulture);
         }
-        private static double GetValueLast(string line, string name1)
+        private static double GetValueLast(string line, string fieldName)
         {
-            int ka;
-            if (name1 != null)
+            int start;
+            if (fieldName != null)
             {
-                string cz = string.Format("{0}:", name1);
-                ka = line.IndexOf(cz) + cz.Length;
+                string key = string.Format("{0}:", fieldName);
+                start = line.IndexOf(key) + key.Length;
             }
             else
             {
-                ka = line.IndexOf(":", line.IndexOf(',')) + 1;
+                start = line.IndexOf(":", line.IndexOf(',')) + 1;
             }
             // Reads up to '}' because this is the final field on the line.
-            int kb = line.IndexOf('}', ka);
-            int le = kb - ka;
-            return double.Parse(line.Substring(ka, le), CultureInfo.InvariantCulture);
+            int end = line.IndexOf('}', start);
+            int length = end - start;
+            return double.Parse(line.Substring(start, length), CultureInfo.InvariantCulture);
         }
     }
 }
