@@ -52,11 +52,11 @@ namespace CYVENIA.Chart
         /// <summary>
         /// Method which read all data from .YML-file to arrays of Measurings and Times
         /// </summary>
-        /// <param name="a">start date of time interval</param>
-        /// <param name="b">end date of time interval</param>
+        /// <param name="start">start date of time interval</param>
+        /// <param name="end">end date of time interval</param>
         /// <param name="time">out array of times</param>
         /// <param name="measurings">out array of measurings</param>
-        public void ReadData(DateTime a, DateTime b, out DateTime[] time, out double[] measurings)
+        public void ReadData(DateTime start, DateTime end, out DateTime[] time, out double[] measurings)
         {
             // Both outputs start empty, so a range with no matching files yields zero-length
             // arrays rather than null.
@@ -64,17 +64,17 @@ namespace CYVENIA.Chart
             measurings = new double[0];
 
             // A reversed range is swapped so the loop below still walks forward day by day.
-            if (a > b)
+            if (start > end)
             {
-                var temp = a;
-                a = b;
-                b = temp;
+                var temp = start;
+                start = end;
+                end = temp;
             }
 
             // The loop starts at midnight of the first day but compares against the full end
             // value, so the end day is included whenever its file exists, whatever the time of day
-            // of b.
-            for (DateTime d = a.Date; d <= b; d = d.AddDays(1))
+            // of end.
+            for (DateTime d = start.Date; d <= end; d = d.AddDays(1))
             {
                 // Each day appends to the same arrays, so the result is in file-date order, then
                 // in line order within a file.
@@ -139,21 +139,21 @@ namespace CYVENIA.Chart
         /// Reads three named fields per line, Q, D and R, rounded to three decimals, over an
         /// inclusive date range as in the single-value overload.
         /// </summary>
-        public void ReadData(DateTime a, DateTime b, out DateTime[] time, out double[] measuringsQ, out double[] measuringsD, out double[] measuringsR)
+        public void ReadData(DateTime start, DateTime end, out DateTime[] time, out double[] measuringsQ, out double[] measuringsD, out double[] measuringsR)
         {
             time = new DateTime[0];
             measuringsQ = new double[0];
             measuringsD = new double[0];
             measuringsR = new double[0];
 
-            if (a > b)
+            if (start > end)
             {
-                var temp = a;
-                a = b;
-                b = temp;
+                var temp = start;
+                start = end;
+                end = temp;
             }
 
-            for (DateTime d = a.Date; d <= b; d = d.AddDays(1))
+            for (DateTime d = start.Date; d <= end; d = d.AddDays(1))
             {
                 ReadData(d, ref time, ref measuringsQ, ref measuringsD, ref measuringsR);
             }
@@ -161,10 +161,10 @@ namespace CYVENIA.Chart
         /// <summary>
         /// Method which read all data from .YML-files to arrays of Measurings and Times
         /// </summary>
-        /// <param name="a">start date of time interval</param>
-        /// <param name="b">end date of time interval</param>
+        /// <param name="start">start date of time interval</param>
+        /// <param name="end">end date of time interval</param>
         /// <param name="time">out array of times</param>
-        public void ReadData(DateTime a, DateTime b, out DateTime[] time, out double[] measuringsS, out double[] measuringsD, 
+        public void ReadData(DateTime start, DateTime end, out DateTime[] time, out double[] measuringsS, out double[] measuringsD, 
                              out double[] measuringsQ, out double[] measuringsR, out double[] measuringsB, out double[] measuringsQk, out double[] measuringsQet, out double[] measuringsX)
         {
             time = new DateTime[0];
@@ -177,14 +177,14 @@ namespace CYVENIA.Chart
             measuringsQet = new double[0];
             measuringsX = new double[0];
 
-            if (a > b)
+            if (start > end)
             {
-                var temp = a;
-                a = b;
-                b = temp;
+                var temp = start;
+                start = end;
+                end = temp;
             }
 
-            for (DateTime d = a.Date; d <= b; d = d.AddDays(1))
+            for (DateTime d = start.Date; d <= end; d = d.AddDays(1))
             {
                 ReadData(d, ref time, ref measuringsS, ref measuringsD,
                          ref measuringsQ, ref measuringsR, ref measuringsB,
