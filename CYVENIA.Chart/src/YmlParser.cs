@@ -52,11 +52,11 @@ namespace CYVENIA.Chart
         /// <summary>
         /// Method which read all data from .YML-file to arrays of Measurings and Times
         /// </summary>
-        /// <param name="a">start date of time interval</param>
-        /// <param name="b">end date of time interval</param>
+        /// <param name="start">start date of time interval</param>
+        /// <param name="end">end date of time interval</param>
         /// <param name="time">out array of times</param>
         /// <param name="measurings">out array of measurings</param>
-        public void ReadData(DateTime a, DateTime b, out DateTime[] time, out double[] measurings)
+        public void ReadData(DateTime start, DateTime end, out DateTime[] time, out double[] measurings)
         {
             // Both outputs start empty, so a range with no matching files yields zero-length
             // arrays rather than null.
@@ -64,17 +64,17 @@ namespace CYVENIA.Chart
             measurings = new double[0];
 
             // A reversed range is swapped so the loop below still walks forward day by day.
-            if (a > b)
+            if (start > end)
             {
-                var temp = a;
-                a = b;
-                b = temp;
+                var temp = start;
+                start = end;
+                end = temp;
             }
 
             // The loop starts at midnight of the first day but compares against the full end
             // value, so the end day is included whenever its file exists, whatever the time of day
-            // of b.
-            for (DateTime d = a.Date; d <= b; d = d.AddDays(1))
+            // of end.
+            for (DateTime d = start.Date; d <= end; d = d.AddDays(1))
             {
                 // Each day appends to the same arrays, so the result is in file-date order, then
                 // in line order within a file.
@@ -139,21 +139,21 @@ namespace CYVENIA.Chart
         /// Reads three named fields per line, Q, D and R, rounded to three decimals, over an
         /// inclusive date range as in the single-value overload.
         /// </summary>
-        public void ReadData(DateTime a, DateTime b, out DateTime[] time, out double[] measuringsQ, out double[] measuringsD, out double[] measuringsR)
+        public void ReadData(DateTime start, DateTime end, out DateTime[] time, out double[] measuringsQ, out double[] measuringsD, out double[] measuringsR)
         {
             time = new DateTime[0];
             measuringsQ = new double[0];
             measuringsD = new double[0];
             measuringsR = new double[0];
 
-            if (a > b)
+            if (start > end)
             {
-                var temp = a;
-                a = b;
-                b = temp;
+                var temp = start;
+                start = end;
+                end = temp;
             }
 
-            for (DateTime d = a.Date; d <= b; d = d.AddDays(1))
+            for (DateTime d = start.Date; d <= end; d = d.AddDays(1))
             {
                 ReadData(d, ref time, ref measuringsQ, ref measuringsD, ref measuringsR);
             }
@@ -161,10 +161,10 @@ namespace CYVENIA.Chart
         /// <summary>
         /// Method which read all data from .YML-files to arrays of Measurings and Times
         /// </summary>
-        /// <param name="a">start date of time interval</param>
-        /// <param name="b">end date of time interval</param>
+        /// <param name="start">start date of time interval</param>
+        /// <param name="end">end date of time interval</param>
         /// <param name="time">out array of times</param>
-        public void ReadData(DateTime a, DateTime b, out DateTime[] time, out double[] measuringsS, out double[] measuringsD, 
+        public void ReadData(DateTime start, DateTime end, out DateTime[] time, out double[] measuringsS, out double[] measuringsD, 
                              out double[] measuringsQ, out double[] measuringsR, out double[] measuringsB, out double[] measuringsQk, out double[] measuringsQet, out double[] measuringsX)
         {
             time = new DateTime[0];
@@ -177,14 +177,14 @@ namespace CYVENIA.Chart
             measuringsQet = new double[0];
             measuringsX = new double[0];
 
-            if (a > b)
+            if (start > end)
             {
-                var temp = a;
-                a = b;
-                b = temp;
+                var temp = start;
+                start = end;
+                end = temp;
             }
 
-            for (DateTime d = a.Date; d <= b; d = d.AddDays(1))
+            for (DateTime d = start.Date; d <= end; d = d.AddDays(1))
             {
                 ReadData(d, ref time, ref measuringsS, ref measuringsD,
                          ref measuringsQ, ref measuringsR, ref measuringsB,
@@ -311,11 +311,11 @@ namespace CYVENIA.Chart
         /// </summary>
         private static TimeSpan GetTime(string line)
         {
-            int ka = line.IndexOf('\'');
-            ka++;
-            int kb = line.IndexOf('\'', ka);
-            int le = kb - ka;
-            return TimeSpan.Parse(line.Substring(ka, le));
+            int start = line.IndexOf('\'');
+            start++;
+            int end = line.IndexOf('\'', start);
+            int length = end - start;
+            return TimeSpan.Parse(line.Substring(start, length));
         }
 
         /// <summary>
@@ -323,60 +323,60 @@ namespace CYVENIA.Chart
         /// following '{'. Either way it runs up to the next comma, so for "{RadiationQ:12.5,..." it
         /// yields 12.5.
         /// </summary>
-        private static double GetValue(string line, string name1)
+        private static double GetValue(string line, string fieldName)
         {
-            int ka;
-            if (name1 != null)
+            int start;
+            if (fieldName != null)
             {
-                string cz = string.Format("{0}:", name1);
-                // If "name:" is absent, IndexOf returns -1 and ka becomes cz.Length - 1, so a
+                string key = string.Format("{0}:", fieldName);
+                // If "name:" is absent, IndexOf returns -1 and start becomes key.Length - 1, so a
                 // wrong span is read; this usually fails to parse and the line is skipped.
-                ka = line.IndexOf(cz) + cz.Length;
+                start = line.IndexOf(key) + key.Length;
             }
             else
             {
-                ka = line.IndexOf(":", line.IndexOf('{')) + 1;
+                start = line.IndexOf(":", line.IndexOf('{')) + 1;
             }
-            int kb = line.IndexOf(',', ka);
-            int le = kb - ka;
+            int end = line.IndexOf(',', start);
+            int length = end - start;
             // Invariant culture keeps '.' as the decimal separator whatever the system locale is.
-            return double.Parse(line.Substring(ka, le), CultureInfo.InvariantCulture);
+            return double.Parse(line.Substring(start, length), CultureInfo.InvariantCulture);
         }
 
-        private static double GetValueNext(string line, string name1)
+        private static double GetValueNext(string line, string fieldName)
         {
-            int ka;
-            if (name1 != null)
+            int start;
+            if (fieldName != null)
             {
-                string cz = string.Format("{0}:", name1);
-                ka = line.IndexOf(cz) + cz.Length;
+                string key = string.Format("{0}:", fieldName);
+                start = line.IndexOf(key) + key.Length;
             }
             else
             {
                 // Without a name, the value is the one after the first comma's following colon,
                 // that is, the second field.
-                ka = line.IndexOf(":", line.IndexOf(',')) + 1;
+                start = line.IndexOf(":", line.IndexOf(',')) + 1;
             }
-            int kb = line.IndexOf(',', ka);
-            int le = kb - ka;
-            return double.Parse(line.Substring(ka, le), CultureInfo.InvariantCulture);
+            int end = line.IndexOf(',', start);
+            int length = end - start;
+            return double.Parse(line.Substring(start, length), CultureInfo.InvariantCulture);
         }
-        private static double GetValueLast(string line, string name1)
+        private static double GetValueLast(string line, string fieldName)
         {
-            int ka;
-            if (name1 != null)
+            int start;
+            if (fieldName != null)
             {
-                string cz = string.Format("{0}:", name1);
-                ka = line.IndexOf(cz) + cz.Length;
+                string key = string.Format("{0}:", fieldName);
+                start = line.IndexOf(key) + key.Length;
             }
             else
             {
-                ka = line.IndexOf(":", line.IndexOf(',')) + 1;
+                start = line.IndexOf(":", line.IndexOf(',')) + 1;
             }
             // Reads up to '}' because this is the final field on the line.
-            int kb = line.IndexOf('}', ka);
-            int le = kb - ka;
-            return double.Parse(line.Substring(ka, le), CultureInfo.InvariantCulture);
+            int end = line.IndexOf('}', start);
+            int length = end - start;
+            return double.Parse(line.Substring(start, length), CultureInfo.InvariantCulture);
         }
     }
 }
