@@ -91,10 +91,10 @@ namespace Tests
                 var label = new AntiAliasingLabel();
                 form.Controls.Add(label);
                 // A reply timeout before any value came, then a value; or a storm, then its end.
-                if (storm) label.Sthorm = true; else label.SetValue((double?)null);
+                if (storm) label.Storm = true; else label.SetValue((double?)null);
                 form.Show();
                 Application.DoEvents();
-                if (storm) label.Sthorm = false; else label.SetValue(123.4);
+                if (storm) label.Storm = false; else label.SetValue(123.4);
                 Assert.Equal(form.ForeColor, label.ForeColor);
             }
         }

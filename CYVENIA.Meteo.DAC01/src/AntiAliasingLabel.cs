@@ -75,7 +75,7 @@ namespace CYVENIA.Meteo.DAC01
             }
         }
 
-        public bool Sthorm
+        public bool Storm
         {
             set { this.ForeColor = value ? StormColor : DefaultColor; }
         }
