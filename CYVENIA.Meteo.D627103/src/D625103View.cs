@@ -52,7 +52,7 @@ namespace CYVENIA.Meteo.D627103
 
         Dictionary<String, Byte[]> IRequest.Request
         {
-            get { return requrst; }
+            get { return requests; }
         }
 
         internal D625103View()
@@ -69,7 +69,7 @@ namespace CYVENIA.Meteo.D627103
         /// <summary>
         /// Запросы.
         /// </summary>
-        private Dictionary<String, Byte[]> requrst = new Dictionary<String, Byte[]>()
+        private Dictionary<String, Byte[]> requests = new Dictionary<String, Byte[]>()
         {
             {"MIN", new Byte[]{0x3f, 0x30, 0x30}}, {"MAX", new Byte[]{0x3f, 0x30, 0x31}}
         };

@@ -65,14 +65,14 @@ namespace CYVENIA.Meteo.D627103
         /// <summary>
         /// Запрос.
         /// </summary>
-        private Dictionary<String, Byte[]> requrst = new Dictionary<String, Byte[]>()
+        private Dictionary<String, Byte[]> requests = new Dictionary<String, Byte[]>()
         {
             {"MIN", new Byte[]{0x3f, 0x30, 0x30}}, {"MAX", new Byte[]{0x3f, 0x30, 0x31}}
         };
 
         Dictionary<String, Byte[]> IRequest.Request
         {
-            get { return requrst; }
+            get { return requests; }
         }
 
         public D625603View()
